@@ -1,0 +1,19 @@
+using UnityEngine;
+
+[System.Serializable]
+[RequireComponent(typeof(FastBloom))]
+public class CheckVFXEnabled : MonoBehaviour 
+{
+	private FastBloom fastBloom;
+	
+	void Awake ()
+	{
+		fastBloom = (FastBloom) GetComponent(typeof(FastBloom));
+		fastBloom.enabled = GlobalProperties.bloomEnabled;
+	}
+	
+	void FixedUpdate () 
+	{
+		if (fastBloom.enabled != GlobalProperties.bloomEnabled) fastBloom.enabled = GlobalProperties.bloomEnabled;
+	}
+}

@@ -1,0 +1,25 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ConfirmBlock : MonoBehaviour {
+	private PlayerController player;
+	[NonSerialized]
+	public bool confirm;
+	
+	public virtual void Awake()
+	{
+		player = ((PlayerController)GameObject.FindWithTag("Player").GetComponent(typeof(PlayerController)));
+	}
+	
+	public virtual void OnTriggerEnter(Collider other)
+	{
+		// Counts only when the player enters the trigger while blocking; confirm stays set
+		// afterwards.
+		if (other.CompareTag("Player") && player.IsBlocking()) {
+			confirm = true;
+		}
+	}
+	
+	public virtual void Main() {}
+}

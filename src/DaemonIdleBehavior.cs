@@ -1,0 +1,24 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+[RequireComponent (typeof (EnemyBasicAI))]
+public class DaemonIdleBehavior : MonoBehaviour
+{
+	private EnemyBasicAI enemyBasicAI;
+
+	public virtual void  Awake (){
+		enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
+	}
+
+	/// <summary>
+	/// Walks to its assigned position, otherwise plays the Idle clip.
+	/// </summary>
+	public virtual void  FixedUpdate (){
+		if (enemyBasicAI.HasToMoveToPosition ()) {
+			enemyBasicAI.DoMoveToPosition ();
+		} else {
+			enemyBasicAI.meshAnimation.Play ("Idle", PlayMode.StopAll);
+		}
+	}
+}

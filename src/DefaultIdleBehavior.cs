@@ -1,0 +1,85 @@
+using UnityEngine;
+
+using System;
+using UnityScript.Lang;
+
+[Serializable]
+[RequireComponent(typeof(EnemyBasicAI))]
+public class DefaultIdleBehavior : MonoBehaviour
+{
+	private EnemyBasicAI enemyBasicAI;
+	public bool useGravity;
+	public bool randomTurn;
+	private float lastRotY;
+	public AudioClip[] idleAudioClips;
+	public float idleAudioClipsInterval;
+	[NonSerialized]
+	public float idleAudioClipsTime;
+	public DefaultIdleBehavior()
+	{
+		randomTurn = true;
+	}
+	public virtual void Awake()
+	{
+		enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
+		lastRotY = this.transform.localRotation.eulerAngles.y;
+	}
+	public virtual void Update()
+	{
+		if (enemyBasicAI.HasToMoveToPosition())
+		{
+			// Stuck check: no more than 1 unit moved since the last 5-second sample, so a new
+			// nearest waypoint is chosen.
+			if (enemyBasicAI.last5sPosCheckTime < Time.time && Vector3.Distance(enemyBasicAI.last5sPos, this.transform.position) < 1f)
+			{ // Enemy is stuck, try to force movement
+				enemyBasicAI.CheckNearestWayPoint();
+			}
+			enemyBasicAI.DoMoveToPosition();
+		}
+		else
+		{
+			if (randomTurn)
+			{
+				float rotationY = enemyBasicAI.TurnRandomDirection(90 * UnityEngine.Random.value);
+				// The yaw change since last frame picks the turn clip. LateUpdate records the
+				// angle after all rotation this frame. The ±0.1 deadband avoids flicker between
+				// clips. A wrap across 0/360 gives a large jump, which still only picks a side.
+				float currentAngle = this.transform.localRotation.eulerAngles.y - lastRotY;
+				if (currentAngle <= -0.1f && enemyBasicAI.turnLeftClip != null)
+				{
+					enemyBasicAI.meshAnimation.CrossFade(enemyBasicAI.turnLeftClip.name);
+				}
+				else if (currentAngle >= 0.1f && enemyBasicAI.turnRightClip != null)
+				{
+					enemyBasicAI.meshAnimation.CrossFade(enemyBasicAI.turnRightClip.name);
+				}
+				else
+				{
+					enemyBasicAI.meshAnimation.CrossFade("Idle");
+				}
+			}
+			else
+			{
+				enemyBasicAI.meshAnimation.CrossFade("Idle");
+			}
+			idleAudioClipsTime = enemyBasicAI.PlayRandomClip(idleAudioClips, idleAudioClipsTime, idleAudioClipsInterval);
+			// Gravity is enabled only while idling in place, never turned back off here.
+			if (useGravity && !this.rigidbody.useGravity)
+			{
+				this.rigidbody.useGravity = true;
+			}
+		}
+	}
+	public virtual void LateUpdate()
+	{
+		lastRotY = this.transform.localRotation.eulerAngles.y;
+	}
+	public virtual void OnEnable()
+	{
+		// Re-picks a waypoint after the object is reactivated, since the old target may be stale.
+		if (enemyBasicAI.HasToMoveToPosition())
+		{
+			enemyBasicAI.CheckNearestWayPoint();
+		}
+	}
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+using System.Collections;
+
+using System;
+using UnityScript.Lang;
+
+[Serializable]
+public class DisappearCorpse : MonoBehaviour
+{
+	public float delay;
+	public virtual void Start()
+	{
+		StartCoroutine(DisableCorpse());
+	}
+	/// <summary>
+	/// After delay seconds the corpse bodies stop colliding and fall under gravity, so they sink
+	/// through the ground.
+	/// </summary>
+	public virtual IEnumerator DisableCorpse()
+	{
+		yield return new WaitForSeconds(delay);
+		Component[] rigidbodies = GetComponentsInChildren(typeof(Rigidbody));
+		for (int i = 0; i < Extensions.get_length(rigidbodies); i++)
+		{
+			((Rigidbody)(object)rigidbodies[i]).detectCollisions = false;
+			((Rigidbody)(object)rigidbodies[i]).isKinematic = false;
+			((Rigidbody)(object)rigidbodies[i]).useGravity = true;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class GetKeyConfig : MonoBehaviour {
+    public virtual void Main() {}
+}

@@ -1,0 +1,29 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class InactivateIfHasNoSavedFile : MonoBehaviour
+{
+
+	public bool reverse;
+
+	public InactivateIfHasNoSavedFile()
+	{
+	}
+
+	public virtual void Start()
+	{
+		if (this.reverse)
+		{
+			((Component)this).gameObject.SetActive(!SaveLoadFile.Exists(Application.persistentDataPath, "savedGame.gd"));
+		}
+		else
+		{
+			((Component)this).gameObject.SetActive(SaveLoadFile.Exists(Application.persistentDataPath, "savedGame.gd"));
+		}
+	}
+
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+using UnityObject = UnityEngine.Object;
+
+[Serializable]
+public class ReplaceByPrefab : MonoBehaviour
+{
+    public GameObject prefab;
+
+    public ReplaceByPrefab() {
+    }
+
+    public virtual void Awake() {
+        GameObject go = (GameObject) UnityObject.Instantiate(
+            this.prefab, this.transform.position, this.transform.rotation);
+        go.transform.parent = this.transform.parent;
+        UnityObject.Destroy(this.gameObject);
+    }
+
+    public virtual void Main() {
+    }
+}
