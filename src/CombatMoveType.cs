@@ -1,0 +1,8 @@
+public enum CombatMoveType
+{
+	VerticalAttack,
+	HorizontalAttack,
+	FrontalAttack,
+	Throw,
+	Block
+}

@@ -1,0 +1,5 @@
+public enum ItemAction
+{
+	Add,
+	Remove
+}
