@@ -71,7 +71,7 @@ public class I18nTextLoader : MonoBehaviour {
 					} else if(obj.GetComponent<I18nTextMesh>() != null) {
 						I18nTextMesh comp3 = obj.GetComponent<I18nTextMesh>();
 						comp3.LangUpdated();
-					}
+					} else obj.SendMessage("LangUpdated", null, SendMessageOptions.DontRequireReceiver);
 					
 				}
 			}

@@ -172,7 +172,7 @@
         if (GlobalProperties.mobile)
         {
             // Nav joystick toggle is greyed out while joystick mode is on.
-            GUI.enabled = PlayerPrefs.GetInt("mobileWithJoystickMode") == 0;
+            GUI.enabled = PlayerPrefs.GetInt("useJoystick") == 0;
             PlayerPrefs.SetInt (
                 "useNavSys",
                 GUI.Toggle (
@@ -185,10 +185,10 @@
             
             GUI.enabled = Input.GetJoystickNames().Length > 0;
             PlayerPrefs.SetInt (
-                "mobileWithJoystickMode",
+                "useJoystick",
                 GUI.Toggle (
                     new Rect (10, 10 + optCount * optSpacing, 300, 30),
-                    (PlayerPrefs.GetInt("mobileWithJoystickMode") == 1) ? true : false,
+                    (PlayerPrefs.GetInt("useJoystick") == 1) ? true : false,
                     "Joystick Mode"
                 ) ? 1 : 0
             );
