@@ -55,7 +55,7 @@ public class CallDialogBox : MonoBehaviour
 		if (textId >= 0) text = I18nTextLoader.GetI18nText(textId);
 	}
 
-	void Open ()
+	public void Open ()
 	{
 		// While a dialog created here still exists, later events open no second one; after the
 		// dialog destroys itself, the next event opens a new one.

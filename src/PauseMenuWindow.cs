@@ -56,7 +56,7 @@
             // Windows are drawn inside GUIScaler.Begin/End, so all the pixel rects below are in
             // the scaled 480x400 layout space.
             GUI.skin = GlobalProperties.defaultGuiSkin;
-            GUIScaler.Begin();
+            GUIScaler.Begin(true, true);
             if (currentPanel == PausePanel.Default)
             {
                 windowRect = GUI.Window(0, windowRect, DrawDefaultWindow, I18nTextLoader.GetI18nText(20));
