@@ -85,7 +85,40 @@ namespace StandIn
 			Component c = (Component)Activator.CreateInstance(type);
 			c.go = go;
 			go.components.Add(c);
+			if (c is MonoBehaviour) Deserialized(c, 0);
 			return c;
+		}
+
+		/// <summary>What the engine's serializer leaves in a script from a scene: no null string, array or
+		/// serializable class among its public fields.</summary>
+		private static object Deserialized(object target, int depth)
+		{
+			foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (f.IsNotSerialized || f.IsInitOnly || f.GetValue(target) != null && !f.FieldType.IsArray) continue;
+				object value = f.GetValue(target);
+				if (f.FieldType == typeof(string)) value = "";
+				else if (f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1)
+				{
+					Type e = f.FieldType.GetElementType();
+					Array a = (Array)value ?? Array.CreateInstance(e, 0);
+					for (int i = 0; i < a.Length; i++)
+					{
+						if (a.GetValue(i) == null && Plain(e) && depth < 7) a.SetValue(Deserialized(Activator.CreateInstance(e, true), depth + 1), i);
+					}
+					value = a;
+				}
+				else if (Plain(f.FieldType) && depth < 7) value = Deserialized(Activator.CreateInstance(f.FieldType, true), depth + 1);
+				else continue;
+				f.SetValue(target, value);
+			}
+			return target;
+		}
+
+		private static bool Plain(Type t)
+		{
+			return t.IsClass && t.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(t) && t != typeof(string)
+				&& !typeof(System.Collections.IEnumerable).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null;
 		}
 
 		public static BoxCollider Box(GameObject go, Vector3 size, bool isTrigger = false)
