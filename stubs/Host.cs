@@ -104,11 +104,11 @@ namespace StandIn
 					Array a = (Array)value ?? Array.CreateInstance(e, 0);
 					for (int i = 0; i < a.Length; i++)
 					{
-						if (a.GetValue(i) == null && Plain(e) && depth < 7) a.SetValue(Deserialized(Activator.CreateInstance(e, true), depth + 1), i);
+						if (a.GetValue(i) == null && Plain(e) && depth < 7) a.SetValue(Deserialized(New(e), depth + 1), i);
 					}
 					value = a;
 				}
-				else if (Plain(f.FieldType) && depth < 7) value = Deserialized(Activator.CreateInstance(f.FieldType, true), depth + 1);
+				else if (Plain(f.FieldType) && depth < 7) value = Deserialized(New(f.FieldType), depth + 1);
 				else continue;
 				f.SetValue(target, value);
 			}
@@ -118,7 +118,13 @@ namespace StandIn
 		private static bool Plain(Type t)
 		{
 			return t.IsClass && t.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(t) && t != typeof(string)
-				&& !typeof(System.Collections.IEnumerable).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null;
+				&& !typeof(System.Collections.IEnumerable).IsAssignableFrom(t) && !t.IsAbstract;
+		}
+
+		// The serializer uses the parameterless constructor where there is one, and none otherwise.
+		private static object New(Type t)
+		{
+			return t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 		}
 
 		public static BoxCollider Box(GameObject go, Vector3 size, bool isTrigger = false)
