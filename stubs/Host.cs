@@ -169,6 +169,14 @@ namespace StandIn
 
 		public static void SetDuration(ParticleSystem particles, float duration) { particles.duration = duration; }
 
+		/// <summary>Takes an object and its children out of the scene, as a prefab asset: Instantiate copies it; nothing finds, wakes or unloads it.</summary>
+		public static GameObject Prefab(GameObject go)
+		{
+			objects.Remove(go);
+			foreach (Transform child in go.transform.children) Prefab(child.go);
+			return go;
+		}
+
 		/// <summary>Registers the builder that creates a level's objects when that build index is loaded.</summary>
 		public static void RegisterLevel(int index, Action build)
 		{
@@ -552,7 +560,9 @@ namespace StandIn
 			{
 				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.go);
 				bool active = go.activeInHierarchy;
+				// Every script gets its OnDisable / OnDestroy while the object's components are still there.
 				foreach (Component c in go.components.ToArray()) EndComponent(c, active);
+				foreach (Component c in go.components) c.destroyed = true;
 				go.transform.par?.children.Remove(go.transform);
 				go.destroyed = true;
 				objects.Remove(go);
@@ -560,6 +570,7 @@ namespace StandIn
 			else if (obj is Component c && !(c is Transform))
 			{
 				EndComponent(c, c.go.activeInHierarchy);
+				c.destroyed = true;
 				c.go.components.Remove(c);
 			}
 			else obj.destroyed = true;
@@ -577,7 +588,6 @@ namespace StandIn
 				}
 				if (m.awoken) Call(m, "OnDestroy", null, false);
 			}
-			c.destroyed = true;
 		}
 
 		private static void FinishLoad()
