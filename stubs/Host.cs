@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Runtime.ExceptionServices;
 using UnityEngine;
 
@@ -60,6 +61,28 @@ namespace StandIn
 			AudioListener.volume = 1f;
 			Debug.isDebugBuild = false;
 			UnityEngine.Random.InitState(0);
+			ReloadScripts();
+		}
+
+		/// <summary>The scripts' static fields back at their first values, as when the engine loads the scripts for a run.</summary>
+		private static void ReloadScripts()
+		{
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(n => n.FullName == typeof(Host).Assembly.FullName)))
+			{
+				foreach (Type t in a.GetTypes().Where(t => !t.ContainsGenericParameters))
+				{
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+					}
+					if (t.TypeInitializer == null) continue;
+					DynamicMethod init = new DynamicMethod("init", null, Type.EmptyTypes, t, true);
+					ILGenerator il = init.GetILGenerator();
+					il.Emit(OpCodes.Call, t.TypeInitializer);
+					il.Emit(OpCodes.Ret);
+					init.Invoke(null, null);
+				}
+			}
 		}
 
 		// ---- building a scene ----
