@@ -172,14 +172,6 @@ namespace StandIn
 			c.isTrigger = isTrigger;
 		}
 
-		/// <summary>Takes a built object and its children out of the scene, as a prefab asset: nothing runs or finds it; Instantiate copies it live.</summary>
-		public static GameObject Prefab(GameObject go)
-		{
-			objects.Remove(go);
-			foreach (Transform child in go.transform.children) Prefab(child.go);
-			return go;
-		}
-
 		public static AnimationClip Clip(string name, float length) { return new AnimationClip { objectName = name, clipLength = length }; }
 
 		/// <summary>Gives an Animation its clips (each a state by the clip's name).</summary>
