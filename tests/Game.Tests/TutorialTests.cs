@@ -23,7 +23,7 @@ public class TutorialTests : Scene
 		PlayerController player = Host.Add<PlayerController>(go);
 		Host.Add<CombatController>(go);
 		Host.AddClips(Host.Add<Animation>(Make("Theseus", parent: go.transform)), Clips.Split(' ').Select(n => Host.Clip(n, 1f)).ToArray());
-		player.itemR = Make("ItemR", new Vector3(0f, 0f, 0.6f), parent: go.transform).transform;
+		player.itemR = Make("ItemR", position + new Vector3(0f, 0f, 0.6f), parent: go.transform).transform;
 		return player;
 	}
 
@@ -71,5 +71,121 @@ public class TutorialTests : Scene
 		Host.Run(1.5f);
 		Assert.Equal(new Vector3(0f, 0.8f, 0f), text.transform.localPosition);
 		Assert.Equal(1, objectives.currentObjectiveNumber);
+	}
+
+	[Theory, InlineData(true), InlineData(false)]
+	public void ObjectivesSkipOtherInputModesAndWaitOnUnknownInputs(bool withText)
+	{
+		Player(Vector3.up);
+		GUIText text = withText ? Host.Add<GUIText>(Make("CurrentObjective")) : null;
+		if (withText) text.text = "old";
+		GameObject gate = Make("Gate");
+		gate.SetActive(false);
+		ConfirmCollision done = Trigger<ConfirmCollision>("Done", new Vector3(9f, 1f, 9f), 1f);
+		done.confirm = true;
+		Objectives objectives = Host.Add<Objectives>(Make("Objectives"));
+		Objective touchOnly = Step(3, new[] { done.gameObject }, gate);
+		touchOnly.inputMode = InputMode.Touch;
+		objectives.objectives = new[] { touchOnly, Step(-1, new[] { done.gameObject }), Step(4, new[] { Make("Plain") }) };
+		Host.Step();
+		Assert.Equal(1, objectives.currentObjectiveNumber);
+		Assert.False(gate.activeSelf);
+		if (withText) Assert.Equal("old", text.text);
+		Host.Run(1f);
+		Assert.Equal(2, objectives.currentObjectiveNumber);
+		if (withText) Assert.Equal("", text.text);
+	}
+
+	[Fact]
+	public void ConfirmCollisionFiltersByTagAndRepeatClearsOnExitOrDisable()
+	{
+		ConfirmCollision any = Trigger<ConfirmCollision>("Zone", Vector3.zero, 1f);
+		any.colliderTag = null;
+		any.repeat = true;
+		ConfirmCollision once = Host.Add<ConfirmCollision>(any.gameObject);
+		GameObject rock = Make("Rock", new Vector3(5f, 0f, 0f)), hero = Make("Hero", new Vector3(-5f, 0f, 0f), "Player");
+		Host.Box(rock, Vector3.one);
+		Host.Box(hero, Vector3.one);
+		Host.Step();
+		rock.transform.position = Vector3.zero;
+		Host.Step();
+		Assert.True(any.confirm);
+		Assert.False(once.confirm);
+		rock.transform.position = new Vector3(5f, 0f, 0f);
+		Host.Step();
+		Assert.False(any.confirm);
+		hero.transform.position = Vector3.zero;
+		Host.Step();
+		Assert.True(any.confirm && once.confirm);
+		hero.transform.position = new Vector3(-5f, 0f, 0f);
+		Host.Step();
+		Assert.False(any.confirm);
+		Assert.True(once.confirm);
+		hero.transform.position = Vector3.zero;
+		Host.Step();
+		any.enabled = false;
+		Assert.False(any.confirm);
+	}
+
+	// A wooden sword prefab: a trigger blade on a body that the hand makes kinematic.
+	static GameObject Sword()
+	{
+		GameObject go = Make("Sword", new Vector3(50f, 1f, 50f), "PlayerWeapon");
+		Weapon weapon = Host.Add<Weapon>(go);
+		Host.Add<Rigidbody>(go);
+		weapon.damageCollider = Host.Box(go, Vector3.one * 0.4f, true);
+		weapon.catchCollider = Host.Box(go, Vector3.one);
+		weapon.targetGO = Make("Target", parent: go.transform);
+		go.SetActive(false);
+		return go;
+	}
+
+	[Fact]
+	public void NisosHandsASwordAndTheTutorialConfirmsAttackAndBlock()
+	{
+		PlayerController player = Player(new Vector3(0f, 1f, 0f));
+		ConfirmCollision talk = Trigger<ConfirmCollision>("Talk", new Vector3(0f, 1f, 0f), 2f);
+		Host.Add<TutorialTalkWithNisos>(talk.gameObject).woodenSwordPrefab = Sword();
+		GameObject nisos = Make("Nisos", new Vector3(0f, 1f, 6f));
+		NisosAI ai = Host.Add<NisosAI>(nisos);
+		ai.objectiveCollision = talk.gameObject;
+		ai.visionRange = 10f;
+		ai.rotationSpeed = 5f;
+		Animation anim = nisos.GetComponent<Animation>();
+		Host.AddClips(anim, Host.Clip("Idle1", 1f), Host.Clip("Idle2", 1f), Host.Clip("TurnAndHug", 1f), Host.Clip("Block", 0.5f));
+		PlayRandomAnimations idles = nisos.GetComponent<PlayRandomAnimations>();
+		idles.animationNames = new[] { "Idle1", "Idle2" };
+		idles.animationWeights = new[] { 0f, 1f };
+		idles.fixedLength = 1f;
+		ConfirmAttack frontal = Trigger<ConfirmAttack>("Dummy", new Vector3(0f, 1f, 2.5f), 1f);
+		frontal.combatMoveType = CombatMoveType.FrontalAttack;
+		ConfirmAttack vertical = Host.Add<ConfirmAttack>(frontal.gameObject);
+		ConfirmBlock walkedIn = Host.Add<ConfirmBlock>(frontal.gameObject);
+		ConfirmBlock blocked = Trigger<ConfirmBlock>("Pad", new Vector3(0f, 1f, 5f), 1f);
+
+		Host.Step();
+		GameObject first = player.currentWeapon1;
+		Assert.Equal("Sword(Clone)", first.name);
+		Assert.Same(player.itemR, first.transform.parent);
+		Assert.True(anim.IsPlaying("TurnAndHug"));
+		Host.Run(1.2f);
+		Assert.True(idles.enabled && anim.IsPlaying("Idle2"));
+		Assert.True(Vector3.Dot(nisos.transform.forward, new Vector3(0f, 0f, -1f)) > 0.9f);
+
+		Walk(1f, 0.4f);
+		Host.Press("FrontalAttack");
+		Walk(1f, 0.6f);
+		Assert.True(anim.IsPlaying("Block"));
+		Assert.False(idles.enabled);
+		Assert.True(frontal.confirm);
+		Assert.False(vertical.confirm || walkedIn.confirm);
+
+		Host.Hold("Block", true);
+		Walk(1f, 1.5f);
+		Assert.True(blocked.confirm);
+		Host.Hold("Block", false);
+		Walk(-1f, 3f);
+		Assert.NotSame(first, player.currentWeapon1);
+		Assert.Equal("Sword(Clone)", player.currentWeapon1.name);
 	}
 }
