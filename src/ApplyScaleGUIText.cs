@@ -14,12 +14,12 @@ public class ApplyScaleGUIText : MonoBehaviour
 	
 	void Start ()
 	{
+		GUIScaler.Initialize();
+		
 		// A disabled factor counts as 0, so it drops out of the Max below; with both disabled the
 		// result is minScale.
 		float dpiScale = applyDpiScale ? GUIScaler.dpiScale : 0.0f;
 		float resScale = applyResolutionScale ? GUIScaler.resScale : 0.0f;
-		
-		GUIScaler.Initialize();
 		
 		scale = Mathf.Clamp(Mathf.Max(dpiScale, resScale), minScale, maxScale);
 		
