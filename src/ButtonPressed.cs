@@ -12,10 +12,8 @@ public class ButtonPressed : MonoBehaviour
 		if (Input.GetButtonDown(buttonName)) {
 			if (@event == ActivationEvent.Start) target.SetActive(true);
 			if (@event == ActivationEvent.OnClick) target.transform.SendMessage("OnClick", Vector2.zero, SendMessageOptions.DontRequireReceiver);
-			// The receiver gets a newly created collider, which carries none of the "Player" tag
-			// that tag-checking receivers require.
-			if (@event == ActivationEvent.OnTriggerEnter) target.transform.SendMessage("OnTriggerEnter", new BoxCollider(), SendMessageOptions.DontRequireReceiver);
-			if (@event == ActivationEvent.OnTriggerExit) target.transform.SendMessage("OnTriggerExit", new BoxCollider(), SendMessageOptions.DontRequireReceiver);
+			if (@event == ActivationEvent.OnTriggerEnter) target.transform.SendMessage("OnTriggerEnter", collider, SendMessageOptions.DontRequireReceiver);
+			if (@event == ActivationEvent.OnTriggerExit) target.transform.SendMessage("OnTriggerExit", collider, SendMessageOptions.DontRequireReceiver);
 			if (@event == ActivationEvent.OnEnable) target.SetActive(true);
 			if (@event == ActivationEvent.OnDisable) target.SetActive(false);
 		}
