@@ -26,7 +26,7 @@ namespace UnityEngine
 			{
 				Transform t = transform;
 				Vector3 e = Vector3.Scale(Extents, t.lossyScale);
-				Quaternion r = t.rotation;
+				Quaternion r = this is SphereCollider ? Quaternion.identity : t.rotation;
 				Vector3 ax = r * new Vector3(e.x, 0f, 0f), ay = r * new Vector3(0f, e.y, 0f), az = r * new Vector3(0f, 0f, e.z);
 				Vector3 ext = new Vector3(Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x), Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y), Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
 				return new Bounds(t.TransformPoint(center), ext * 2f);
