@@ -96,7 +96,7 @@ public class OptionsScreenTests : Scene
 	{
 		Host.SetPlatform(RuntimePlatform.Android);
 		OptionsUIController ui = Options();
-		GameObject dialog = Make("Dialog");
+		GameObject dialog = Host.Prefab(Make("Dialog"));
 		Host.Add<DialogBoxController>(dialog).uiText = Host.Add<Text>(dialog);
 		CallDialogBox warn = ui.mobileGfxWarnDialogBox = Host.Add<CallDialogBox>(Make("Warn"));
 		warn.dialogPrefab = dialog;

@@ -30,7 +30,7 @@ public class PauseMenuTests : Scene
 			player = Host.Add<PlayerController>(p);
 			player.enabled = false;
 		}
-		sword = Make("Sword");
+		sword = Host.Prefab(Make("Sword"));
 		GameObject gc = Make("GameController", tag: "GameController");
 		loader = Host.Add<SceneLoader>(gc);
 		loader.identifiedPrefabs = new[] { new IdentifiedPrefab { id = 1, prefab = sword } };
@@ -94,8 +94,7 @@ public class PauseMenuTests : Scene
 	public void QuitLoadAndTheDebugPanelOnlyInDebugBuilds()
 	{
 		Level();
-		GameObject box = Make("Container", tag: "NextSceneContainer");
-		loader.nextSceneContainerPrefab = Host.Add<NextSceneContainer>(box);
+		loader.nextSceneContainerPrefab = Host.Add<NextSceneContainer>(Host.Prefab(Make("Container", tag: "NextSceneContainer")));
 		loader.persistGameOnAwake = true;
 		Host.Step();
 		Press("Cancel");
