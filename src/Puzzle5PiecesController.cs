@@ -37,8 +37,6 @@ public class Puzzle5PiecesController : MonoBehaviour
 	void Awake ()
 	{
 		InitBoardOccupation();
-		// allPieces must not be empty.
-		selectedPiece = allPieces[0];
 	}
 	
 	void InitBoardOccupation ()

@@ -431,14 +431,17 @@ public class PuzzleTests : Scene
 		Assert.False(board.MovePieceX(key, -1));
 		Assert.False(board.MovePieceY(key, -1));
 		Assert.Same(Reg(board, Vector2.zero), key.transform.parent);
-		Assert.Equal(new[] { Vector2.zero }, key.puzzle5MatrixPos);
 
 		Host.SetAxis("Horizontal", 1f);
+		Host.SetAxis("Vertical", -1f);
 		Host.Run(0.3f);
 		Assert.Equal(new Vector2(0f, 2f), wide.puzzle5MatrixPos[0]);
+		// The key chosen first, then the wide piece: only the wide piece takes the input.
+		Click(key);
 		Click(wide);
 		Host.Run(0.3f);
 		Assert.Equal(new Vector2(1f, 2f), wide.puzzle5MatrixPos[0]);
+		Assert.Equal(new[] { Vector2.zero }, key.puzzle5MatrixPos);
 		Host.Run(0.6f);
 		Assert.Equal(new[] { new Vector2(2f, 2f), new Vector2(3f, 2f) }, wide.puzzle5MatrixPos);
 		Assert.Same(Reg(board, new Vector2(2f, 2f)), wide.transform.parent);
