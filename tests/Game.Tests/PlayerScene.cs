@@ -31,7 +31,7 @@ public abstract class PlayerScene : Scene
 		Animation animation = Host.Add<Animation>(Make("Theseus", position, null, go.transform));
 		foreach (string clip in Clips) Host.AddClips(animation, Host.Clip(clip, 1f));
 		player.itemR = Make("HandR", position + new Vector3(0.8f, 0f, 0f), null, go.transform).transform;
-		player.itemL = Make("HandL", position + new Vector3(-0.8f, 0f, 0f), null, go.transform).transform;
+		player.itemL = Make("HandL", position + new Vector3(-0.3f, 0f, 0f), null, go.transform).transform;
 		player.bloodFxPrefab = Fx("Blood");
 		player.sparkFxPrefab = Fx("Spark");
 		player.ragdollPrefab = Make("Ragdoll", new Vector3(0f, -50f, 0f));

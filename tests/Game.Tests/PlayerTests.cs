@@ -80,6 +80,131 @@ public class PlayerTests : PlayerScene
 		Assert.Equal(1f, player.GetAttackStrenght());
 	}
 
+	[Fact]
+	public void HitsRespectInvincibilityAndBlocks()
+	{
+		Player(new Vector3(0f, 1f, 0f));
+		Host.Step();
+		Host.Press("FrontalAttack");
+		Host.Hold("Block", true);
+		Host.Step();
+		Assert.Equal(0f, player.GetAttackStrenght());
+		Assert.False(player.IsBlocking());
+		GameObject area = Area(2f);
+		Host.Run(0.4f);
+		Assert.Equal(8f, player.health);
+		Host.Run(0.2f);
+		Assert.Equal(6f, player.health);
+		area.SetActive(false);
+		player.AttachWeapon(Weapon("Sword", default).gameObject, true);
+		Host.Step();
+		Assert.True(player.IsBlocking());
+		area.SetActive(true);
+		Host.Run(0.6f);
+		Assert.Equal(6f, player.health);
+		Assert.NotNull(GameObject.Find("Spark(Clone)"));
+		// A tagged area with no DamageArea hurts by 1 through the block.
+		Area(0f);
+		Host.Run(0.1f);
+		Assert.Equal(5f, player.health);
+	}
+
+	[Fact]
+	public void ASecondWeaponIsSwappedInAndAThirdDropsOne()
+	{
+		Player(new Vector3(0f, 1f, 0f));
+		Host.Step();
+		GameObject sword = Weapon("Sword", new Vector3(5f, 0.5f, 0f)).gameObject;
+		player.AttachWeapon(sword, true);
+		GameObject axe = Weapon("Axe", new Vector3(0f, 1f, 0.6f), WeaponType.Axe).gameObject;
+		Host.Step();
+		Host.Press("DoAction");
+		Host.Run(1.1f);
+		Assert.Same(axe, player.currentWeapon1);
+		Assert.Same(sword, player.currentWeapon2);
+		Assert.False(sword.activeSelf);
+		Host.Press("ChangeWeapon");
+		Host.Run(1.1f);
+		Assert.Same(sword, player.currentWeapon1);
+		Assert.True(sword.activeSelf && !axe.activeSelf);
+		GameObject spear = Weapon("Spear", new Vector3(0f, 1f, -0.6f), WeaponType.Spear).gameObject;
+		Host.Step();
+		Host.Press("DoAction");
+		Host.Run(1.1f);
+		Assert.Same(spear, player.currentWeapon1);
+		Assert.Same(sword, player.currentWeapon2);
+		Assert.True(axe.activeSelf && axe.transform.parent == null && axe.layer == 12 && axe.GetComponent<Weapon>().catchCollider.enabled);
+	}
+
+	[Fact]
+	public void HealthRegeneratesUpToTheMaximumAndAPotionRaisesIt()
+	{
+		Player(new Vector3(0f, 1f, 0f));
+		player.health = 9f;
+		Host.Run(1f);
+		Assert.Equal(9.5f, player.health, 1);
+		Host.Run(1.5f);
+		Assert.Equal(10f, player.health);
+		GameObject potion = Make("Potion", new Vector3(0.5f, 1f, 0f), "DoAction");
+		Host.Box(potion, Vector3.one * 0.4f, true);
+		Host.Step();
+		Host.Press("DoAction");
+		Host.Run(1.1f);
+		Assert.Equal(11f, player.maxHealth);
+		Assert.Equal(11f, player.health);
+		Assert.True(potion == null);
+	}
+
+	[Fact]
+	public void DyingSpawnsARagdollAndStopsTheHero()
+	{
+		Player(new Vector3(0f, 1f, 0f));
+		Area(20f);
+		Host.Run(0.1f);
+		Assert.True(player.dead);
+		Assert.NotNull(GameObject.Find("Ragdoll(Clone)"));
+		Assert.False(player.enabled || player.GetComponent<CombatController>().enabled);
+		Assert.False(player.transform.Find("Theseus").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ItemsAreAddedOnceAndRemovedOnlyIfHeld()
+	{
+		Player(new Vector3(0f, 1f, 0f));
+		GameObject key = Make("Key");
+		MonoBehaviour add = Item(3f, key, ItemAction.Add), again = Item(6f, Make("Key"), ItemAction.Add);
+		MonoBehaviour absent = Item(9f, Make("Gem"), ItemAction.Remove), remove = Item(12f, key, ItemAction.Remove);
+		for (float x = 3f; x < 13f; x += 3f)
+		{
+			player.transform.position = new Vector3(x, 1f, 0f);
+			Host.Run(0.1f);
+		}
+		Assert.True(add.enabled && remove.enabled);
+		Assert.False(again.enabled || absent.enabled);
+		Assert.Empty(player.inventory);
+	}
+
+	// A trigger that adds or removes the item and then enables a script of its own.
+	static MonoBehaviour Item(float x, GameObject item, ItemAction action)
+	{
+		GameObject go = Make("ItemTrigger", new Vector3(x, 1f, 0f));
+		Host.Box(go, Vector3.one, true);
+		AddRemoveItem a = Host.Add<AddRemoveItem>(go);
+		a.item = item;
+		a.action = action;
+		a.trigger = Host.Add<MonoBehaviour>(Make("Cutscene"));
+		a.trigger.enabled = false;
+		return a.trigger;
+	}
+
+	GameObject Area(float strength)
+	{
+		GameObject go = Make("Area", player.transform.position, "DamageArea");
+		Host.Box(go, Vector3.one * 0.5f, true);
+		if (strength > 0f) Host.Add<DamageArea>(go).attackStrength = strength;
+		return go;
+	}
+
 	static void Touch(float x, float y, TouchPhase phase, float seconds = 0.02f)
 	{
 		Host.SetTouches(Host.Touch(new Vector2(x, y), phase));
