@@ -195,7 +195,7 @@ public class PlayerController : MonoBehaviour {
 		
 		navAgent = (NavAgent) GetComponent(typeof(NavAgent));
 		
-		if(!GlobalProperties.mobile) navAgent.enabled = false;
+		if(GlobalProperties.mobile && !GlobalProperties.useNavSys) navAgent.enabled = false;
 		
 		characterController = (CharacterController) GetComponent(typeof(CharacterController));
 		

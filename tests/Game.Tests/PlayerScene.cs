@@ -34,16 +34,17 @@ public abstract class PlayerScene : Scene
 		player.itemL = Make("HandL", position + new Vector3(-0.3f, 0f, 0f), null, go.transform).transform;
 		player.bloodFxPrefab = Fx("Blood");
 		player.sparkFxPrefab = Fx("Spark");
-		player.ragdollPrefab = Make("Ragdoll", new Vector3(0f, -50f, 0f));
-		Host.Add<Rigidbody>(Make("Coluna", default, null, Make("Root", default, null, Make("ArmaduraTheseus", default, null, player.ragdollPrefab.transform).transform).transform)).isKinematic = true;
+		GameObject ragdoll = Make("Ragdoll");
+		Host.Add<Rigidbody>(Make("Coluna", default, null, Make("Root", default, null, Make("ArmaduraTheseus", default, null, ragdoll.transform).transform).transform));
+		player.ragdollPrefab = Host.Prefab(ragdoll);
 		return player;
 	}
 
 	static GameObject Fx(string name)
 	{
-		GameObject fx = Make(name, new Vector3(0f, -50f, 0f));
+		GameObject fx = Make(name);
 		Host.Add<ParticleSystem>(fx);
-		return fx;
+		return Host.Prefab(fx);
 	}
 
 	/// <summary>A weapon lying on the ground, tagged to be picked up.</summary>
