@@ -188,4 +188,54 @@ public class TutorialTests : Scene
 		Assert.NotSame(first, player.currentWeapon1);
 		Assert.Equal("Sword(Clone)", player.currentWeapon1.name);
 	}
+
+	static HostageAI Hostage(bool destroy)
+	{
+		GameObject go = Make("Hostage", new Vector3(0f, 1f, 2.5f));
+		Host.Sphere(go, 0.5f, true);
+		HostageAI hostage = Host.Add<HostageAI>(go);
+		Host.AddClips(go.GetComponent<Animation>(), Host.Clip("Idle1", 20f), Host.Clip("Idle2", 20f), Host.Clip("Idle3", 20f), Host.Clip("Rescued", 1f));
+		hostage.rescuedFX = Make("FX", go.transform.position, parent: go.transform);
+		Host.SetDuration(Host.Add<ParticleSystem>(hostage.rescuedFX), 2f);
+		hostage.rescuedFX.SetActive(false);
+		hostage.idleAudioClips = hostage.rescuedAudioClips = new AudioClip[0];
+		hostage.destroy = destroy;
+		return hostage;
+	}
+
+	[Fact]
+	public void WalkingIntoAHostageRescuesIt()
+	{
+		PlayerController player = Player(new Vector3(0f, 1f, 0f));
+		HostageAI hostage = Hostage(true);
+		GameObject fx = hostage.rescuedFX;
+		Host.SetAxis("Vertical", 1f);
+		for (int i = 0; i < 150 && player.hostagesRescued == 0; i++) Host.Step();
+		Host.SetAxis("Vertical", 0f);
+		Assert.Equal(1, player.hostagesRescued);
+		Assert.True(hostage.GetComponent<Animation>().IsPlaying("Rescued"));
+		Assert.True(fx.activeSelf && fx.transform.parent == null);
+		Host.Run(0.9f);
+		Assert.True(hostage != null);
+		Host.Run(0.2f);
+		Assert.True(hostage == null);
+		Assert.True(fx != null);
+		Host.Run(1f);
+		Assert.True(fx == null);
+	}
+
+	[Fact]
+	public void AHostageIdlesAtRandomAndCountsOnlyOnce()
+	{
+		PlayerController player = Player(new Vector3(0f, 1f, 0f));
+		HostageAI hostage = Hostage(false);
+		Animation anim = hostage.GetComponent<Animation>();
+		Host.Run(15.1f);
+		Assert.True(anim.IsPlaying("Idle1") || anim.IsPlaying("Idle2") || anim.IsPlaying("Idle3"));
+		Walk(1f, 1.5f);
+		Walk(-1f, 1.2f);
+		Walk(1f, 1f);
+		Assert.Equal(1, player.hostagesRescued);
+		Assert.True(Vector3.Dot(hostage.transform.forward, new Vector3(0f, 0f, -1f)) > 0.9f);
+	}
 }
