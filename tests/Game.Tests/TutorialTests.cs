@@ -238,4 +238,33 @@ public class TutorialTests : Scene
 		Assert.Equal(1, player.hostagesRescued);
 		Assert.True(Vector3.Dot(hostage.transform.forward, new Vector3(0f, 0f, -1f)) > 0.9f);
 	}
+
+	[Fact]
+	public void AHeadTurnsToANearbyPlayerAndBackAndIdlesPlayByWeight()
+	{
+		Player(new Vector3(0f, 1f, 0f));
+		GameObject head = Make("Head", new Vector3(2f, 1f, 0f));
+		Animation anim = Host.Add<Animation>(head);
+		AnimationClip left = Host.Clip("TurnLeft", 5f);
+		Host.AddClips(anim, left, Host.Clip("TurnRight", 5f));
+		LookPlayer look = Host.Add<LookPlayer>(head);
+		look.rotationSpeed = 5f;
+		look.turnLeftClip = left;
+		look.turnClipAngleLimit = 30f;
+		look.turnClipDelay = 0.5f;
+		PlayRandomAnimations idles = Host.Add<PlayRandomAnimations>(Make("Bird"));
+		Host.AddClips(idles.GetComponent<Animation>(), Host.Clip("A", 1f), Host.Clip("B", 1f));
+		idles.animationNames = new[] { "A", "B" };
+		idles.animationWeights = new[] { 1f, 0f };
+		idles.lengthBasedOnClip = true;
+		idles.crossFadeBetwenAnimations = 0.4f;
+		Host.Step();
+		Assert.True(anim.IsPlaying("TurnLeft"));
+		Host.Run(1.5f);
+		Assert.True(Vector3.Dot(head.transform.forward, new Vector3(-1f, 0f, 0f)) > 0.99f);
+		Assert.True(idles.GetComponent<Animation>().IsPlaying("A"));
+		Walk(1f, 3f);
+		Host.Run(1f);
+		Assert.True(head.transform.forward.z > 0.99f);
+	}
 }
