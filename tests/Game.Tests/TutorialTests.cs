@@ -267,4 +267,48 @@ public class TutorialTests : Scene
 		Host.Run(1f);
 		Assert.True(head.transform.forward.z > 0.99f);
 	}
+
+	static SmallRatAI Rat(Vector3 position, float visionRange)
+	{
+		GameObject go = Make("Rat", position);
+		go.layer = 9;
+		Host.Box(go, Vector3.one * 0.3f);
+		Host.Add<Rigidbody>(go);
+		Host.AddClips(Host.Add<Animation>(go), Host.Clip("Walk", 1f), Host.Clip("Idle", 1f));
+		SmallRatAI rat = Host.Add<SmallRatAI>(go);
+		rat.visionRange = visionRange;
+		rat.walkSpeed = 1f;
+		rat.runSpeed = 3f;
+		rat.updateAIInterval = 0.1f;
+		return rat;
+	}
+
+	static GameObject Wall(Vector3 position, Vector3 size)
+	{
+		GameObject go = Make("Wall", position);
+		Host.Box(go, size);
+		go.layer = 8;
+		return go;
+	}
+
+	[Fact]
+	public void ARatFleesWhileItSeesThePlayerAndTurnsAwayFromWalls()
+	{
+		Player(new Vector3(0f, 1f, 0f));
+		Transform rat = Rat(new Vector3(0f, 0.15f, 3f), 20f).transform;
+		Transform cornered = Rat(new Vector3(10f, 0.15f, 0f), 1f).transform;
+		Wall(new Vector3(10f, 0.15f, 0.5f), new Vector3(1f, 1f, 0.2f));
+		Wall(new Vector3(10.5f, 0.15f, 0f), new Vector3(0.2f, 1f, 1f));
+		Host.Run(0.2f);
+		Assert.InRange(rat.position.z, 3.5f, 3.7f);
+		Assert.Equal(3f, rat.GetComponent<Animation>()["Walk"].speed);
+		Assert.True(cornered.forward.x < -0.3f);
+		Wall(new Vector3(0f, 1f, 1.5f), new Vector3(10f, 10f, 0.2f));
+		Host.Run(0.2f);
+		Assert.InRange(rat.position.z, 4.1f, 4.3f);
+		Host.Run(0.4f);
+		float z = rat.position.z;
+		Host.Run(0.2f);
+		Assert.True(rat.position.z - z < 0.25f);
+	}
 }
