@@ -173,7 +173,7 @@ public class CombatController : MonoBehaviour
     /// </summary>
     public virtual void SetTarget(int index)
     {
-        if (Utils.IsBetween(index, 0, visibleEnemies.Length))
+        if (Utils.IsBetween(index, 0, visibleEnemies.Length - 1))
         {
             targetEnemyIndex = index;
             targetEnemy = visibleEnemies[targetEnemyIndex];
