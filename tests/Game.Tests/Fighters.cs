@@ -17,7 +17,7 @@ public static class Fighters
 		return Host.Prefab(go);
 	}
 
-	/// <summary>A floor (top at y=0), the "VirtualJoystick" object and the Player standing at feet, who has picked up a sword
+	/// <summary>A floor (top at y=0), the "VirtualJoystick" object and the Player (layer 10: no sight line or projectile stops on it) standing at feet, who has picked up a sword
 	/// (strength 1, attack clips 0.5 s; its hand "HandR" rests at Rest above the head).</summary>
 	public static PlayerController Player(Vector3 feet)
 	{
@@ -25,6 +25,7 @@ public static class Fighters
 		Host.Create("VirtualJoystick");
 		GameObject go = Host.Create("Player", null, "Player");
 		go.transform.position = feet + Vector3.up;
+		go.layer = 10;
 		PlayerController p = Host.Add<PlayerController>(go);
 		Host.Add<CombatController>(go);
 		GameObject theseus = Host.Create("Theseus", go.transform);
