@@ -61,8 +61,8 @@ public static class Fighters
 
 	/// <summary>An enemy (tag Enemy, layer 9, a 1x2x1 box standing at feet) with the default idle, found-player
 	/// (attackRange 1.5, attackInterval 2) and dead behaviours; clips Idle, Walk, Run, Hurt, Death and Attack (1 s),
-	/// its one combat move (strength 1) enabling a "Claw" DamageArea in front of it.</summary>
-	public static EnemyBasicAI Enemy(Vector3 feet, float health = 3f)
+	/// its one combat move (strength 1) enabling a "Claw" DamageArea in front of it. Without defaultBehaviours the scene gives its own.</summary>
+	public static EnemyBasicAI Enemy(Vector3 feet, float health = 3f, bool defaultBehaviours = true)
 	{
 		GameObject go = Make("Enemy", feet, "Enemy");
 		go.layer = 9;
@@ -84,6 +84,7 @@ public static class Fighters
 		Host.Box(claw, Vector3.one, true);
 		claw.SetActive(false);
 		ai.combatMoves = new[] { new CombatMove { animationClip = attack, strength = 1f, enableGameObjects = new[] { claw } } };
+		if (!defaultBehaviours) return ai;
 		ai.idleScript = Host.Add<DefaultIdleBehavior>(go);
 		DefaultFoundPlayerBehavior found = Host.Add<DefaultFoundPlayerBehavior>(go);
 		found.attackRange = 1.5f;
@@ -94,6 +95,20 @@ public static class Fighters
 		dead.deathClipDestroyAfter = 2f;
 		ai.deathScript = dead;
 		return ai;
+	}
+
+	/// <summary>Gives the enemy combat moves "Move0".."Move{count-1}" (strength 1, clips of length s), each enabling the Claw.</summary>
+	public static void Moves(EnemyBasicAI ai, int count, float length = 1f)
+	{
+		GameObject[] claw = ai.combatMoves[0].enableGameObjects;
+		ai.combatMoves = Enumerable.Range(0, count).Select(i => new CombatMove { animationClip = Host.Clip("Move" + i, length), strength = 1f, enableGameObjects = claw }).ToArray();
+		Host.AddClips(ai.GetComponent<Animation>(), ai.combatMoves.Select(m => m.animationClip).ToArray());
+	}
+
+	/// <summary>More clips of the enemy's Animation, each of length s.</summary>
+	public static void Clips(EnemyBasicAI ai, float length, params string[] names)
+	{
+		Host.AddClips(ai.GetComponent<Animation>(), names.Select(n => Host.Clip(n, length)).ToArray());
 	}
 
 	static GameObject Make(string name, Vector3 position, string tag, Transform parent = null)
