@@ -291,8 +291,11 @@ namespace UnityEngine
 					{
 						if (!c.Solid || c.AttachedBody == rb) continue;
 						Bounds b = c.bounds, m = mine.bounds;
-						if (!b.Intersects(m) || b.max.y > bottomBefore + 1e-3f) continue;
-						go.transform.position += new Vector3(0f, b.max.y - m.min.y, 0f);
+						float up = b.max.y - m.min.y;
+						// On what was below it, or (the engine pushing a body out the shortest way) on what it has sunk into least along y.
+						bool sunk = up < Mathf.Min(b.max.x - m.min.x, m.max.x - b.min.x) && up < Mathf.Min(b.max.z - m.min.z, m.max.z - b.min.z);
+						if (!b.Intersects(m) || b.max.y > bottomBefore + 1e-3f && !sunk) continue;
+						go.transform.position += new Vector3(0f, up, 0f);
 						rb.velocity = new Vector3(rb.velocity.x, 0f, rb.velocity.z);
 					}
 				}

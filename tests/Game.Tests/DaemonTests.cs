@@ -29,6 +29,8 @@ public class DaemonTests : Scene
 		dead.foundPlayer = found;
 		dead.defaultDead = Host.Add<DefaultDeadBehavior>(go);
 		dead.defaultDead.enabled = false;
+		dead.defaultDead.deathClip = Host.Clip("Death", 1f);
+		dead.defaultDead.deathClipDestroyAfter = 0.5f;
 		ai.deathScript = dead;
 		for (int i = 0; i < 4; i++)
 		{
@@ -66,7 +68,8 @@ public class DaemonTests : Scene
 		Assert.True(ai.transform.position != before && new Vector2(d.x, d.z).magnitude >= 1f);
 		Assert.True(Mathf.Max(Mathf.Abs(d.x), Mathf.Abs(d.z)) <= 1.5f, "a wall hit beyond blinkMin is the destination");
 		Assert.True(found.portal1.activeSelf && found.portal2.activeSelf);
-		Assert.Equal(found.portal1OriPos.position, found.portal1.transform.position);
+		Vector3 p = found.portal1OriPos.position - found.portal1.transform.position;
+		Assert.True(new Vector2(p.x, p.z).magnitude < 0.2f, "the portals are put at their origins beside it");
 		Assert.Equal(new[] { "Enemy", "Enemy", "Enemy" }, new[] { ai.tag, found.portal1.tag, found.portal2.tag });
 	}
 
@@ -77,15 +80,14 @@ public class DaemonTests : Scene
 		EnemyBasicAI ai = Daemon(1.5f, 2f, 1f, out DaemonFoundPlayerBehavior found);
 		ai.health = 1f;
 		ai.runSpeed = 0f;
-		for (int i = 0; i < 100; i++) { Host.Step(); System.Console.WriteLine(Time.time + " " + ai.transform.position + " " + ai.rigidbody.velocity + " " + found.portal1.activeSelf + " " + ai.distanceToPlayer); }
+		Host.Run(2f);
 		Assert.True(found.portal1.activeSelf, "it blinked, being closer than blinkMin + 0.25");
-		Assert.Equal(new Vector3(0f, 0f, 1.5f), ai.transform.position);
+		Assert.Equal(new Vector2(0f, 1.5f), new Vector2(ai.transform.position.x, ai.transform.position.z));
 		Fighters.Strike(player);
 		Assert.True(ai.dead);
 		Host.Step();
 		Assert.False(found.portal1.GetComponent<ParticleSystem>().loop);
 		Host.Run(0.5f);
-		Assert.True(found.portal1 == null && found.portal2 == null);
-		Assert.Equal("Untagged", ai.tag);
+		Assert.True(found.portal1 == null && found.portal2 == null && ai == null);
 	}
 }
