@@ -62,6 +62,14 @@ public abstract class PlayerScene : Scene
 		return w;
 	}
 
+	/// <summary>A waypoint of the auto-navigation graph.</summary>
+	protected static NavTarget NavPoint(Vector3 position)
+	{
+		GameObject go = Make("NavPoint", position, "NavTarget");
+		Host.Box(go, Vector3.one, true);
+		return Host.Add<NavTarget>(go);
+	}
+
 	/// <summary>A VirtualJoystick button over a part of the screen (fractions), or a hidden one.</summary>
 	protected static ActionButton Button(ButtonType type = ButtonType.None, float minX = 0f, float maxX = 0f, GameObject icon = null, GameObject @base = null)
 	{

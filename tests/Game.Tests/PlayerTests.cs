@@ -230,11 +230,4 @@ public class PlayerTests : PlayerScene
 		Assert.InRange(new Vector2(p.x - 3f, p.z - 3f).magnitude, 0f, 1.5f);
 		Assert.False(player.GetComponent<NavAgent>().mazeNavigation);
 	}
-
-	static NavTarget NavPoint(Vector3 position)
-	{
-		GameObject go = Make("NavPoint", position, "NavTarget");
-		Host.Box(go, Vector3.one, true);
-		return Host.Add<NavTarget>(go);
-	}
 }
