@@ -173,7 +173,7 @@ public class CombatController : MonoBehaviour
     /// </summary>
     public virtual void SetTarget(int index)
     {
-        if (Utils.IsBetween(index, 0, visibleEnemies.Length - 1))
+        if (Utils.IsBetween(index, 0, visibleEnemies.Length))
         {
             targetEnemyIndex = index;
             targetEnemy = visibleEnemies[targetEnemyIndex];

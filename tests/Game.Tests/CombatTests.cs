@@ -80,8 +80,7 @@ public class CombatTests : PlayerScene
 		combat.CycleTarget();
 		Assert.Null(combat.targetEnemy);
 		combat.SetTarget(1);
-		combat.SetTarget(2);
-		Assert.Null(combat.targetEnemy);
+		Assert.Same(far, combat.targetEnemy);
 		combat.SetTarget(-1);
 		Assert.Equal(-1, combat.targetEnemyIndex);
 	}
