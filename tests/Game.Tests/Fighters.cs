@@ -97,11 +97,11 @@ public static class Fighters
 		return ai;
 	}
 
-	/// <summary>Gives the enemy combat moves "Move0".."Move{count-1}" (strength 1, clips of length s), each enabling the Claw.</summary>
-	public static void Moves(EnemyBasicAI ai, int count, float length = 1f)
+	/// <summary>Gives the enemy combat moves "Move0".."Move{n-1}" (strength 1, clips of the given lengths), each enabling the Claw.</summary>
+	public static void Moves(EnemyBasicAI ai, params float[] lengths)
 	{
 		GameObject[] claw = ai.combatMoves[0].enableGameObjects;
-		ai.combatMoves = Enumerable.Range(0, count).Select(i => new CombatMove { animationClip = Host.Clip("Move" + i, length), strength = 1f, enableGameObjects = claw }).ToArray();
+		ai.combatMoves = lengths.Select((l, i) => new CombatMove { animationClip = Host.Clip("Move" + i, l), strength = 1f, enableGameObjects = claw }).ToArray();
 		Host.AddClips(ai.GetComponent<Animation>(), ai.combatMoves.Select(m => m.animationClip).ToArray());
 	}
 
