@@ -111,6 +111,13 @@ public static class Fighters
 		Host.AddClips(ai.GetComponent<Animation>(), names.Select(n => Host.Clip(n, length)).ToArray());
 	}
 
+	/// <summary>The bone at this path under root, made with the missing parts (blank placeholders) on the way.</summary>
+	public static Transform Bone(Transform root, string path)
+	{
+		foreach (string part in path.Split('/')) root = root.Find(part) ?? Host.Create(part, root).transform;
+		return root;
+	}
+
 	static GameObject Make(string name, Vector3 position, string tag, Transform parent = null)
 	{
 		GameObject go = Host.Create(name, parent, tag);
