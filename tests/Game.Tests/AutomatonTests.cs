@@ -10,7 +10,10 @@ public class AutomatonTests : Scene
 	/// <summary>An automaton (layer 10, its pivot 1 m above its feet, as the player's) with its column and hand bones and a spear prefab (a DamageArea trigger on layer 2).</summary>
 	static EnemyBasicAI Automaton(Vector3 feet)
 	{
-		EnemyBasicAI ai = Fighters.Body(feet + Vector3.up, 3f, 6, "IdleSpear", "WalkSpear", "EnginesAndPistons");
+		EnemyBasicAI ai = Fighters.Enemy(feet + Vector3.up, 3f, false);
+		Fighters.Moves(ai, 6);
+		ai.combatMoves[5].enableGameObjects = new GameObject[0];
+		Fighters.Clips(ai, 1f, "IdleSpear", "WalkSpear", "EnginesAndPistons");
 		ai.gameObject.layer = 10;
 		Host.SetCollider(ai.GetComponent<BoxCollider>(), Vector3.zero, false);
 		Fighters.Bone(ai.transform, "Armature/Pelvis/Column/Chest");
@@ -96,7 +99,8 @@ public class AutomatonTests : Scene
 	public void AnAutomatonThrowsItsSpearFetchesItAndStabs()
 	{
 		PlayerController player = Fighters.Player(Vector3.zero);
-		EnemyBasicAI a = Automaton(new Vector3(0f, 0f, 5f));
+		Host.Box(Make("Wall", new Vector3(0f, 1f, -1f)), new Vector3(4f, 3f, 0.4f));
+		EnemyBasicAI a = Automaton(new Vector3(0f, 0f, 4.2f));
 		a.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
 		AutomatonIdleBehavior idle = a.GetComponent<AutomatonIdleBehavior>();
 		idle.withSpear = true;
@@ -105,9 +109,8 @@ public class AutomatonTests : Scene
 		Host.Run(0.7f);
 		Assert.True(idle.spear.transform.parent == null && idle.spear.rigidbody.isKinematic && !idle.withSpear);
 		Assert.Equal(9f, player.health);
-		Host.Run(2.6f);
+		Host.Run(3f);
 		Assert.True(idle.withSpear && idle.spear.transform.parent == a.transform.Find(Hand));
-		Host.Run(0.5f);
 		Assert.Contains(a.GetCurrentCombatMove(), new[] { a.combatMoves[2], a.combatMoves[3], a.combatMoves[4] });
 	}
 

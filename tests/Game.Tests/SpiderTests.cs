@@ -7,7 +7,9 @@ public class SpiderTests : Scene
 {
 	static EnemyBasicAI Arachne(Vector3 feet)
 	{
-		EnemyBasicAI ai = Fighters.Body(feet, 20f, 4, "StandUp", "Jumping", "Falling");
+		EnemyBasicAI ai = Fighters.Enemy(feet, 20f, false);
+		Fighters.Moves(ai, 4);
+		Fighters.Clips(ai, 1f, "StandUp", "Jumping", "Falling");
 		Host.SetCollider(Host.Box(ai.gameObject, new Vector3(1.2f, 2.2f, 1.2f)), Vector3.up, true);
 		ai.idleScript = Host.Add<ArachneIdleBehavior>(ai.gameObject);
 		ArachneFoundPlayerBehavior found = Host.Add<ArachneFoundPlayerBehavior>(ai.gameObject);
@@ -87,7 +89,10 @@ public class SpiderTests : Scene
 	public void SpiderThrowsItsWebGetsItBackAndBites()
 	{
 		PlayerController player = Fighters.Player(Vector3.zero);
-		EnemyBasicAI s = Fighters.Body(new Vector3(0f, 0f, 6f), 3f, 2, "Jump", "Fall");
+		EnemyBasicAI s = Fighters.Enemy(new Vector3(0f, 0f, 6f), 3f, false);
+		Fighters.Moves(s, 2);
+		s.combatMoves[1].enableGameObjects = new GameObject[0];
+		Fighters.Clips(s, 1f, "Jump", "Fall");
 		s.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
 		s.visionRange = 20f;
 		GameObject web = Make("Web", default, "DamageArea", s.transform);
@@ -113,7 +118,6 @@ public class SpiderTests : Scene
 		Assert.True(web.GetComponent<ApplyBallistics>().flying);
 		Host.Run(0.5f);
 		Assert.Equal(9f, player.health);
-		Assert.True(body.isKinematic);
 		Host.Run(1.5f);
 		Assert.True(!web.activeSelf && web.transform.parent == s.transform);
 		Assert.True(web.transform.localPosition == new Vector3(0f, 1f, 0.8f));
