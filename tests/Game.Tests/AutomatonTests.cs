@@ -11,7 +11,7 @@ public class AutomatonTests : Scene
 	static EnemyBasicAI Automaton(Vector3 feet)
 	{
 		EnemyBasicAI ai = Fighters.Enemy(feet + Vector3.up, 3f, false);
-		Fighters.Moves(ai, 6);
+		Fighters.Moves(ai, 1f, 1f, 1f, 1f, 1f, 1f);
 		ai.combatMoves[5].enableGameObjects = new GameObject[0];
 		Fighters.Clips(ai, 1f, "IdleSpear", "WalkSpear", "EnginesAndPistons");
 		ai.gameObject.layer = 10;

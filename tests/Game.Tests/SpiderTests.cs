@@ -8,7 +8,7 @@ public class SpiderTests : Scene
 	static EnemyBasicAI Arachne(Vector3 feet)
 	{
 		EnemyBasicAI ai = Fighters.Enemy(feet, 20f, false);
-		Fighters.Moves(ai, 4);
+		Fighters.Moves(ai, 1f, 1f, 1f, 1f);
 		Fighters.Clips(ai, 1f, "StandUp", "Jumping", "Falling");
 		Host.SetCollider(Host.Box(ai.gameObject, new Vector3(1.2f, 2.2f, 1.2f)), Vector3.up, true);
 		ai.idleScript = Host.Add<ArachneIdleBehavior>(ai.gameObject);
@@ -90,7 +90,7 @@ public class SpiderTests : Scene
 	{
 		PlayerController player = Fighters.Player(Vector3.zero);
 		EnemyBasicAI s = Fighters.Enemy(new Vector3(0f, 0f, 6f), 3f, false);
-		Fighters.Moves(s, 2);
+		Fighters.Moves(s, 1f, 1f);
 		s.combatMoves[1].enableGameObjects = new GameObject[0];
 		Fighters.Clips(s, 1f, "Jump", "Fall");
 		s.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
