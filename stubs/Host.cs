@@ -512,6 +512,11 @@ namespace StandIn
 			}
 			co.done = true;
 			routines.Remove(co);
+			// A coroutine waiting for this one goes on at once, in the same frame, as in the engine.
+			foreach (Coroutine parent in routines.ToArray())
+			{
+				if (parent.waitFor == co && !UnityEngine.Object.IsNull(parent.owner)) Advance(parent);
+			}
 		}
 
 		private static void Resume(Func<Coroutine, bool> ready)
