@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's physics (no engine here): colliders are boxes around their bounds;
 // rays and lines are cast against them with layer masks; rigidbodies move by their velocity and
-// gravity and rest on solid colliders below; a CharacterController moves and reports what it touched.
+// gravity and slide to rest (friction 0.6) on solid colliders below; a CharacterController moves and reports what it touched.
 using System.Collections.Generic;
 using System.Linq;
 using StandIn;
@@ -296,7 +296,8 @@ namespace UnityEngine
 						bool sunk = up < Mathf.Min(b.max.x - m.min.x, m.max.x - b.min.x) && up < Mathf.Min(b.max.z - m.min.z, m.max.z - b.min.z);
 						if (!b.Intersects(m) || b.max.y > bottomBefore + 1e-3f && !sunk) continue;
 						go.transform.position += new Vector3(0f, up, 0f);
-						rb.velocity = new Vector3(rb.velocity.x, 0f, rb.velocity.z);
+						// Resting on it, the body slides against the engine's default friction (0.6).
+						rb.velocity = Vector3.MoveTowards(new Vector3(rb.velocity.x, 0f, rb.velocity.z), Vector3.zero, 0.6f * gravity.magnitude * dt);
 					}
 				}
 			}

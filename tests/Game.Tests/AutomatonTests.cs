@@ -8,7 +8,7 @@ public class AutomatonTests : Scene
 	const string Hand = "Armature/Pelvis/Column/Clavicle_R/Humerus_R/Radius_R/Metacarpal_R/Spear";
 
 	/// <summary>An automaton (layer 10, its pivot 1 m above its feet, as the player's) with its column and hand bones and a spear prefab (a DamageArea trigger on layer 2).</summary>
-	static EnemyBasicAI Automaton(Vector3 feet)
+	internal static EnemyBasicAI Automaton(Vector3 feet)
 	{
 		EnemyBasicAI ai = Fighters.Enemy(feet + Vector3.up, 3f, false);
 		Fighters.Moves(ai, 1f, 1f, 1f, 1f, 1f, 1f);
