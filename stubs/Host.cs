@@ -539,7 +539,10 @@ namespace StandIn
 				for (int j = i + 1; j < all.Count; j++)
 				{
 					Collider a = all[i], b = all[j];
-					if (a.go == b.go || !a.bounds.Intersects(b.bounds)) continue;
+					// Within the engine's default contact offset (0.01), so a body resting on a floor keeps touching it.
+					Bounds near = a.bounds;
+					near.extents += Vector3.one * 0.01f;
+					if (a.go == b.go || !near.Intersects(b.bounds)) continue;
 					if (!a.isTrigger && !b.isTrigger && a.AttachedBody == null && b.AttachedBody == null) continue;
 					now.Add((a, b));
 				}
