@@ -48,12 +48,12 @@ public static class Fighters
 		return p;
 	}
 
-	/// <summary>The player presses FrontalAttack; the clip swings the sword hand to Reach for 0.1 s and back.</summary>
-	public static void Strike(PlayerController p)
+	/// <summary>The player presses FrontalAttack; the clip swings the sword hand to Reach (or to reach) for 0.1 s and back.</summary>
+	public static void Strike(PlayerController p, Vector3? reach = null)
 	{
 		Host.Press("FrontalAttack");
 		Host.Step();
-		p.itemR.localPosition = Reach;
+		p.itemR.localPosition = reach ?? Reach;
 		Host.Run(0.1f);
 		p.itemR.localPosition = Rest;
 		Host.Step();
