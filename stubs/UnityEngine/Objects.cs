@@ -72,6 +72,7 @@ namespace UnityEngine
 			if (go != null) go.transform.root.gameObject.keep = true;
 		}
 
+		/// <summary>The first component of the type on an active object, enabled or not, as the engine finds it.</summary>
 		public static Object FindObjectOfType(Type type)
 		{
 			foreach (GameObject go in Host.objects)
@@ -79,7 +80,7 @@ namespace UnityEngine
 				if (go.destroyed || !go.activeInHierarchy) continue;
 				foreach (Component c in go.components)
 				{
-					if (type.IsInstanceOfType(c) && !c.destroyed && (!(c is Behaviour b) || b.enabled)) return c;
+					if (type.IsInstanceOfType(c) && !c.destroyed) return c;
 				}
 			}
 			return null;
