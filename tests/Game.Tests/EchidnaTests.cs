@@ -18,23 +18,17 @@ public class EchidnaTests : Scene
 		found.attackRange = 1f;
 		found.shootMinRange = 6f;
 		found.attackInterval = found.blockInterval = 1f;
-		Bone(ai.transform, "Armature/BowPos/Bow/Armature/Bow_0/String");
-		found.bow = Bone(ai.transform, "Armature/BowPos/Bow");
+		Fighters.Bone(ai.transform, "Armature/BowPos/Bow/Armature/Bow_0/String");
+		found.bow = Fighters.Bone(ai.transform, "Armature/BowPos/Bow");
 		found.bow.parent.localPosition = new Vector3(0f, 1.5f, -0.3f);
-		Bone(ai.transform, "Armature/Column/Thorax/UpArm_L/LoArm_L/Hand_L/Item_L").position = new Vector3(-0.4f, 1.2f, z - 0.4f);
-		found.halberd = Bone(Bone(ai.transform, "Armature/Column/Thorax/UpArm_R/LoArm_R/Hand_R/Item_R"), "Halberd");
+		Fighters.Bone(ai.transform, "Armature/Column/Thorax/UpArm_L/LoArm_L/Hand_L/Item_L").position = new Vector3(-0.4f, 1.2f, z - 0.4f);
+		found.halberd = Fighters.Bone(Fighters.Bone(ai.transform, "Armature/Column/Thorax/UpArm_R/LoArm_R/Hand_R/Item_R"), "Halberd");
 		GameObject arrow = Host.Create("Arrow", null, "DamageArea");
 		Host.Add<DamageArea>(arrow);
 		Host.Add<Rigidbody>(Host.Add<ApplyBallistics>(arrow).gameObject);
 		Host.Box(arrow, new Vector3(0.1f, 0.1f, 0.8f), true);
 		found.arrowPrefab = Host.Prefab(arrow);
 		return ai;
-	}
-
-	static Transform Bone(Transform t, string path)
-	{
-		foreach (string part in path.Split('/')) t = t.Find(part) ?? Host.Create(part, t).transform;
-		return t;
 	}
 
 	[Fact]
@@ -56,7 +50,7 @@ public class EchidnaTests : Scene
 			Assert.Equal(2f, a.GetComponent<DamageArea>().attackStrength);
 		}
 		Host.Run(2f);
-		Assert.Equal(hand.parent.parent.parent.parent.Find("UpArm_R/LoArm_R/Hand_R/Item_R"), found.halberd.parent);
+		Assert.Equal(ai.transform.Find("Armature/Column/Thorax/UpArm_R/LoArm_R/Hand_R/Item_R"), found.halberd.parent);
 		Assert.True(player.health < 10f, "an arrow struck the player");
 	}
 

@@ -13,9 +13,9 @@ public class GreekSoldierTests : Scene
 		ai.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
 		Fighters.Moves(ai, 1f, 1f, 1f);
 		Fighters.Clips(ai, 1f, "IdleSword", "TurnRight");
-		ai.playerFoundScript = Host.Add<T>(ai.gameObject);
-		if (ai.playerFoundScript is GreekSoldierGuardFoundPlayerBehavior guard) { guard.attackRange = attackRange; guard.attackInterval = 1f; }
-		if (ai.playerFoundScript is GreekSoldierTutorFoundPlayerBehavior tutor) { tutor.attackRange = attackRange; tutor.attackInterval = 1f; }
+		dynamic behaviour = ai.playerFoundScript = Host.Add<T>(ai.gameObject);
+		behaviour.attackRange = attackRange;
+		behaviour.attackInterval = 1f;
 		return ai;
 	}
 
