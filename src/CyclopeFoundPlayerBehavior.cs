@@ -110,7 +110,7 @@ public class CyclopeFoundPlayerBehavior : MonoBehaviour
 
 					// A bite needs the bite timer, long range, a 10 degree facing cone and a clear
 					// line ahead at least biteCollisionCheckDist long.
-					if (biteTime <= Time.time && enemyBasicAI.distanceToPlayer <= longAttackRange && Vector3.Angle (transform.forward, playerDirection) <= 10 && enemyBasicAI.CheckDistance (transform.position + collider.bounds.center, transform.forward, biteCollisionCheckDist + 0.5f) >= biteCollisionCheckDist) {
+					if (biteTime <= Time.time && enemyBasicAI.distanceToPlayer <= longAttackRange && Vector3.Angle (transform.forward, playerDirection) <= 10 && enemyBasicAI.CheckDistance (collider.bounds.center, transform.forward, biteCollisionCheckDist + 0.5f) >= biteCollisionCheckDist) {
 						combatMoveTime = enemyBasicAI.Attack (2);
 						cooldownTime = combatMoveTime + attackInterval * enemyBasicAI.randomFactor;
 
