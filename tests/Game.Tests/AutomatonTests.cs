@@ -19,13 +19,7 @@ public class AutomatonTests : Scene
 		Fighters.Bone(ai.transform, "Armature/Pelvis/Column/Chest");
 		Fighters.Bone(ai.transform, Hand).localPosition = new Vector3(0.5f, -0.3f, 0.5f);
 		AutomatonIdleBehavior idle = Host.Add<AutomatonIdleBehavior>(ai.gameObject);
-		GameObject spear = Make("Spear", default, "DamageArea");
-		spear.layer = 2;
-		Host.Add<Rigidbody>(spear);
-		Host.Add<ApplyBallistics>(spear);
-		Host.Add<DamageArea>(spear);
-		Host.Box(spear, new Vector3(0.3f, 0.3f, 1f), true);
-		idle.spearPrefab = Host.Prefab(spear);
+		idle.spearPrefab = Fighters.Projectile("Spear", new Vector3(0.3f, 0.3f, 1f));
 		AutomatonFoundPlayerBehavior found = Host.Add<AutomatonFoundPlayerBehavior>(ai.gameObject);
 		found.attackRange = 1.5f;
 		found.attackRangeWithSpear = 2f;

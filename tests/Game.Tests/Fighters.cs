@@ -48,6 +48,19 @@ public static class Fighters
 		return p;
 	}
 
+	/// <summary>A thrown or shot prefab (tag DamageArea, layer 2 so it blocks no sight line): a trigger box with a
+	/// rigidbody, ApplyBallistics and a DamageArea.</summary>
+	public static GameObject Projectile(string name, Vector3 size)
+	{
+		GameObject go = Host.Create(name, null, "DamageArea");
+		go.layer = 2;
+		Host.Add<Rigidbody>(go);
+		Host.Add<ApplyBallistics>(go);
+		Host.Add<DamageArea>(go);
+		Host.Box(go, size, true);
+		return Host.Prefab(go);
+	}
+
 	/// <summary>The player presses FrontalAttack; the clip swings the sword hand to Reach (or to reach) for 0.1 s and back.</summary>
 	public static void Strike(PlayerController p, Vector3? reach = null)
 	{

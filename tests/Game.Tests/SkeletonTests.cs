@@ -96,16 +96,10 @@ public class SkeletonTests : Scene
 		Transform hand = Fighters.Bone(archer.transform, "Armature/Item_L");
 		hand.localPosition = new Vector3(0.3f, 1.2f, 0.5f);
 		Transform bowString = Fighters.Bone(archer.transform, "Armature/Item_R/BowOfBones/Armature/Bow/String"), bow = bowString.parent;
-		GameObject arrow = Make("Arrow", default, "DamageArea");
-		arrow.layer = 2;
-		Host.Add<Rigidbody>(arrow);
-		Host.Add<ApplyBallistics>(arrow);
-		Host.Add<DamageArea>(arrow);
-		Host.Box(arrow, new Vector3(0.2f, 0.2f, 0.8f), true);
-		archer.arrowPrefab = Host.Prefab(arrow);
+		archer.arrowPrefab = Fighters.Projectile("Arrow", new Vector3(0.2f, 0.2f, 0.8f));
 		Host.Run(1.3f);
 		Assert.True(archer.GetComponent<Animation>().IsPlaying("Move2") && bowString.parent == hand);
-		arrow = hand.GetChild(0).gameObject;
+		GameObject arrow = hand.GetChild(0).gameObject;
 		Host.Run(0.4f);
 		Assert.True(arrow.transform.parent == null && arrow.GetComponent<ApplyBallistics>().flying && bowString.parent == bow);
 		Host.Run(0.45f);
