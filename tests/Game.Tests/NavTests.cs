@@ -70,9 +70,13 @@ public class NavTests : PlayerScene
 		dead.connectedPoints = end.connectedPoints = new[] { b.gameObject };
 		end.endPoint = true;
 		Visit(a);
+		// A tap on a waypoint counts only while the agent stands on one that connects to it.
+		b.OnClick();
 		Assert.Same(b.gameObject, agent.nextNavTarget);
+		Assert.Same(a.gameObject, agent.lastNavTarget);
 		Assert.True(agent.mazeNavigation);
 		Visit(b);
+		b.OnClick();
 		Assert.Same(b.gameObject, agent.curNavTarget);
 		Assert.Null(agent.nextNavTarget);
 		agent.SetDestination(dead.gameObject);

@@ -230,4 +230,32 @@ public class PlayerTests : PlayerScene
 		Assert.InRange(new Vector2(p.x - 3f, p.z - 3f).magnitude, 0f, 1.5f);
 		Assert.False(player.GetComponent<NavAgent>().mazeNavigation);
 	}
+
+	[Fact]
+	public void AtAJunctionATapOnABranchSendsTheHeroDownItToTheDeadEndAndBack()
+	{
+		GlobalProperties.mobile = GlobalProperties.useNavSys = true;
+		Player(new Vector3(0f, 1f, 0f), Button(), Button(), Button());
+		NavAgent agent = player.GetComponent<NavAgent>();
+		NavTarget a = NavPoint(new Vector3(0f, 0.5f, 0f)), b = NavPoint(new Vector3(0f, 0.5f, 4f));
+		NavTarget dead = NavPoint(new Vector3(4f, 0.5f, 4f)), other = NavPoint(new Vector3(-4f, 0.5f, 4f));
+		a.connectedPoints = new[] { b.gameObject };
+		a.passThrough = true;
+		b.connectedPoints = new[] { a.gameObject, dead.gameObject, other.gameObject };
+		dead.connectedPoints = other.connectedPoints = new[] { b.gameObject };
+		// The camera looks down on the dead-end branch, so a tap at the screen's centre lands on it.
+		Host.Add<Camera>(Make("Camera", new Vector3(4f, 20f, 4f), "MainCamera")).transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+		Host.Run(4f);
+		Assert.Same(b.gameObject, agent.curNavTarget);
+		Assert.Null(agent.nextNavTarget);
+		Touch(640f, 360f, TouchPhase.Began);
+		Assert.Same(dead.gameObject, agent.nextNavTarget);
+		Host.Run(2f);
+		Assert.True(agent.deadEnd && dead.disposed);
+		Assert.Same(b.gameObject, agent.nextNavTarget);
+		// After the idle-dead-end clip it walks back to the junction.
+		Host.Run(2f);
+		Assert.False(agent.deadEnd);
+		Assert.Same(b.gameObject, agent.curNavTarget);
+	}
 }
