@@ -56,8 +56,8 @@ public class GlobalProperties : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Reads back what the pause menu's options panel has written to PlayerPrefs, stores the
-	/// values it has set directly and sets the language.
+	/// Reads back what the pause menu's options panel has written to PlayerPrefs, stores and
+	/// applies the values it has set directly and sets the language.
 	/// </summary>
 	public static void UpdateStaticVariables() {
 		lang = PlayerPrefs.GetInt("lang");
@@ -67,6 +67,9 @@ public class GlobalProperties : MonoBehaviour {
 		PlayerPrefs.SetFloat("gamma", gamma);
 		PlayerPrefs.SetFloat("soundFxVolume", soundFxVolume);
 		PlayerPrefs.SetFloat("musicVolume", musicVolume);
+		// Applied as OptionsUIController.SetGamma and SetSound do.
+		RenderSettings.ambientLight = new Color(gamma, gamma, gamma, 1);
+		AudioListener.volume = soundFxVolume;
 
 		// As OptionsUIController.SetGraphicsMode: applied at once on desktop, stored until the
 		// next start on mobile.

@@ -20,6 +20,8 @@ namespace StandIn
 		internal static readonly List<Coroutine> routines = new List<Coroutine>();
 		internal static readonly Dictionary<int, Action> levels = new Dictionary<int, Action>();
 		internal static readonly HashSet<string> clicks = new HashSet<string>();
+		internal static readonly Dictionary<int, float> slides = new Dictionary<int, float>();
+		internal static int slidersDrawn;
 		private static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 		private static readonly List<Exception> errors = new List<Exception>();
 		private static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
@@ -42,6 +44,7 @@ namespace StandIn
 			routines.Clear();
 			levels.Clear();
 			clicks.Clear();
+			slides.Clear();
 			contacts.Clear();
 			errors.Clear();
 			OpenedURLs.Clear();
@@ -267,6 +270,9 @@ namespace StandIn
 		/// <summary>Clicks the IMGUI control with this text (or texture name) at the next OnGUI pass.</summary>
 		public static void Click(string text) { clicks.Add(text); }
 
+		/// <summary>Drags the index-th IMGUI slider drawn in the next OnGUI pass (0 for the first) to this value.</summary>
+		public static void Slide(int index, float value) { slides[index] = value; }
+
 		// ---- running frames ----
 
 		public static void Step(float dt = 0.02f)
@@ -291,9 +297,13 @@ namespace StandIn
 				Resume(r => !r.fixedWait && r.waitFor == null && Time.time >= r.resumeAt && Time.frameCount >= r.resumeFrame);
 				Animation.UpdateAll();
 				Broadcast("LateUpdate");
+				// The camera has rendered the scene.
+				Broadcast("OnRenderObject");
 				Labels.Clear();
+				slidersDrawn = 0;
 				Broadcast("OnGUI");
 				clicks.Clear();
+				slides.Clear();
 				EndOfFrame();
 				Input.EndFrame();
 			}

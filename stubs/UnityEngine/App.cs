@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's application, time, input, screen, settings and resources
 // (no engine here): values are what the host (StandIn.Host) set; PlayerPrefs are kept in a file;
-// levels load through the host's builders; OpenURL and Quit are recorded.
+// levels load through the host's builders; OpenURL and Quit are recorded, and Quit saves PlayerPrefs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -54,7 +54,12 @@ namespace UnityEngine
 
 		public static void OpenURL(string url) { Host.OpenedURLs.Add(url); }
 
-		public static void Quit() { Host.QuitCalls++; }
+		/// <summary>Counted; PlayerPrefs are written to disk, as the engine does when the application quits.</summary>
+		public static void Quit()
+		{
+			PlayerPrefs.Save();
+			Host.QuitCalls++;
+		}
 
 		internal static void Reset()
 		{

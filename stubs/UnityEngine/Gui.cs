@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's GUI (no engine here): the legacy GUIText / GUITexture, the
 // immediate-mode GUI (a button answers whether the host clicked the control with that text or
-// texture; labels are recorded; nothing is drawn) and the uGUI controls, which keep their values.
+// texture, a slider takes the value the host dragged it to; labels are recorded; nothing is
+// drawn) and the uGUI controls, which keep their values.
 using System;
 using StandIn;
 
@@ -63,6 +64,7 @@ namespace UnityEngine
 
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
 		{
+			if (Host.slides.TryGetValue(Host.slidersDrawn++, out float dragged) && enabled) value = dragged;
 			return Mathf.Clamp(value, Mathf.Min(leftValue, rightValue), Mathf.Max(leftValue, rightValue));
 		}
 

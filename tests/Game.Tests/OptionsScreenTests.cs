@@ -79,6 +79,8 @@ public class OptionsScreenTests : Scene
 		Assert.Equal(0.4f, GlobalProperties.gamma);
 		Assert.Equal(0.3f, GlobalProperties.soundFxVolume);
 		Assert.Equal(0.6f, GlobalProperties.musicVolume);
+		Assert.Equal(new Color(0.4f, 0.4f, 0.4f, 1f), RenderSettings.ambientLight);
+		Assert.Equal(0.3f, AudioListener.volume);
 		Assert.Equal(0.7f, GlobalProperties.inputSensitivity);
 		Assert.True(GlobalProperties.invertYLook && GlobalProperties.useNavSys);
 		Assert.False(GlobalProperties.bloomEnabled);
@@ -107,7 +109,10 @@ public class OptionsScreenTests : Scene
 		ui.SetJoystickMobile();
 		Assert.Equal(0, PlayerPrefs.GetInt("useJoystick"));
 		Assert.False(GlobalProperties.useJoystick || ui.useJoystickMobileToggle.isOn || ui.useJoystickMobileToggle.interactable);
+		// A pad plugged in while the screen is open unlocks the toggle at the next render.
 		Host.SetJoysticks("Pad");
+		Host.Step();
+		Assert.True(ui.useJoystickMobileToggle.interactable);
 		ui.useJoystickMobileToggle.isOn = true;
 		ui.SetJoystickMobile();
 		Assert.Equal(1, PlayerPrefs.GetInt("useJoystick"));

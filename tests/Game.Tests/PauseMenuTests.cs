@@ -78,6 +78,10 @@ public class PauseMenuTests : Scene
 		Assert.Equal(1, PlayerPrefs.GetInt("lang"));
 		Assert.Equal(1, GlobalProperties.lang);
 		Assert.Equal("Opções", I18nTextLoader.GetI18nText(3));
+		// The gamma slider, the panel's first, lights the scene at once.
+		Host.Slide(0, 0.45f);
+		Host.Step();
+		Assert.Equal(new Color(0.45f, 0.45f, 0.45f, 1f), RenderSettings.ambientLight);
 		Press("Confirm");
 		Assert.False(pause.show);
 		Host.Step();
@@ -94,16 +98,25 @@ public class PauseMenuTests : Scene
 	public void QuitLoadAndTheDebugPanelOnlyInDebugBuilds()
 	{
 		Level();
-		loader.nextSceneContainerPrefab = Host.Add<NextSceneContainer>(Host.Prefab(Make("Container", tag: "NextSceneContainer")));
-		loader.persistGameOnAwake = true;
 		Host.Step();
 		Press("Cancel");
 		Click("[D]");
 		Assert.Equal(PausePanel.Default, pause.currentPanel);
-		Click("Quit");
+		Click("Options");
+		Click("Deu");
+		Press("Cancel");
+		Click(I18nTextLoader.GetI18nText(23));
 		Assert.Equal(1, Host.QuitCalls);
+		// The language chosen is there at the next start.
+		Host.Reset();
+		Assert.Equal(2, PlayerPrefs.GetInt("lang"));
 
+		Level();
+		loader.nextSceneContainerPrefab = Host.Add<NextSceneContainer>(Host.Prefab(Make("Container", tag: "NextSceneContainer")));
+		loader.persistGameOnAwake = true;
 		Host.SetDebugBuild(true);
+		Host.Step();
+		Press("Cancel");
 		Click("[D]");
 		Assert.Equal(PausePanel.Debug, pause.currentPanel);
 		Click("SWR");
@@ -114,7 +127,7 @@ public class PauseMenuTests : Scene
 		Assert.Empty(Host.LoadedLevels);
 
 		Press("Cancel");
-		Click("Load");
+		Click(I18nTextLoader.GetI18nText(24));
 		Assert.False(pause.show);
 		Assert.Equal(new[] { 0 }, Host.LoadedLevels);
 	}
