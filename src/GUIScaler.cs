@@ -11,6 +11,7 @@ public static class GUIScaler {
 
 	private static bool initialized;
 	private static bool scaling;
+	private static bool scaled;
 
 	public static Matrix4x4 restoreMatrix = Matrix4x4.identity;
 
@@ -34,7 +35,7 @@ public static class GUIScaler {
 		else
 			horiResScale = 1.0f;
 
-		// When nothing scales, Begin and End leave GUI.matrix untouched.
+		// When nothing scales, Begin(bool, bool) and its End leave GUI.matrix untouched.
 		scaling = dpiScale != 1.0f || resScale != 1.0f;
 	}
 
@@ -61,12 +62,13 @@ public static class GUIScaler {
 		}
 
 		// The smaller of the requested scales is used, so a dense but low-resolution screen is not
-		// oversized.
-		float scale = Mathf.Min(applyDpiScale ? dpiScale : 1.0f, applyResolutionScale ? resScale : 1.0f);
+		// oversized; a scale not requested takes the other's value, so it drops out of the Min.
+		float scale = Mathf.Min(applyDpiScale ? dpiScale : resScale, applyResolutionScale ? resScale : dpiScale);
 
 		// Saved so End can undo the scale; Begin and End must be called in pairs within the same
 		// OnGUI.
 		restoreMatrix = GUI.matrix;
+		scaled = true;
 
 		// Scaling around the camera centre keeps centred windows centred.
 		GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), new Vector2(Camera.main.pixelWidth / 2, Camera.main.pixelHeight / 2));
@@ -87,14 +89,16 @@ public static class GUIScaler {
 		float scale = scale_;
 
 		restoreMatrix = GUI.matrix;
+		scaled = true;
 
 		GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), new Vector2(Camera.main.pixelWidth / 2, Camera.main.pixelHeight / 2));
 	}
 
 	public static void End() {
-		if(!scaling)
+		if(!scaled)
 			return;
 
+		scaled = false;
 		GUI.matrix = restoreMatrix;
 	}
 }

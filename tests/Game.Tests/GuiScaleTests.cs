@@ -60,6 +60,15 @@ public class GuiScaleTests : Scene
 		Assert.Equal(guiScaled, !GUI.matrix.Equals(Matrix4x4.identity));
 		GUIScaler.End();
 		Assert.Equal(Matrix4x4.identity, GUI.matrix);
+		GUIScaler.Begin(true, false);
+		Assert.Equal(dpi >= 176f, !GUI.matrix.Equals(Matrix4x4.identity));
+		GUIScaler.End();
+		GUIScaler.Begin(false, true);
+		Assert.Equal(height > 480, !GUI.matrix.Equals(Matrix4x4.identity));
+		GUIScaler.End();
+		GUIScaler.Begin(2f);
+		GUIScaler.End();
+		Assert.Equal(Matrix4x4.identity, GUI.matrix);
 	}
 
 	[Fact]
