@@ -115,15 +115,12 @@ public class VirtualJoystick : MonoBehaviour {
 								if( !this.mouseDebug || ( this.mouseDebug && Input.GetMouseButton( 0 ) ) ) {
 									actionButton.position.z = 1;
 									actionButton.fadeIn = true;
+									actionButton.released = false;
 									// break stops this touch from reaching buttons with lower
 									// indices. The loop runs from the last button down, so later
 									// buttons in the array take priority when they overlap.
-									// Because of the break, released = false is reached only in
-									// mouseDebug mode with no mouse button held.
 									break;
 								}
-								
-								actionButton.released = false;							
 							}			
 						} else if( actionButton.type == ButtonType.OctagonalPad ) {
 							

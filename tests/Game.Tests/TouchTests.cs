@@ -48,6 +48,7 @@ public class TouchTests : Scene
 
 		Touch(new Vector2(1150f, 100f), TouchPhase.Began);
 		Assert.True(joystick.ActionButtonPressed(1));
+		Assert.False(joystick.actionButtons[1].released);
 		Assert.Empty(Host.LoadedLevels);
 		Touch(new Vector2(640f, 360f), TouchPhase.Began);
 		Assert.Equal(new[] { 2 }, Host.LoadedLevels);
