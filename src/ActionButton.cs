@@ -152,7 +152,7 @@ public class ActionButton  {
 
 		} else {
 			if( this.iconGUITexture != null ) this.origin = new Vector2( this.iconGUITexture.pixelInset.x, this.iconGUITexture.pixelInset.y );
-			else this.origin = new Vector2( this.screenLimit.x / 2, this.screenLimit.y / 2 );
+			else this.origin = new Vector2( this.screenLimit.x + this.screenLimit.width / 2, this.screenLimit.y + this.screenLimit.height / 2 );
 		}
 		
 		// Enable does nothing when enabled is already true, so a button that starts enabled keeps
