@@ -112,10 +112,10 @@ public class VirtualJoystick : MonoBehaviour {
 							// throws.
 							if( actionButton.iconGUITexture.GetScreenRect().Contains( touchPosition ) ) {
 								
+								actionButton.released = false;
 								if( !this.mouseDebug || ( this.mouseDebug && Input.GetMouseButton( 0 ) ) ) {
 									actionButton.position.z = 1;
 									actionButton.fadeIn = true;
-									actionButton.released = false;
 									// break stops this touch from reaching buttons with lower
 									// indices. The loop runs from the last button down, so later
 									// buttons in the array take priority when they overlap.
