@@ -23,8 +23,8 @@
     
     public virtual void Awake()
     {
-        // The last entry matching the platform wins; with no match currentMarket stays null and
-        // the name assignments below and OpenMarket will fail.
+        // The last entry matching the platform wins; with no match (e.g. in the editor) the
+        // texts keep their authored name and OpenMarket opens nothing.
         foreach (MarketInfo m in this.markets)
         {
             if (Application.platform == m.platform)
@@ -32,11 +32,11 @@
                 this.currentMarket = m;
             }
         }
-        if (this.textMesh != null)
+        if (this.textMesh != null && this.currentMarket != null)
         {
             this.textMesh.text = this.currentMarket.name;
         }
-        if (this.uiText != null)
+        if (this.uiText != null && this.currentMarket != null)
         {
             this.uiText.text = this.currentMarket.name;
         }
@@ -49,6 +49,9 @@
     
     public virtual void OpenMarket()
     {
-        Application.OpenURL(this.currentMarket.url);
+        if (this.currentMarket != null)
+        {
+            Application.OpenURL(this.currentMarket.url);
+        }
     }
   }

@@ -74,6 +74,19 @@ public class MainMenuTests : Scene
 	}
 
 	[Fact]
+	public void MarketItemWithNoEntryForThePlatformKeepsItsTextAndOpensNothing()
+	{
+		Host.SetPlatform(RuntimePlatform.WindowsEditor);
+		Menu(1);
+		TextMesh label = items[0].GetComponent<OpenMarketScreen>().textMesh = Host.Add<TextMesh>(items[0]);
+		label.text = "Market";
+		Host.Step();
+		Press("Confirm");
+		Assert.Empty(Host.OpenedURLs);
+		Assert.Equal("Market", label.text);
+	}
+
+	[Fact]
 	public void CarouselSkipsInactiveItemsAndIgnoresInputWhileTurningCancelledOrLocked()
 	{
 		Menu(4);
