@@ -16,7 +16,7 @@ public class I18nGuiText : MonoBehaviour {
 		CheckLang();
 	}
 
-	public void OnEnabled() {
+	public void OnEnable() {
 		CheckLang();
 	}
 

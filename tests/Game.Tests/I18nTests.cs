@@ -41,6 +41,10 @@ public class I18nTests : Scene
 		Assert.Equal("Opções", options.text);
 		Assert.Equal("Créditos", credits.text);
 		Assert.Equal("authored", sign.text);
+		credits.text = "edited";
+		credits.gameObject.SetActive(false);
+		credits.gameObject.SetActive(true);
+		Assert.Equal("Créditos", credits.text);
 		player.transform.position = slot.transform.position;
 		Host.Run(0.1f);
 		Assert.Equal("Opções: 1 / 1", counter.textGUI.text);
