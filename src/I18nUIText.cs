@@ -17,7 +17,7 @@ public class I18nUIText : MonoBehaviour {
 		CheckLang();
 	}
 
-	public void OnEnabled() {
+	public void OnEnable() {
 		CheckLang();
 	}
 

@@ -66,10 +66,10 @@ public class I18nTests : Scene
 		label.text = "edited";
 		I18nTextLoader.SetLanguage(6);
 		Assert.Equal("edited", label.text);
-		// Unity never calls the misspelled OnEnabled.
+		// Enabled again, the label shows the table's text: none for this id.
 		label.gameObject.SetActive(false);
 		label.gameObject.SetActive(true);
-		Assert.Equal("edited", label.text);
+		Assert.Null(label.text);
 
 		Assert.Throws<IndexOutOfRangeException>(() => I18nTextLoader.SetLanguage(7));
 	}
