@@ -44,7 +44,7 @@ public class PuzzleSolutionCount : MonoBehaviour
         this.CheckLang();
     }
 
-    public virtual void OnEnabled() {
+    public virtual void OnEnable() {
         this.CheckLang();
     }
 
@@ -55,6 +55,8 @@ public class PuzzleSolutionCount : MonoBehaviour
     private void CheckLang() {
         if (0 <= this.textId) {
             this.textI18n = I18nTextLoader.GetI18nText(this.textId);
+            // The label is rebuilt in the next FixedUpdate with this text.
+            this.lastSolutionsDone = -1;
         }
     }
 
