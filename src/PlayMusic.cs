@@ -29,8 +29,7 @@ public class PlayMusic : MonoBehaviour
 	
 	public virtual void OnClick()
 	{
-		// Unlike the other hooks this one does not check musicController for null.
-		if (@event == ActivationEvent.OnClick && musicIndexes.Length > 0)
+		if (musicController != null && @event == ActivationEvent.OnClick && musicIndexes.Length > 0)
             musicController.Play(musicIndexes);
 	}
 	

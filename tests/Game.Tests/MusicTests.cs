@@ -74,7 +74,7 @@ public class MusicTests : Scene
 		play.musicIndexes = new[] { 0 };
 		Host.Step();
 		play.@event = ActivationEvent.OnClick;
-		Assert.Throws<NullReferenceException>(() => play.OnClick());
+		play.OnClick(); // stays idle, as on the other events
 		Host.Add<StopMusic>(Make("Silence"));
 		Assert.Throws<NullReferenceException>(() => Host.Step());
 
