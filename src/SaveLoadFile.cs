@@ -15,8 +15,11 @@ public class SaveLoadFile : MonoBehaviour
             FileMode.Create);
         System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binfo =
             new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-        binfo.Serialize(stream, obj);
-        stream.Close();
+        try {
+            binfo.Serialize(stream, obj);
+        } finally {
+            stream.Close();
+        }
     }
 
     public static object Load(string path, string fileName, Type type) {
@@ -26,8 +29,11 @@ public class SaveLoadFile : MonoBehaviour
             FileMode.Open, FileAccess.Read);
         System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binfo =
             new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-        obj = binfo.Deserialize(stream);
-        stream.Close();
+        try {
+            obj = binfo.Deserialize(stream);
+        } finally {
+            stream.Close();
+        }
         return obj;
     }
 
