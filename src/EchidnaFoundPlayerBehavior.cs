@@ -62,7 +62,7 @@ public class EchidnaFoundPlayerBehavior : MonoBehaviour
 				blockingTime = enemyBasicAI.Attack(3);
 				cooldownBlockTime = blockingTime + blockInterval;
 			}
-			else if (angle <= 45 && enemyBasicAI.distanceToPlayer <= attackRange)
+			else if (!(cooldownTime >= Time.time) && angle <= 45 && enemyBasicAI.distanceToPlayer <= attackRange)
 			{
 				// Melee picks move 0, 1 or 2. Move 3 is the block and 4 is the bow shot.
 				combatMoveTime = enemyBasicAI.Attack(UnityEngine.Random.Range(0, 3));

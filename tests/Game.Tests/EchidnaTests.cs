@@ -81,4 +81,18 @@ public class EchidnaTests : Scene
 		Fighters.Strike(player);
 		Assert.Equal(2f, ai.health);
 	}
+
+	[Fact]
+	public void AfterAMeleeMoveItWaitsItsAttackIntervalBeforeTheNext()
+	{
+		Fighters.Player(Vector3.zero);
+		EnemyBasicAI ai = Echidna(1f, out _);
+		ai.walkSpeed = 0f;
+		Host.Run(0.5f);
+		Assert.True(ai.attacking);
+		Host.Run(1f);
+		Assert.True(!ai.attacking && ai.meshAnimation.IsPlaying("Idle"));
+		Host.Run(1f);
+		Assert.True(ai.attacking);
+	}
 }
