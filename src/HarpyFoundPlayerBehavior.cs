@@ -86,9 +86,9 @@ public class HarpyFoundPlayerBehavior : MonoBehaviour
 						if (enemyBasicAI.distanceToPlayer > secureRange) // follow the player
 							GroundWalk(1);
 						else {
-							// Backs away only if the ray behind returns 0.5 or less (within 0.75
-							// units).
-							if (enemyBasicAI.CheckDistance(collider.bounds.center, -transform.forward, .75f) <= 0.5f)
+							// Backs away only if the ray behind returns more than 0.5 (nothing
+							// within 0.5 units).
+							if (enemyBasicAI.CheckDistance(collider.bounds.center, -transform.forward, .75f) > 0.5f)
 								GroundWalk(-1);
 							else
 								enemyBasicAI.meshAnimation.CrossFade("IdleGround", 0.5f);

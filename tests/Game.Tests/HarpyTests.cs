@@ -71,4 +71,18 @@ public class HarpyTests : Scene
 		Host.Run(0.1f);
 		Assert.Equal(0f, ai.yForce);
 	}
+
+	[Fact]
+	public void GroundedInsideItsSecureRangeItBacksAwayWhenTheWayBehindIsClear()
+	{
+		PlayerController player = Fighters.Player(Vector3.zero);
+		EnemyBasicAI ai = Harpy(2f, out HarpyFoundPlayerBehavior found);
+		found.attackRange = 1f;
+		found.flyCombatModeInterval = 0f;
+		found.groundCombatModeInterval = 100f;
+		Host.Run(1.9f);
+		Fighters.Strike(player, -Fighters.Reach);
+		Host.Run(0.2f);
+		Assert.True(ai.transform.position.z > 2.2f && ai.meshAnimation["Walk"].speed == -1f);
+	}
 }
