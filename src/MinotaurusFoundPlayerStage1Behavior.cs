@@ -40,8 +40,7 @@ public class MinotaurusFoundPlayerStage1Behavior : MonoBehaviour {
 			if (enableIfHealthCritical != null && !enableIfHealthCritical.activeSelf)
 				enableIfHealthCritical.SetActive(true);
 		}
-
-		if (!enemyBasicAI.jumping) {
+		else if (!enemyBasicAI.jumping) {
 			Vector3 direction;
 			if(combatMoveTime >= Time.time) {
 				// A charge continues only while there is more than 1 unit of clear space ahead;

@@ -53,6 +53,18 @@ public class MinotaurTests : Scene
 	}
 
 	[Fact]
+	public void AtZeroHealthStageOneStartsNoMove()
+	{
+		Fighters.Player(Vector3.zero);
+		MinotaurusFoundPlayerStage1Behavior stage = Minotaur<MinotaurusFoundPlayerStage1Behavior>(new Vector3(0f, 0f, 5f));
+		EnemyBasicAI ai = stage.GetComponent<EnemyBasicAI>();
+		ai.health = 0f;
+		Host.Run(0.5f);
+		Assert.True(stage.enableIfHealthCritical.activeSelf);
+		Assert.False(ai.attacking || ai.meshAnimation.IsPlaying("Move3"));
+	}
+
+	[Fact]
 	public void StageTwoRagesOnceThenHandsOn()
 	{
 		PlayerController player = Fighters.Player(Vector3.zero);
