@@ -362,7 +362,8 @@ public class SkeletonPyromancerFoundPlayerBehavior : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fireballs may be detached from this object, so they are destroyed explicitly with it.
+	/// Fireballs, the firewall base and the raise effect may be detached from this object, so they
+	/// are destroyed explicitly with it.
 	/// </summary>
 	public virtual void OnDestroy()
 	{
@@ -372,6 +373,8 @@ public class SkeletonPyromancerFoundPlayerBehavior : MonoBehaviour
 			element = fireballsGO[num];
 			UnityEngine.Object.Destroy(element);
 		}
+		UnityEngine.Object.Destroy(firewallsGO[0]);
+		UnityEngine.Object.Destroy(ressurectGO);
 	}
 
 	public virtual void Main()

@@ -113,4 +113,18 @@ public class PyromancerTests : Scene
 		Host.Run(1f);
 		Assert.True(p == null && ball == null);
 	}
+
+	[Fact]
+	public void AFirewallCastWhenThePyromancerIsDestroyedGoesWithIt()
+	{
+		Fighters.Player(Vector3.zero);
+		SkeletonPyromancerFoundPlayerBehavior p = Pyromancer(new Vector3(0f, 0f, 4f));
+		for (int i = 0; i < 150 && !p.GetComponent<Animation>().IsPlaying("Move1"); i++) Host.Step();
+		Host.Run(0.5f);
+		GameObject wall = GameObject.Find("HadesFirewallBase");
+		Assert.True(wall.transform.parent == null && wall.transform.GetChild(4).gameObject.activeSelf);
+		Object.Destroy(p.gameObject);
+		Host.Run(3f);
+		Assert.True(wall == null);
+	}
 }
