@@ -113,7 +113,7 @@ public class AutomatonFoundPlayerBehavior : MonoBehaviour
         ((ApplyBallistics)automatonIdleBehavior.spear.GetComponent(typeof(ApplyBallistics))).enabled = true;
         ((ApplyBallistics)automatonIdleBehavior.spear.GetComponent(typeof(ApplyBallistics))).flying = true;
         automatonIdleBehavior.spear.rigidbody.detectCollisions = true;
-        yield return new WaitForSeconds(Time.time - combatMoveTime);
+        yield return new WaitForSeconds(combatMoveTime - Time.time);
         automatonIdleBehavior.withSpear = false;
     }
 

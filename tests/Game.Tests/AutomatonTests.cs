@@ -100,7 +100,7 @@ public class AutomatonTests : Scene
 		idle.withSpear = true;
 		Host.Run(1.2f);
 		Assert.True(a.GetComponent<Animation>().IsPlaying("Move5"));
-		Host.Run(0.7f);
+		Host.Run(0.9f);
 		Assert.True(idle.spear.transform.parent == null && idle.spear.rigidbody.isKinematic && !idle.withSpear);
 		Assert.Equal(9f, player.health);
 		Host.Run(3f);
