@@ -43,8 +43,8 @@ public class DefaultIdleBehavior : MonoBehaviour
 				float rotationY = enemyBasicAI.TurnRandomDirection(90 * UnityEngine.Random.value);
 				// The yaw change since last frame picks the turn clip. LateUpdate records the
 				// angle after all rotation this frame. The ±0.1 deadband avoids flicker between
-				// clips. A wrap across 0/360 gives a large jump, which still only picks a side.
-				float currentAngle = this.transform.localRotation.eulerAngles.y - lastRotY;
+				// clips. The change is wrapped into -180..180, so a turn across 0/360 keeps its side.
+				float currentAngle = (this.transform.localRotation.eulerAngles.y - lastRotY + 540) % 360 - 180;
 				if (currentAngle <= -0.1f && enemyBasicAI.turnLeftClip != null)
 				{
 					enemyBasicAI.meshAnimation.CrossFade(enemyBasicAI.turnLeftClip.name);
