@@ -225,7 +225,8 @@ public class SpiderFoundPlayerBehavior : MonoBehaviour {
 		yield return new WaitForSeconds(enemyBasicAI.meshAnimation["Jump"].length * 0.75f);
 		
 		//Play falling animation.
-		enemyBasicAI.meshAnimation.Play("Fall", PlayMode.StopAll);
+		if (enemyBasicAI.jumping)
+			enemyBasicAI.meshAnimation.Play("Fall", PlayMode.StopAll);
 	}
 
 	/// <summary>
