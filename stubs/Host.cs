@@ -474,6 +474,8 @@ namespace StandIn
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
+			// The engine starts none on an inactive object (it logs an error and returns null).
+			if (!owner.go.activeInHierarchy) return null;
 			Coroutine co = new Coroutine { owner = owner };
 			if (routine == null) { co.done = true; return co; }
 			co.stack.Push(routine);
@@ -621,13 +623,14 @@ namespace StandIn
 		{
 			if (c is MonoBehaviour m)
 			{
-				routines.RemoveAll(r => r.owner == m);
 				if (active && m.enableSent)
 				{
 					m.enableSent = false;
 					Call(m, "OnDisable", null, false);
 				}
 				if (m.awoken) Call(m, "OnDestroy", null, false);
+				// With those started in OnDisable / OnDestroy: a destroyed behaviour runs none.
+				routines.RemoveAll(r => r.owner == m);
 			}
 		}
 
