@@ -94,7 +94,7 @@ public class EnableOrDisable : MonoBehaviour
 				EnableGameObjects();
 				DisableGameObjects();
 			}
-			else StartCoroutine(ParallelExecution());
+			else StartOnGameController();
 		}
 	}
 	void OnDestroy() 
@@ -104,13 +104,13 @@ public class EnableOrDisable : MonoBehaviour
 				EnableGameObjects();
 				DisableGameObjects();
 			}
-			else StartCoroutine(ParallelExecution());
+			else StartOnGameController();
 		}
 	}
 	
 	/// <summary>
 	/// Runs on this component, so the delayed change is lost if this object is disabled or
-	/// destroyed before the wait ends.
+	/// destroyed before the wait ends; for OnDisable and OnDestroy it runs on the GameController.
 	/// </summary>
 	IEnumerator ParallelExecution ()
 	{
@@ -118,6 +118,17 @@ public class EnableOrDisable : MonoBehaviour
 
 		EnableGameObjects();
 		DisableGameObjects();
+	}
+
+	/// <summary>
+	/// OnDisable and OnDestroy come as this object goes inactive or away, which stops or refuses its
+	/// own coroutines, so the wait runs on the scene's active GameController when there is one.
+	/// </summary>
+	void StartOnGameController ()
+	{
+		GameObject controller = GameObject.FindWithTag("GameController");
+		MonoBehaviour runner = controller != null ? (MonoBehaviour) controller.GetComponent(typeof(GameController)) : null;
+		(runner != null ? runner : this).StartCoroutine(ParallelExecution());
 	}
 
 	/// <summary>

@@ -90,6 +90,24 @@ public class TriggerScriptTests : Scene
 	}
 
 	[Theory]
+	[InlineData(ActivationEvent.OnDisable)]
+	[InlineData(ActivationEvent.OnDestroy)]
+	public void ADelayedChangeOnLeavingOutlivesTheObject(ActivationEvent when)
+	{
+		Host.Add<GameController>(Make("GameController", tag: "GameController"));
+		GameObject door = Off("Door");
+		EnableOrDisable lever = Host.Add<EnableOrDisable>(Make("Lever"));
+		lever.@event = when;
+		lever.enableGameObjects = new[] { door };
+		lever.wait = 1f;
+		Host.Step();
+		if (when == ActivationEvent.OnDisable) lever.gameObject.SetActive(false);
+		else UnityEngine.Object.Destroy(lever.gameObject);
+		Host.Run(1.1f);
+		Assert.True(door.activeSelf);
+	}
+
+	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
 	public void MobileOnlyAppliesOnlyOnMobile(bool mobile)
