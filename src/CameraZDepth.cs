@@ -78,7 +78,7 @@ public class CameraZDepth : MonoBehaviour
         // Only acts while the window is open; the end check means a single past trigger stops
         // adjusting once endTime passes.
         if (!(endTime < Time.time))
-            targetCamera.farClipPlane = Mathf.Lerp(targetCamera.farClipPlane, farClipPlane, ((Time.time - beginTime)) / ((endTime - Time.time)));
+            targetCamera.farClipPlane = Mathf.Lerp(targetCamera.farClipPlane, farClipPlane, fadeTime > 0 ? ((Time.time - beginTime)) / fadeTime : 1f);
     }
 
     public virtual void Main()

@@ -77,9 +77,9 @@ public class FadeLights : MonoBehaviour
 	}
 	void Update () 
 	{
-		// The step fraction starts at 0 and grows quickly as endTime approaches. With fadeTime 1,
-		// half a second in it is 0.5 / 0.5 = 1.
+		// The step fraction starts at 0 and reaches 1 at endTime. With fadeTime 1, half a second in
+		// it is 0.5 / 1 = 0.5; with fadeTime 0 it is 1.
 		if (endTime >= Time.time)
-			targetLight.intensity = Mathf.Lerp(targetLight.intensity, lightTargetIntensity, (Time.time - beginTime) / (endTime - Time.time));
+			targetLight.intensity = Mathf.Lerp(targetLight.intensity, lightTargetIntensity, fadeTime > 0 ? (Time.time - beginTime) / fadeTime : 1f);
 	}
 }

@@ -50,7 +50,7 @@ public class FogColor : MonoBehaviour
 		// Each frame lerps from the current fog colour, so the change eases out rather than moving
 		// at a constant rate.
 		if (endTime >= Time.time) 
-			RenderSettings.fogColor = Color.Lerp(RenderSettings.fogColor, fogColor, (Time.time - beginTime) / (endTime - Time.time));
+			RenderSettings.fogColor = Color.Lerp(RenderSettings.fogColor, fogColor, fadeTime > 0 ? (Time.time - beginTime) / fadeTime : 1f);
 	}
 	void OnEnable () 
 	{

@@ -62,11 +62,11 @@ public class FogZDepth : MonoBehaviour
 	}
 	void Update () 
 	{
-		// Both distances use the same fraction, which passes 1 as Time.time nears endTime. With
-		// fadeTime 2, 1.5 seconds in it is 1.5 / 0.5 = 3, and Mathf.Lerp clamps it to 1.
+		// Both distances use the same fraction of fadeTime, which reaches 1 at endTime. With
+		// fadeTime 2, 1.5 seconds in it is 1.5 / 2 = 0.75; with fadeTime 0 it is 1.
 		if (endTime >= Time.time) {
-			RenderSettings.fogStartDistance = Mathf.Lerp(RenderSettings.fogStartDistance, linearFogStart, (Time.time - beginTime) / (endTime - Time.time));
-			RenderSettings.fogEndDistance = Mathf.Lerp(RenderSettings.fogEndDistance, linearFogEnd, (Time.time - beginTime) / (endTime - Time.time));
+			RenderSettings.fogStartDistance = Mathf.Lerp(RenderSettings.fogStartDistance, linearFogStart, fadeTime > 0 ? (Time.time - beginTime) / fadeTime : 1f);
+			RenderSettings.fogEndDistance = Mathf.Lerp(RenderSettings.fogEndDistance, linearFogEnd, fadeTime > 0 ? (Time.time - beginTime) / fadeTime : 1f);
 		}
 	}
 }

@@ -41,9 +41,31 @@ public class AtmosphereTests : Scene
 			(RenderSettings.fogStartDistance, RenderSettings.fogEndDistance, lamp.intensity, cam.farClipPlane, cam.clearFlags));
 		player.transform.position = Vector3.zero;
 		Host.Run(1.1f);
-		Assert.Equal(Color.red, RenderSettings.fogColor);
+		// Eased from the current colour each frame, it ends a float residue short of red.
+		Assert.Equal(Color.red.ToString(), RenderSettings.fogColor.ToString());
 		Assert.Equal((10f, 50f, 0.2f, 0.505f, 200f, CameraClearFlags.SolidColor, Color.green),
 			(RenderSettings.fogStartDistance, RenderSettings.fogEndDistance, lamp.intensity, near.intensity, cam.farClipPlane, cam.clearFlags, cam.backgroundColor));
+	}
+
+	[Fact]
+	public void AZeroFadeTimeSetsFogLightAndFarClipAtOnce()
+	{
+		GameObject zone = Make("Cave");
+		Host.Box(zone, Vector3.one * 2f, true);
+		FogColor color = Host.Add<FogColor>(zone);
+		color.fogColor = Color.red;
+		FogZDepth depth = Host.Add<FogZDepth>(zone);
+		depth.linearFogEnd = 50f;
+		FadeLights fade = Host.Add<FadeLights>(zone);
+		fade.targetLight = Host.Add<Light>(Make("Lamp"));
+		fade.lightTargetIntensity = 0.5f;
+		CameraZDepth far = Host.Add<CameraZDepth>(zone);
+		far.targetCamera = Host.Add<Camera>(Make("Camera"));
+		far.farClipPlane = 200f;
+		color.fadeTime = depth.fadeTime = fade.fadeTime = far.fadeTime = 0f;
+		Host.Box(Make("Player", default, "Player"), Vector3.one);
+		Host.Step();
+		Assert.Equal((Color.red, 50f, 0.5f, 200f), (RenderSettings.fogColor, RenderSettings.fogEndDistance, fade.targetLight.intensity, far.targetCamera.farClipPlane));
 	}
 
 	[Theory]
