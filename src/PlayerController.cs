@@ -1883,6 +1883,9 @@ public class PlayerController : MonoBehaviour {
 			
 			foreach(Collider c in localColliders) c.enabled = false;
 		
+		// Not controllable, so the last Update does not turn the character controller back on.
+		isControllable = false;
+		
 		//Ragdoll
 		
 		GameObject ragdoll = (GameObject) Instantiate(ragdollPrefab, transform.position, transform.rotation);

@@ -163,7 +163,7 @@ public class PlayerTests : PlayerScene
 		Host.Run(0.1f);
 		Assert.True(player.dead);
 		Assert.NotNull(GameObject.Find("Ragdoll(Clone)"));
-		Assert.False(player.enabled || player.GetComponent<CombatController>().enabled);
+		Assert.False(player.enabled || player.GetComponent<CombatController>().enabled || player.GetComponent<CharacterController>().enabled);
 		Assert.False(player.transform.Find("Theseus").gameObject.activeSelf);
 	}
 
