@@ -114,9 +114,8 @@ public class Puzzle2AddBlock : MonoBehaviour
 			isSelected = _isSelected;
 			if (selectionList != null)
 				selectionList.SetSelection(transform);
-			// The marker shows with joystick, or on non-mobile when assigned; with joystick and no
-			// marker this dereferences null.
-			if (GlobalProperties.useJoystick || (!GlobalProperties.mobile && selectionGO != null))
+			// The marker, when assigned, shows with joystick or on non-mobile.
+			if ((GlobalProperties.useJoystick || !GlobalProperties.mobile) && selectionGO != null)
 				selectionGO.SetActive(isSelected);
 		}
 	}

@@ -236,13 +236,15 @@ public class PuzzleTests : Scene
 	}
 
 	[Fact]
-	public void WithTheJoystickAPuzzle2BlockNeedsItsSelectionMarker()
+	public void WithTheJoystickAPuzzle2BlockShiftsWithoutASelectionMarker()
 	{
 		Puzzle2AddBlock add = Row();
 		GlobalProperties.useJoystick = true;
 		try
 		{
-			Assert.Throws<System.NullReferenceException>(() => Click(add));
+			Transform outside = add.puzzle2Setup.freePiece;
+			Click(add);
+			Assert.Same(outside, add.positions[0].GetChild(0));
 		}
 		finally
 		{
