@@ -139,8 +139,8 @@ public class ClickNRotate : MonoBehaviour
 				if (linkedToRotationZ != lastLinkedRotationZ)
 				{
 					// Limits move by the linked ring's delta; for example linked z going from 30
-					// to 40 gives diff -10, raising both limits by 10.
-					var diff = lastLinkedRotationZ - linkedToRotationZ;
+					// to 40 gives diff -10, raising both limits by 10; from 350 to 10 it is -20.
+					var diff = Mathf.DeltaAngle(linkedToRotationZ, lastLinkedRotationZ);
 					limitMin -= diff;
 					limitMax -= diff;
 					rotationEuler.z = Utils.ClampAngle(transform.eulerAngles.z, limitMin, limitMax);

@@ -23,9 +23,9 @@ public class HingeJointLinkedLimits : MonoBehaviour
 		Quaternion _rotation = this.linkedTo.transform.rotation;
 		if (_rotation != this.lastLinkedRotation)
 		{
-			// Euler Z wraps at 360, so a small turn across zero gives a difference near 360 and
-			// shifts the limits by that much.
-			float _diference = lastLinkedRotation.eulerAngles.z - _rotation.eulerAngles.z;
+			// Euler Z wraps at 360, so the difference is taken the short way round: a small turn
+			// across zero shifts the limits by that small angle.
+			float _diference = Mathf.DeltaAngle(_rotation.eulerAngles.z, lastLinkedRotation.eulerAngles.z);
 			float _newMax = ((Component)this).hingeJoint.limits.max - _diference;
 			JointLimits _limits = ((Component)this).hingeJoint.limits;
 			float _newMin;

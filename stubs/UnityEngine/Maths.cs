@@ -460,7 +460,7 @@ namespace UnityEngine
 		internal static float Sqrt(float f) { return MathF.Sqrt(f); }
 		internal static float Floor(float f) { return MathF.Floor(f); }
 		internal static float Repeat(float t, float length) { return Clamp(t - MathF.Floor(t / length) * length, 0f, length); }
-		internal static float DeltaAngle(float current, float target)
+		public static float DeltaAngle(float current, float target)
 		{
 			float d = Repeat(target - current, 360f);
 			return d > 180f ? d - 360f : d;

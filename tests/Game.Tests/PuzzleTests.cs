@@ -347,10 +347,13 @@ public class PuzzleTests : Scene
 		Assert.Same(key.wayPoints[0], key.transform.parent);
 	}
 
-	[Fact]
-	public void ALinkedRingsLimitsFollowTheRingItIsLinkedTo()
+	[Theory]
+	[InlineData(120f)]
+	[InlineData(15f)]
+	public void ALinkedRingsLimitsFollowTheRingItIsLinkedTo(float turned)
 	{
-		Rings(120f, 30f);
+		// From 15 the ring turns across 0 to 345, 30 degrees as from 120 to 90.
+		Rings(turned, 30f);
 		ClickNRotate outer = Host.Add<ClickNRotate>(Make("Outer"));
 		outer.applyLimits = true;
 		outer.limitMin = -10f;
