@@ -25,9 +25,9 @@ public class LookPlayer : MonoBehaviour {
 	}
 	
 	public virtual void  Start (){
-		// Captured once at start, so the head returns to this resting point when the player is out
-		// of range.
-		curForward = transform.localPosition + transform.forward;
+		// Captured once at start, a world point as Utils.LookAt takes, so the head returns to this
+		// resting point when the player is out of range.
+		curForward = transform.position + transform.forward;
 		//Search player automatically
 		if (player == null) {
 			GameObject player2 = GameObject.FindWithTag ("Player");

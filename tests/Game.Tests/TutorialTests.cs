@@ -243,7 +243,8 @@ public class TutorialTests : Scene
 	public void AHeadTurnsToANearbyPlayerAndBackAndIdlesPlayByWeight()
 	{
 		Player(new Vector3(0f, 1f, 0f));
-		GameObject head = Make("Head", new Vector3(2f, 1f, 0f));
+		// On a statue, so its local position is not its world one.
+		GameObject head = Make("Head", new Vector3(2f, 1f, 0f), null, Make("Statue", new Vector3(1f, 0f, 0f)).transform);
 		Animation anim = Host.Add<Animation>(head);
 		AnimationClip left = Host.Clip("TurnLeft", 5f);
 		Host.AddClips(anim, left, Host.Clip("TurnRight", 5f));
