@@ -79,6 +79,13 @@ public class CombatArenaController : MonoBehaviour
 
     private float checkTime = -1;
 
+    /// <summary>
+    /// The wave that last opened each gate; only that wave's coroutine closes it.
+    /// </summary>
+    private int northGateWave;
+
+    private int southGateWave;
+
     public virtual void Awake()
     {
         currentEnemies = new UnityScript.Lang.Array();
@@ -132,12 +139,19 @@ public class CombatArenaController : MonoBehaviour
         // Sampled once per wave; enemies, items and the gate all use the opposite side from the
         // player.
         bool isPlayerOnNorth = northTrigger.confirm;
+        int wave = waveIndex;
         SpawnEnemies(!isPlayerOnNorth);
         SpawnItems();
         OpenGate(!isPlayerOnNorth);
-        // The spawn-side gate stays open ten seconds before closing.
+        if (isPlayerOnNorth)
+            southGateWave = wave;
+        else
+            northGateWave = wave;
+        // The spawn-side gate stays open ten seconds before closing, unless a later wave opened it
+        // again within them and so closes it itself.
         yield return new WaitForSeconds(10f);
-        CloseGate(!isPlayerOnNorth);
+        if ((isPlayerOnNorth ? southGateWave : northGateWave) == wave)
+            CloseGate(!isPlayerOnNorth);
     }
 
     /// <summary>
@@ -228,9 +242,12 @@ public class CombatArenaController : MonoBehaviour
 
     private void CloseGate(bool onNorth)
     {
-        // Both opening scripts are disabled before enabling the one closing script.
-        openNorthGateScript.enabled = false;
-        openSouthGateScript.enabled = false;
+        // This side's opening script is disabled before enabling its closing script; the other
+        // side's may be open for a later wave.
+        if (onNorth)
+            openNorthGateScript.enabled = false;
+        else
+            openSouthGateScript.enabled = false;
         if (onNorth)
             closeNorthGateScript.enabled = true;
         else

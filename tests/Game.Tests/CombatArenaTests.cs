@@ -120,6 +120,33 @@ public class CombatArenaTests : Scene
 	}
 
 	[Fact]
+	public void AWaveClearedWithinTenSecondsLeavesTheNextWavesGatesOpen()
+	{
+		Arena(3);
+		PlayerPrefs.SetInt("maxWaveIndex", 2);
+		Host.Step();
+		// Waves 2 and 3 start about 1 s and 2 s in: north again, then south with the player north.
+		KillAll();
+		Host.Run(1.1f);
+		player.transform.position = new Vector3(0f, 0f, 10f);
+		KillAll();
+		Host.Run(1.1f);
+		Assert.Equal(2, arena.waveIndex);
+		// Each gate closes ten seconds after the last wave that opened it.
+		Host.Run(8.2f);
+		Assert.Equal((true, false, true, false), Gates());
+		Host.Run(1f);
+		Assert.Equal((false, true, true, false), Gates());
+		Host.Run(1f);
+		Assert.Equal((false, true, false, true), Gates());
+	}
+
+	private (bool, bool, bool, bool) Gates()
+	{
+		return (arena.openNorthGateScript.enabled, arena.closeNorthGateScript.enabled, arena.openSouthGateScript.enabled, arena.closeSouthGateScript.enabled);
+	}
+
+	[Fact]
 	public void ThePlayersDeathHidesTheCaptionAndStopsTheWaves()
 	{
 		Arena(3);
