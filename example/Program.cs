@@ -80,7 +80,7 @@ public static class Program
 	const string PlayerClips = "Idle1 Idle2 Idle3 IdleDeadEnd1 IdleDeadEnd2 Walk WalkBack Run SideWalkLeft SideWalkRight SideRunLeft SideRunRight"
 		+ " SwimWalk Falling Block BlockHit Hurt HurtThrownFront HurtThrownBack ChangeWeapon GrabWeapon GrabItem GrabArrow Drink Throw"
 		+ " FrontalAttackSword1 FrontalAttackSword2 HorizontalAttackSword1 HorizontalAttackSword2 VerticalAttackSword1 VerticalAttackSword2"
-		+ " FrontalAttackAxe1 HorizontalAttackAxe1 HorizontalAttackAxe2 VerticalAttackAxe1 VerticalAttackAxe2 FrontalAttackSpear1"
+		+ " FrontalAttackAxe1 FrontalAttackAxe2 HorizontalAttackAxe1 HorizontalAttackAxe2 VerticalAttackAxe1 VerticalAttackAxe2 FrontalAttackSpear1"
 		+ " FrontalAttackSpear2 HorizontalAttackSpear1 HorizontalAttackSpear2 VerticalAttackSpear1 VerticalAttackSpear2";
 
 	// A floor, the player, the camera that follows them, one enemy ahead, and the object named and tagged

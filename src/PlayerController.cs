@@ -1370,6 +1370,7 @@ public class PlayerController : MonoBehaviour {
 			"VerticalAttackSword2",
 			"Throw",
 			"FrontalAttackAxe1",
+			"FrontalAttackAxe2",
 			"HorizontalAttackAxe1",
 			"HorizontalAttackAxe2",
 			"VerticalAttackAxe1",

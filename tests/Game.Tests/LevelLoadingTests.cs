@@ -8,7 +8,7 @@ using Xunit;
 public class LevelLoadingTests : Scene
 {
 	static readonly string[] UpperBodyClips = ("FrontalAttackSword1 FrontalAttackSword2 HorizontalAttackSword1 HorizontalAttackSword2 VerticalAttackSword1 VerticalAttackSword2 Throw "
-		+ "FrontalAttackAxe1 HorizontalAttackAxe1 HorizontalAttackAxe2 VerticalAttackAxe1 VerticalAttackAxe2 FrontalAttackSpear1 FrontalAttackSpear2 HorizontalAttackSpear1 "
+		+ "FrontalAttackAxe1 FrontalAttackAxe2 HorizontalAttackAxe1 HorizontalAttackAxe2 VerticalAttackAxe1 VerticalAttackAxe2 FrontalAttackSpear1 FrontalAttackSpear2 HorizontalAttackSpear1 "
 		+ "HorizontalAttackSpear2 VerticalAttackSpear1 VerticalAttackSpear2 Block BlockHit Hurt IdleDeadEnd1 IdleDeadEnd2 ChangeWeapon").Split(' ');
 
 	// The hero as a level holds it; its script is switched off, so only its stats matter here.
