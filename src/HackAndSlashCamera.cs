@@ -149,9 +149,9 @@ public class HackAndSlashCamera : MonoBehaviour
 		// layer.
 		int _layerMask = 33025;
 
-		// While a look-at is active, the camera moves just above the target and turns toward
-		// lookAtTransform, bypassing the follow and collision logic below.
-		if (this.lookAtTimeOut > Time.time)
+		// While a look-at is active and there is a target, the camera moves just above the target
+		// and turns toward lookAtTransform, bypassing the follow and collision logic below.
+		if (this.lookAtTimeOut > Time.time && this.target != null)
 		{
 			Vector3 _direction = this.lookAtTransform.position - ((Component)this).transform.position;
 			((Component)this).transform.position = Vector3.Lerp(((Component)this).transform.position, target.position + new Vector3(0, 0.5f, 0), Time.deltaTime * this.lookAtSpeed);
