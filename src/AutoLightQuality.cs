@@ -34,9 +34,10 @@ public class AutoLightQuality : MonoBehaviour {
 		radius = ((SphereCollider) GetComponent(typeof(SphereCollider))).radius;
 	}
 
+	// Trigger messages reach this component even once Start has turned it off; then it stays out.
 	public virtual void OnTriggerEnter (Collider other) {
 
-		if(other.CompareTag("Player")){
+		if(enabled && other.CompareTag("Player")){
 
 			// The radius grows by 10% while inside, which stops the light flickering when the
 			// player stands on the edge. Example: 10 becomes 11 until exit.
@@ -47,7 +48,7 @@ public class AutoLightQuality : MonoBehaviour {
 
 	public virtual void OnTriggerExit (Collider other) {
 
-		if(other.CompareTag("Player")){
+		if(enabled && other.CompareTag("Player")){
 
 			light.renderMode = LightRenderMode.Auto;
 			((SphereCollider) GetComponent(typeof(SphereCollider))).radius = radius;
