@@ -64,6 +64,9 @@ public class CombatController : MonoBehaviour
             visibleEnemies = FindVisibleEnemies();
             lastChecking = Time.fixedTime;
             checkCountDown = lastChecking + checkInterval;
+            // The rescan may reorder the list, so the selected target's index follows it.
+            if (targetEnemyIndex >= 0)
+                targetEnemyIndex = RuntimeServices.EqualityOperator(visibleEnemies, null) ? -1 : System.Array.IndexOf(visibleEnemies, targetEnemy);
         }
     }
 
