@@ -563,7 +563,7 @@ public class EnemyBasicAI : MonoBehaviour
 				float speed = 1;
 				// Walks at half speed while the heading still changes by more than 45 degrees per
 				// second, e.g. more than 0.75 degrees in a 1/60 s frame.
-				if ( Mathf.Abs ( (rotation.eulerAngles.y - transform.rotation.eulerAngles.y + 540) % 360 - 180 ) > Time.deltaTime*45 )
+				if ( Mathf.Abs ( Mathf.DeltaAngle ( transform.rotation.eulerAngles.y, rotation.eulerAngles.y ) ) > Time.deltaTime*45 )
 					speed = 0.5f;
 				
 				transform.rotation = rotation;
