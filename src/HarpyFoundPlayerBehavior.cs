@@ -26,6 +26,7 @@ public class HarpyFoundPlayerBehavior : MonoBehaviour
 	private float dodgeTime;
 	private bool grounded;
 	private float changeCombatModeTime;
+	private bool changingMode;
 	public AnimationClip groundedHurtClip;
 	private AnimationClip defaultHurtClip;
 	
@@ -49,9 +50,10 @@ public class HarpyFoundPlayerBehavior : MonoBehaviour
 			StartCoroutine(WakeUp());
 		else
 		{
-			if (grounded)
+			// No mode coroutine starts while a landing or takeoff is under way.
+			if (grounded && !changingMode)
 				StartCoroutine(OnGroundMode());
-			else
+			else if (!changingMode)
 				StartCoroutine(OnFlyMode());
 			enemyBasicAI.attacking = combatMoveTime > Time.time;
 		}
@@ -61,9 +63,11 @@ public class HarpyFoundPlayerBehavior : MonoBehaviour
 	{
 		if (changeCombatModeTime < Time.time)
 		{
+			changingMode = true;
 			yield return StartCoroutine(ToFlyMode());
 			enemyBasicAI.hurtClip = defaultHurtClip;
 			changeCombatModeTime = Time.time + flyCombatModeInterval * enemyBasicAI.randomFactor;
+			changingMode = false;
 		}
 		else
 		{
@@ -111,9 +115,11 @@ public class HarpyFoundPlayerBehavior : MonoBehaviour
 	{
 		if (changeCombatModeTime < Time.time)
 		{
+			changingMode = true;
 			yield return StartCoroutine(ToGroundMode());
 			enemyBasicAI.hurtClip = groundedHurtClip;
 			changeCombatModeTime = Time.time + groundCombatModeInterval * enemyBasicAI.randomFactor;
+			changingMode = false;
 		}
 		else
 		{

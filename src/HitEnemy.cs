@@ -30,20 +30,23 @@ public class HitEnemy : MonoBehaviour
 	public virtual void OnTriggerEnter (Collider other)
 	{
 		if (@event == ActivationEvent.OnTriggerEnter && other.CompareTag(colliderTag)) {
-			// With no enemy assigned, the first tagged collider that has an EnemyBasicAI is kept
-			// for all later hits.
+			// With no enemy assigned, the hit goes to the tagged collider's own EnemyBasicAI.
+			EnemyBasicAI assigned = enemyAI;
 			if (enemyAI == null)
 				enemyAI = other.GetComponent<EnemyBasicAI>();
 			Hit();
+			enemyAI = assigned;
 		}
 	}
 	
 	public virtual void OnTriggerExit (Collider other)
 	{
 		if (@event == ActivationEvent.OnTriggerExit && other.CompareTag(colliderTag)) {
+			EnemyBasicAI assigned = enemyAI;
 			if (enemyAI == null)
 				enemyAI = other.GetComponent<EnemyBasicAI>();
 			Hit();
+			enemyAI = assigned;
 		}
 	}
 

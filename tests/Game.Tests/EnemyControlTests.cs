@@ -73,7 +73,7 @@ public class EnemyControlTests : Scene
 			if (legs % 2 == 0 ? z > 33.4f : z < 30.8f) legs++;
 		}
 		Assert.Equal(3, legs);
-		Assert.Same(enemy, spikes.enemyAI);
+		Assert.Null(spikes.enemyAI);
 		Assert.InRange(enemy.health, 5f, 9f);
 	}
 
