@@ -191,17 +191,17 @@ public class PlayerController : MonoBehaviour {
 		
 		lastInput = new MoveInput();
 		
-		virtualJoystick = (VirtualJoystick) GameObject.Find("VirtualJoystick").GetComponent(typeof(VirtualJoystick));
+		virtualJoystick = GameObject.Find("VirtualJoystick").GetComponent<VirtualJoystick>();
 		
-		navAgent = (NavAgent) GetComponent(typeof(NavAgent));
+		navAgent = GetComponent<NavAgent>();
 		
 		if(GlobalProperties.mobile && !GlobalProperties.useNavSys) navAgent.enabled = false;
 		
-		characterController = (CharacterController) GetComponent(typeof(CharacterController));
+		characterController = GetComponent<CharacterController>();
 		
-		combatController = (CombatController) GetComponent(typeof(CombatController));
+		combatController = GetComponent<CombatController>();
 		
-		meshAnimation = (Animation) transform.Find("Theseus").GetComponent(typeof(Animation));
+		meshAnimation = transform.Find("Theseus").GetComponent<Animation>();
 		
 		TwoLayersAnimationsInit();
 		
@@ -524,7 +524,7 @@ public class PlayerController : MonoBehaviour {
 		
 		// Strength comes from the held weapon, which must be set before any attack.
 		// GetAttackStrenght reports it only while the attack timer runs.
-		attackStrength = ((Weapon) currentWeapon1.GetComponent(typeof(Weapon))).attackStrenght * attackStrengthMultiplier;
+		attackStrength = currentWeapon1.GetComponent<Weapon>().attackStrenght * attackStrengthMultiplier;
 		
 		if(combatMoveType_ == CombatMoveType.Throw) {
 			
@@ -1506,7 +1506,7 @@ public class PlayerController : MonoBehaviour {
 
 		hasWeapon = true;
 		
-		Weapon weapon = (Weapon) weaponGO.GetComponent(typeof(Weapon));
+		Weapon weapon = weaponGO.GetComponent<Weapon>();
 			
 		if(weaponGO.rigidbody != null) weaponGO.rigidbody.isKinematic = true; 
 		
@@ -1569,7 +1569,7 @@ public class PlayerController : MonoBehaviour {
 			
 			float distance = 0.5f;
 			
-			Weapon weapon = (Weapon) currentWeapon2.GetComponent(typeof(Weapon));
+			Weapon weapon = currentWeapon2.GetComponent<Weapon>();
 						
 			currentWeapon2.transform.parent = null;
 			
@@ -1622,7 +1622,7 @@ public class PlayerController : MonoBehaviour {
 				
 				currentWeapon1.SetActive(true);
 					
-				weaponType = ((Weapon)currentWeapon1.GetComponent(typeof(Weapon))).type;
+				weaponType = currentWeapon1.GetComponent<Weapon>().type;
 			
 			}
 		}
@@ -1682,7 +1682,7 @@ public class PlayerController : MonoBehaviour {
 			
 		} else if(other.gameObject.CompareTag("WaterVolume")) {
 			
-			WaterVolume water = (WaterVolume) other.gameObject.GetComponent(typeof(WaterVolume));
+			WaterVolume water = other.gameObject.GetComponent<WaterVolume>();
 			
 			// Fraction of the collider height that is under water: 0 at the feet and 1 at the top
 			// of the bounds. It is -1 while out of water, which is why other code tests for > 0 or
@@ -1708,7 +1708,7 @@ public class PlayerController : MonoBehaviour {
 		} 
 		else if(other.gameObject.CompareTag("WaterVolume")) {
 			
-			WaterVolume water = (WaterVolume) other.gameObject.GetComponent(typeof(WaterVolume));
+			WaterVolume water = other.gameObject.GetComponent<WaterVolume>();
 			
 			waterHeight = (water.GetWaterLevel() - collider.bounds.min.y) / collider.bounds.size.y;
 			
@@ -1747,7 +1747,7 @@ public class PlayerController : MonoBehaviour {
 		GameObject enemyGO = Utils.FindRootGameObject(other.gameObject, "Enemy");
 		
 		if(enemyGO != null) {
-			EnemyBasicAI enemy = (EnemyBasicAI) enemyGO.GetComponent(typeof(EnemyBasicAI));
+			EnemyBasicAI enemy = enemyGO.GetComponent<EnemyBasicAI>();
 		
 			if(enemy != null && enemy.attacking) {
 			
@@ -1767,11 +1767,11 @@ public class PlayerController : MonoBehaviour {
 					throwOnGround = move.throwOnGround;
 				}
 			}
-		} else if(((DamageArea) other.GetComponent(typeof(DamageArea)) != null)) {
+		} else if(other.GetComponent<DamageArea>() != null) {
 			
-			attackStrength = ((DamageArea) other.GetComponent(typeof(DamageArea))).attackStrength;
+			attackStrength = other.GetComponent<DamageArea>().attackStrength;
 				
-			blockable = ((DamageArea) other.GetComponent(typeof(DamageArea))).blockable;
+			blockable = other.GetComponent<DamageArea>().blockable;
 			
 		} else {
 			
@@ -1869,7 +1869,7 @@ public class PlayerController : MonoBehaviour {
 		
 		//Disable components
 		
-		Component[] otherScripts = GetComponents(typeof(MonoBehaviour));
+		MonoBehaviour[] otherScripts = GetComponents<MonoBehaviour>();
 			
 			foreach(MonoBehaviour mb in otherScripts) {
 			
@@ -1880,7 +1880,7 @@ public class PlayerController : MonoBehaviour {
 			}
 		}
 		
-		Component[] localColliders = GetComponents(typeof(Collider));
+		Collider[] localColliders = GetComponents<Collider>();
 			
 			foreach(Collider c in localColliders) c.enabled = false;
 		
