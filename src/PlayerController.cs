@@ -1753,7 +1753,7 @@ public class PlayerController : MonoBehaviour {
 			
 				CombatMove move = enemy.GetCurrentCombatMove();
 			
-				if(!Equals(move, null)) {
+				if(move != null) {
 						
 					Vector3 otherToSelf = other.transform.position - transform.position;
 					
@@ -2032,7 +2032,7 @@ public class PlayerController : MonoBehaviour {
 		
 		// A clip plays only once time has passed the returned next-allowed time. The return value
 		// must be stored back, or the interval is lost.
-		if(!Equals(array, null) && array.Length > 0 && time <= Time.time) {
+		if(array != null && array.Length > 0 && time <= Time.time) {
 			
 			int i = Random.Range(0, array.Length);
 			
