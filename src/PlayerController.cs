@@ -173,7 +173,7 @@ public class PlayerController : MonoBehaviour {
 	
 	private Transform bowStringOriParent;
 	
-	private Vector3 bosStringOriPos;
+	private Vector3 bowStringOriPos;
 	
 	private MoveInput lastInput;
 	
@@ -367,23 +367,23 @@ public class PlayerController : MonoBehaviour {
 			
 		} else {
 			
-			Vector3 moveTargetMagnitude;
+			Vector3 moveTarget;
 			
 			var lookTargetNormalized = input.target.normalized;
 			
 			// Sideways axis perpendicular to the target. Signs flip while moving back, so strafing
 			// keeps facing the locked target.
-			var velocityDirection = Vector3.Cross(lookTargetNormalized, transform.up);
+			var sideAxis = Vector3.Cross(lookTargetNormalized, transform.up);
 			
 			if(movingBack) {
 					
-				moveTargetMagnitude = input.direction.x * velocityDirection - input.direction.z * lookTargetNormalized;
+				moveTarget = input.direction.x * sideAxis - input.direction.z * lookTargetNormalized;
 				
 				sideWalking = input.direction.x;				
 			
 			} else {
 				
-				moveTargetMagnitude = -input.direction.x * velocityDirection + input.direction.z * lookTargetNormalized;
+				moveTarget = -input.direction.x * sideAxis + input.direction.z * lookTargetNormalized;
 				
 				sideWalking = input.direction.x;
 			}
@@ -391,11 +391,11 @@ public class PlayerController : MonoBehaviour {
 			// Nav targets turn the hero gradually. A locked enemy snaps the move direction and
 			// keeps the body facing the target.
 			if(input.navTarget) {
-				moveDirection = Vector3.RotateTowards(moveDirection, moveTargetMagnitude.normalized, rotateSpeed * Mathf.Deg2Rad * Time.deltaTime, 1000);
+				moveDirection = Vector3.RotateTowards(moveDirection, moveTarget.normalized, rotateSpeed * Mathf.Deg2Rad * Time.deltaTime, 1000);
 				
 				lookDirection = moveDirection; 
 			} else {		
-				moveDirection = moveTargetMagnitude.normalized;
+				moveDirection = moveTarget.normalized;
 				
 				lookDirection = input.target;
 			}
@@ -406,7 +406,7 @@ public class PlayerController : MonoBehaviour {
 		
 		// How fast are we trying to go?
 		
-		var desiredMovemen = 0.0f;
+		var desiredSpeed = 0.0f;
 		
 		// Smooth the speed based on the current target
 		
@@ -416,7 +416,7 @@ public class PlayerController : MonoBehaviour {
 		
 		if(movingBack) {
 			
-			desiredMovemen = isStrafing ? - sideWalkSpeed : - walkBackSpeed;
+			desiredSpeed = isStrafing ? - sideWalkSpeed : - walkBackSpeed;
 			
 		} else {
 			
@@ -424,27 +424,27 @@ public class PlayerController : MonoBehaviour {
 			// water caps the hero at walk or strafe speeds.
 			if(input.run && isStrafing && waterHeight <= 0.5f) { 
 				
-				desiredMovemen = sideRunSpeed;
+				desiredSpeed = sideRunSpeed;
 			
 			} else if(input.run && input.direction.z > 0.1f && waterHeight <= 0.5f) { 
 				
-				desiredMovemen = runSpeed;
+				desiredSpeed = runSpeed;
 				
 			} else {
 				
-				desiredMovemen = isStrafing ? sideWalkSpeed : walkSpeed;
+				desiredSpeed = isStrafing ? sideWalkSpeed : walkSpeed;
 			
 			}
 		}
 		
 		// Strafing scales speed by the full input magnitude, clamped to 1. Otherwise only the
 		// forward or back axis scales it.
-		if(isStrafing) desiredMovemen *= Mathf.Clamp01(input.direction.magnitude);
-		else desiredMovemen *= Mathf.Abs(input.direction.z);
+		if(isStrafing) desiredSpeed *= Mathf.Clamp01(input.direction.magnitude);
+		else desiredSpeed *= Mathf.Abs(input.direction.z);
 		
 		// Speed eases toward the goal by speedSmoothing*deltaTime per frame. At 10 and 60 fps,
 		// each frame closes about 17% of the gap.
-		moveSpeed = Mathf.Lerp(moveSpeed, desiredMovemen, smoothness);
+		moveSpeed = Mathf.Lerp(moveSpeed, desiredSpeed, smoothness);
 	}
 	
 	private void UpdateSmoothedMovementDirection() {
@@ -1043,17 +1043,17 @@ public class PlayerController : MonoBehaviour {
 	
 	private void PlayAnimation() {
 		
-		float limit = 0.3f;
+		float blendOutTail = 0.3f;
 		
 		if(!dead) {
 			
 			// Timers count as active only while more than 0.3 s remains, so each looping clip gets
 			// a tail to blend out.
-			if(thrownFront && hurtThrownCountDown > Time.time + limit) {
+			if(thrownFront && hurtThrownCountDown > Time.time + blendOutTail) {
 				
 				meshAnimation.CrossFade("HurtThrownFront");
 				
-			} else if (!thrownFront && hurtThrownCountDown > Time.time + limit) {
+			} else if (!thrownFront && hurtThrownCountDown > Time.time + blendOutTail) {
 				
 				meshAnimation.CrossFade("HurtThrownBack");
 				
@@ -1067,15 +1067,15 @@ public class PlayerController : MonoBehaviour {
 					
 					meshAnimation.CrossFade("Falling");
 				
-				} else if (grabItemCountDown > Time.time + limit) {
+				} else if (grabItemCountDown > Time.time + blendOutTail) {
 					
 					meshAnimation.CrossFade("GrabItem");
 					
-				} else if (grabWeaponCountDown > Time.time + limit) {
+				} else if (grabWeaponCountDown > Time.time + blendOutTail) {
 					
 					meshAnimation.CrossFade("GrabWeapon");
 					
-				} else if (drinkingCountDown > Time.time + limit) {
+				} else if (drinkingCountDown > Time.time + blendOutTail) {
 					
 					meshAnimation.CrossFade("Drink");
 				
@@ -1198,15 +1198,15 @@ public class PlayerController : MonoBehaviour {
 				
 				// Upper-body overlays run on layer 1, set up in TwoLayersAnimationsInit, and play
 				// over the locomotion clip chosen above.
-				if(hurtCountDown > Time.time + limit) {
+				if(hurtCountDown > Time.time + blendOutTail) {
 					
 					if(!meshAnimation.IsPlaying("Hurt")) meshAnimation.CrossFade("Hurt");
 				
-				} else if(changeWeaponCountDown > Time.time + limit) {
+				} else if(changeWeaponCountDown > Time.time + blendOutTail) {
 					
 					if(!meshAnimation.IsPlaying("ChangeWeapon")) meshAnimation.CrossFade("ChangeWeapon");
 				
-				} else if(attackCountDown > Time.time + limit) {
+				} else if(attackCountDown > Time.time + blendOutTail) {
 					
 					if(weaponType == WeaponType.Sword) {
 						
@@ -1325,15 +1325,15 @@ public class PlayerController : MonoBehaviour {
 						}
 						
 					}
-				} else if (blockHitCountDown > Time.time + limit) {
+				} else if (blockHitCountDown > Time.time + blendOutTail) {
 					
 					if(!meshAnimation.IsPlaying("BlockHit")) meshAnimation.CrossFade("BlockHit", 0.15f);
 				
-				} else if(blockCountDown > Time.time + limit && combatMoveType == CombatMoveType.Block) {
+				} else if(blockCountDown > Time.time + blendOutTail && combatMoveType == CombatMoveType.Block) {
 					
 					if(!meshAnimation.IsPlaying("Block")) meshAnimation.CrossFade("Block");
 					
-				} else if(idleDeadEndCountDown > Time.time + limit) {
+				} else if(idleDeadEndCountDown > Time.time + blendOutTail) {
 					
 					string[] idleDeadEndAnims = new string[]{"IdleDeadEnd1", "IdleDeadEnd2"};
 						
@@ -1420,25 +1420,25 @@ public class PlayerController : MonoBehaviour {
 				
 				if(thrown && !(hurtThrownCountDown >= Time.time)) {
 					
-					float clipLenght = 0;
+					float clipLength = 0;
 					
 					// A hit point behind the facing plays the front throw-down clip. Control
 					// returns only after the throw clip ends.
 					if(Vector3.Dot(transform.forward, toOther) < 0) {
 					
-						clipLenght = meshAnimation["HurtThrownFront"].length;
+						clipLength = meshAnimation["HurtThrownFront"].length;
 						
 						thrownFront = true;
 						
 					} else {
 					
-						clipLenght = meshAnimation["HurtThrownBack"].length;
+						clipLength = meshAnimation["HurtThrownBack"].length;
 					
 						thrownFront = false;
 						
 					}
 					
-					hurtThrownCountDown = Time.time + clipLenght;
+					hurtThrownCountDown = Time.time + clipLength;
 					
 					// The invincibility window equals the throw clip for a thrown hit, or a fixed
 					// 0.5 s for a normal hit.
@@ -1533,7 +1533,7 @@ public class PlayerController : MonoBehaviour {
 			
 			bowStringOriParent = bowString.parent;
 			
-			bosStringOriPos = bowString.localPosition;
+			bowStringOriPos = bowString.localPosition;
 			
 		}
 		
@@ -1606,9 +1606,9 @@ public class PlayerController : MonoBehaviour {
 
 		else {
 
-			GameObject currentWeaponAux = null;
+			GameObject secondaryWeapon = null;
 			
-			if(currentWeapon2 != null) currentWeaponAux = currentWeapon2;
+			if(currentWeapon2 != null) secondaryWeapon = currentWeapon2;
 			
 			currentWeapon1.SetActive(false);
 			
@@ -1616,9 +1616,9 @@ public class PlayerController : MonoBehaviour {
 			// secondary and the hand is empty.
 			currentWeapon2 = currentWeapon1;
 			
-			currentWeapon1 = currentWeaponAux;
+			currentWeapon1 = secondaryWeapon;
 			
-			if(currentWeaponAux != null) {
+			if(secondaryWeapon != null) {
 				
 				currentWeapon1.SetActive(true);
 					
@@ -1740,7 +1740,7 @@ public class PlayerController : MonoBehaviour {
 		
 		bool blockable = false;
 		
-		float attackStrength = -1;
+		float damage = -1;
 		
 		bool throwOnGround = false;
 		
@@ -1762,27 +1762,27 @@ public class PlayerController : MonoBehaviour {
 					// Only a blockable move coming from the front 180° can be blocked.
 					blockable = move.blockable && Vector3.Angle (transform.forward, otherToSelf) <= 90;
 						
-					attackStrength = move.strength;
+					damage = move.strength;
 						
 					throwOnGround = move.throwOnGround;
 				}
 			}
 		} else if(other.GetComponent<DamageArea>() != null) {
 			
-			attackStrength = other.GetComponent<DamageArea>().attackStrength;
+			damage = other.GetComponent<DamageArea>().attackStrength;
 				
 			blockable = other.GetComponent<DamageArea>().blockable;
 			
 		} else {
 			
 			// A tagged area with no enemy or DamageArea component deals 1 unblockable damage.
-			attackStrength = 1;
+			damage = 1;
 			
 			blockable = false;
 			
 		}
 		
-		if(attackStrength > 0) {
+		if(damage > 0) {
 			
 			Vector3 hitPosition = collider.ClosestPointOnBounds(other.bounds.center);
 			
@@ -1796,9 +1796,9 @@ public class PlayerController : MonoBehaviour {
 				
 				hitDirection.Normalize();
 			
-				// Knockback length is attackStrength plus hitStrength. For example, 3 plus 2 gives
+				// Knockback length is damage plus hitStrength. For example, 3 plus 2 gives
 				// a unit direction scaled to 5.
-				hitDirection = hitDirection * attackStrength + hitDirection * hitStrength;
+				hitDirection = hitDirection * damage + hitDirection * hitStrength;
 			}
 			
 			// An unblockable hit, or any hit with no active block, is taken. Otherwise one
@@ -1806,7 +1806,7 @@ public class PlayerController : MonoBehaviour {
 			// silently.
 			if(!blockable || (!(blockCountDown > Time.time) && !(blockHitCountDown > Time.time))) {
 										
-					StartCoroutine(Hit(hitPosition, hitRotation, attackStrength, throwOnGround));
+					StartCoroutine(Hit(hitPosition, hitRotation, damage, throwOnGround));
 						
 					blockCountDown = -1;
 					
@@ -1871,18 +1871,18 @@ public class PlayerController : MonoBehaviour {
 		
 		MonoBehaviour[] otherScripts = GetComponents<MonoBehaviour>();
 			
-			foreach(MonoBehaviour mb in otherScripts) {
+			foreach(MonoBehaviour script in otherScripts) {
 			
-			if(mb != this) {
+			if(script != this) {
 				
-				mb.enabled = false;
+				script.enabled = false;
 				
 			}
 		}
 		
 		Collider[] localColliders = GetComponents<Collider>();
 			
-			foreach(Collider c in localColliders) c.enabled = false;
+			foreach(Collider localCollider in localColliders) localCollider.enabled = false;
 		
 		// Not controllable, so the last Update does not turn the character controller back on.
 		isControllable = false;
@@ -1936,22 +1936,22 @@ public class PlayerController : MonoBehaviour {
 		
 		arrow.transform.rotation = itemR.rotation * Quaternion.Euler(0, -90, -90);
 		
-		Transform t = arrow.transform.Find("Base");
+		Transform arrowPart = arrow.transform.Find("Base");
 		// Arrow colliders stay off while the arrow is nocked so it cannot hit the bow or the hero.
-		Collider[] c = t.GetComponents<Collider>();
-		foreach(Collider cc in c) cc.enabled = false;
+		Collider[] partColliders = arrowPart.GetComponents<Collider>();
+		foreach(Collider partCollider in partColliders) partCollider.enabled = false;
 		arrow.rigidbody.useGravity = false;
 		
 		bowString.parent = itemR;
 		
 		// The string is pulled back by reparenting it to the hand for 0.25 s, then restored.
-		bowString.transform.localPosition = bosStringOriPos + new Vector3(0, -5, 0);
+		bowString.transform.localPosition = bowStringOriPos + new Vector3(0, -5, 0);
 		
 		yield return new WaitForSeconds(0.25f);
 		
 		bowString.parent = bowStringOriParent;
 		
-		bowString.transform.localPosition = bosStringOriPos; 
+		bowString.transform.localPosition = bowStringOriPos; 
 		
 		bowString.transform.localRotation = Quaternion.Euler(0, -90, -15);
 		
@@ -1961,18 +1961,18 @@ public class PlayerController : MonoBehaviour {
 		
 		arrow.rigidbody.AddForce(arrow.transform.forward * 2000);
 		
-		for(int i=0;i < t.childCount;i++) {
+		for(int i=0;i < arrowPart.childCount;i++) {
 			
-			Transform tc = t.GetChild(i);
+			Transform child = arrowPart.GetChild(i);
 			
-			if(tc.name.Equals("DamageArea")){
+			if(child.name.Equals("DamageArea")){
 			
 				
 				// Before release the arrow is moved to its DamageArea child's pose, so it launches
 				// from the tip.
-				arrow.transform.position = tc.position;
+				arrow.transform.position = child.position;
 				
-				arrow.transform.rotation = tc.rotation; 
+				arrow.transform.rotation = child.rotation; 
 				
 				break;
 			
@@ -1980,11 +1980,11 @@ public class PlayerController : MonoBehaviour {
 			
 		}
 		
-		t = t.Find("DamageArea");
+		arrowPart = arrowPart.Find("DamageArea");
 		
-		c = t.GetComponents<Collider>();
+		partColliders = arrowPart.GetComponents<Collider>();
 		
-		foreach(Collider cc in c) cc.enabled = true;
+		foreach(Collider partCollider in partColliders) partCollider.enabled = true;
 		
 		arrow = null;
 		
