@@ -36,7 +36,4 @@ public class ScaleOverTime : MonoBehaviour
         this.beginTime = Time.time;
         this.endTime = this.beginTime + this.interval;
     }
-
-    public virtual void Main() {
-    }
 }
