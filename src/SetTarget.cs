@@ -15,7 +15,7 @@ public class SetTarget : MonoBehaviour {
     }
     
     public virtual void Awake() {
-        combatController = (CombatController)GameObject.FindWithTag("Player").GetComponent(typeof(CombatController));
+        combatController = GameObject.FindWithTag("Player").GetComponent<CombatController>();
     }
     
     public virtual void OnEnable() {
@@ -33,6 +33,4 @@ public class SetTarget : MonoBehaviour {
             enabled = false;
         }
     }
-
-    public virtual void Main() {}
 }
