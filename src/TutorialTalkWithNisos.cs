@@ -10,10 +10,8 @@ public class TutorialTalkWithNisos : MonoBehaviour {
     /// </summary>
     public virtual void OnTriggerEnter(Collider other) {
         if(other.CompareTag("Player")) {            
-            PlayerController player = (PlayerController)other.GetComponent(typeof(PlayerController));
+            PlayerController player = other.GetComponent<PlayerController>();
             player.AttachWeapon((GameObject)Instantiate(woodenSwordPrefab), true);
         }
     }
-    
-    public virtual void Main() {}
 }
