@@ -16,66 +16,64 @@ public class Shoot : MonoBehaviour
 	{
 		arrow.rigidbody.isKinematic = true;
 		
-		((Behaviour)arrow.GetComponent(typeof(ApplyBallistics))).enabled = false;
-		((ApplyBallistics)arrow.GetComponent(typeof(ApplyBallistics))).flying = false; 
+		arrow.GetComponent<ApplyBallistics>().enabled = false;
+		arrow.GetComponent<ApplyBallistics>().flying = false; 
 		
 		// Each event hook fires only for the event chosen in the inspector, so one component
 		// shoots at most on that one kind of event.
 		if (@event == ActivationEvent.Awake)
-			me();
+			Fire();
 	}
 
 	public virtual void Start()
 	{
 		if (@event == ActivationEvent.Start)
-			me();
+			Fire();
 	}
 	
 	public virtual void OnClick()
 	{
 		if (@event == ActivationEvent.OnClick)
-			me();
+			Fire();
 	}
 	
 	public virtual void OnTriggerEnter(Collider other)
 	{
 		if (@event == ActivationEvent.OnTriggerEnter && other.CompareTag(colliderTag))
-			me();
+			Fire();
 	}
 	
 	public virtual void OnTriggerExit(Collider other)
 	{
 		if (@event == ActivationEvent.OnTriggerExit && other.CompareTag(colliderTag))
-			me();
+			Fire();
 	}
 	
 	public virtual void OnEnable()
 	{
 		if (@event == ActivationEvent.OnEnable)
-			me();
+			Fire();
 	}
 	
 	public virtual void OnDisable()
 	{
 		if (@event == ActivationEvent.OnDisable)
-			me();
+			Fire();
 	}
 	
 	/// <summary>
 	/// Unparents first so the arrow no longer follows this object, then switches physics on before
 	/// the velocity is set, so the speed reaches a moving body.
 	/// </summary>
-	private void  me()
+	private void  Fire()
 	{	
 		arrow.transform.parent = null;
 		arrow.rigidbody.isKinematic = false;
 		
-		((Behaviour)arrow.GetComponent(typeof(ApplyBallistics))).enabled = true;
-		((ApplyBallistics)arrow.GetComponent(typeof(ApplyBallistics))).flying = true;
+		arrow.GetComponent<ApplyBallistics>().enabled = true;
+		arrow.GetComponent<ApplyBallistics>().flying = true;
 		
 		// Aims along this object's forward axis, not the arrow's own facing.
 		arrow.rigidbody.velocity = transform.forward * force;
 	}
-	
-	public virtual void Main() {}
 }
