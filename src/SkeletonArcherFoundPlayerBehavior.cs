@@ -1,6 +1,4 @@
-using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 [RequireComponent(typeof(EnemyBasicAI))]
@@ -27,8 +25,8 @@ public class SkeletonArcherFoundPlayerBehavior : MonoBehaviour
 
 	public void Awake()
 	{
-		this.enemyBasicAI = (EnemyBasicAI) this.GetComponent(typeof(EnemyBasicAI));
-		this.skeletonIdleBehavior = (SkeletonIdleBehavior) this.GetComponent(typeof(SkeletonIdleBehavior));
+		this.enemyBasicAI = this.GetComponent<EnemyBasicAI>();
+		this.skeletonIdleBehavior = this.GetComponent<SkeletonIdleBehavior>();
 		
         // These hierarchy paths must exist in the prefab, or .gameObject throws during Awake.
         bowString = transform.Find ("Armature/Item_R/BowOfBones/Armature/Bow/String").gameObject;
@@ -121,7 +119,7 @@ public class SkeletonArcherFoundPlayerBehavior : MonoBehaviour
     public IEnumerator Shoot()
     {
         Transform bowStringOriParent = this.bowString.transform.parent;
-        Vector3 bosStringOriPos = this.bowString.transform.localPosition;
+        Vector3 bowStringOriPos = this.bowString.transform.localPosition;
 
         yield return new WaitForSeconds(0.2f);
 
@@ -131,9 +129,9 @@ public class SkeletonArcherFoundPlayerBehavior : MonoBehaviour
 
         yield return new WaitForSeconds(0.3f);
 
-        ((DamageArea)arrow.GetComponent (typeof(DamageArea))).attackStrength = this.enemyBasicAI.GetCurrentCombatMove().strength;
-        ((ApplyBallistics)arrow.GetComponent (typeof(ApplyBallistics))).enabled = true;
-        ((ApplyBallistics)arrow.GetComponent (typeof(ApplyBallistics))).flying = true;
+        arrow.GetComponent<DamageArea>().attackStrength = this.enemyBasicAI.GetCurrentCombatMove().strength;
+        arrow.GetComponent<ApplyBallistics>().enabled = true;
+        arrow.GetComponent<ApplyBallistics>().flying = true;
 
         arrow.rigidbody.detectCollisions = true;
         arrow.rigidbody.isKinematic = false;
@@ -143,7 +141,7 @@ public class SkeletonArcherFoundPlayerBehavior : MonoBehaviour
         arrow.rigidbody.velocity = Utils.BallisticVel (arrow.transform.position, this.enemyBasicAI.player.collider.bounds.center, 15, 12.5f);
 
         this.bowString.transform.parent = bowStringOriParent;
-        this.bowString.transform.localPosition = bosStringOriPos;
+        this.bowString.transform.localPosition = bowStringOriPos;
         this.bowString.transform.localRotation = Quaternion.identity;
 
         // The next arrow is only spawned after the attack move finishes. If the move has already
@@ -158,22 +156,22 @@ public class SkeletonArcherFoundPlayerBehavior : MonoBehaviour
     /// </summary>
     private void CreateArrow()
     {
-        GameObject weapon = transform.Find ("Armature/Item_L").gameObject;
+        GameObject leftItem = transform.Find ("Armature/Item_L").gameObject;
         
         if(arrow == null)
-            arrow = (GameObject)Instantiate(this.arrowPrefab, weapon.transform.position + weapon.transform.right * -0.4f, weapon.transform.rotation * Quaternion.Euler(0, -90, 0));
+            arrow = (GameObject)Instantiate(this.arrowPrefab, leftItem.transform.position + leftItem.transform.right * -0.4f, leftItem.transform.rotation * Quaternion.Euler(0, -90, 0));
 
         else
         {
             // Assigning world-space values to local fields is only correct while the arrow has no
             // parent. Shoot clears the parent, so this line runs before the reparent below.
-            arrow.transform.localPosition = weapon.transform.position + weapon.transform.right * -0.4f;
-            arrow.transform.localRotation = weapon.transform.rotation * Quaternion.Euler(0, -90, 0);
+            arrow.transform.localPosition = leftItem.transform.position + leftItem.transform.right * -0.4f;
+            arrow.transform.localRotation = leftItem.transform.rotation * Quaternion.Euler(0, -90, 0);
         }
 	
-        arrow.transform.parent = weapon.transform;
+        arrow.transform.parent = leftItem.transform;
         arrow.rigidbody.isKinematic = true;
-        ((ApplyBallistics)arrow.GetComponent (typeof(ApplyBallistics))).enabled = false;
+        arrow.GetComponent<ApplyBallistics>().enabled = false;
     }
 
     private IEnumerator WakeUp()
