@@ -23,7 +23,7 @@ public class SkeletonIdleBehavior : MonoBehaviour
 
     public void Awake()
     {
-        enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
+        enemyBasicAI = GetComponent<EnemyBasicAI>();
     }
 
     public void Start()
@@ -40,10 +40,10 @@ public class SkeletonIdleBehavior : MonoBehaviour
 
         if (commander != null)
         {
-            ((BullSkeletonFoundPlayerBehavior)commander.GetComponent(typeof(BullSkeletonFoundPlayerBehavior))).AddCommanded(gameObject);
+            commander.GetComponent<BullSkeletonFoundPlayerBehavior>().AddCommanded(gameObject);
             // A commanded skeleton copies the commander's vision range, so the group notices the
             // player at the same distance.
-            enemyBasicAI.visionRange = ((EnemyBasicAI)commander.GetComponent(typeof(EnemyBasicAI))).visionRange;
+            enemyBasicAI.visionRange = commander.GetComponent<EnemyBasicAI>().visionRange;
         }
 
         else
@@ -87,14 +87,14 @@ public class SkeletonIdleBehavior : MonoBehaviour
     {
         if (commander == null)
         {
-            BullSkeletonFoundPlayerBehavior foundBY = (BullSkeletonFoundPlayerBehavior)FindObjectOfType(typeof(BullSkeletonFoundPlayerBehavior));
+            BullSkeletonFoundPlayerBehavior foundCommander = (BullSkeletonFoundPlayerBehavior)FindObjectOfType(typeof(BullSkeletonFoundPlayerBehavior));
 
             // This excludes itself, so a commander carrying this component never commands itself.
-            if (foundBY != null && foundBY.gameObject != this.gameObject)
+            if (foundCommander != null && foundCommander.gameObject != this.gameObject)
             {
-                commander = foundBY.gameObject;
-                foundBY.AddCommanded(gameObject);
-                enemyBasicAI.visionRange = ((EnemyBasicAI)commander.GetComponent(typeof(EnemyBasicAI))).visionRange;
+                commander = foundCommander.gameObject;
+                foundCommander.AddCommanded(gameObject);
+                enemyBasicAI.visionRange = commander.GetComponent<EnemyBasicAI>().visionRange;
             }
         }
     }
@@ -102,12 +102,12 @@ public class SkeletonIdleBehavior : MonoBehaviour
     public bool CommanderIsCommandingAttack()
     {
         // With no commander, the skeleton is always free to attack.
-        return commander == null || (commander != null && (((BullSkeletonFoundPlayerBehavior)commander.GetComponent(typeof(BullSkeletonFoundPlayerBehavior))).IsCommandingAttack()));
+        return commander == null || (commander != null && (commander.GetComponent<BullSkeletonFoundPlayerBehavior>().IsCommandingAttack()));
     }
 
     public bool CommanderIsCommandingRetreat()
     {
-        return commander != null && (((BullSkeletonFoundPlayerBehavior)commander.GetComponent(typeof(BullSkeletonFoundPlayerBehavior))).IsCommandingRetreat());
+        return commander != null && (commander.GetComponent<BullSkeletonFoundPlayerBehavior>().IsCommandingRetreat());
     }
 
     public void Retreat()
@@ -136,6 +136,6 @@ public class SkeletonIdleBehavior : MonoBehaviour
     {
         // Deregisters from the commander so the commander's list keeps no destroyed members.
         if (commander != null)
-            ((BullSkeletonFoundPlayerBehavior)commander.GetComponent(typeof(BullSkeletonFoundPlayerBehavior))).RemoveCommanded(gameObject);
+            commander.GetComponent<BullSkeletonFoundPlayerBehavior>().RemoveCommanded(gameObject);
     }
 }
