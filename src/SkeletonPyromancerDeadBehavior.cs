@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 [RequireComponent(typeof(SkeletonIdleBehavior))]
@@ -16,7 +15,7 @@ public class SkeletonPyromancerDeadBehavior : MonoBehaviour
 
 	public void Awake()
 	{
-		enemyBasicAI = (EnemyBasicAI) this.GetComponent(typeof(EnemyBasicAI));
+		enemyBasicAI = this.GetComponent<EnemyBasicAI>();
 	}
 
     /// <summary>
@@ -31,10 +30,10 @@ public class SkeletonPyromancerDeadBehavior : MonoBehaviour
         
         yield return new WaitForSeconds(enemyBasicAI.meshAnimation["DeadPyromancer"].length);
         
-        GameObject fireBall = transform.Find ("Armature/Item_L/HadesFireballFX").gameObject;
-        fireBall.SetActive (false);
-        GameObject fireFX2 = transform.Find ("Armature/Item_R/HadesFireballFX").gameObject;
-        fireFX2.SetActive (false);
+        GameObject leftFireball = transform.Find ("Armature/Item_L/HadesFireballFX").gameObject;
+        leftFireball.SetActive (false);
+        GameObject rightFireball = transform.Find ("Armature/Item_R/HadesFireballFX").gameObject;
+        rightFireball.SetActive (false);
         
         enemyBasicAI.PlayRandomClip(explosionAudioClips);
 
