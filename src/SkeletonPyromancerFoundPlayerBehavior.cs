@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 /// <summary>
 /// Fire-casting undead behaviour. Once awake and while its commander orders an attack, it raises
@@ -67,8 +65,8 @@ public class SkeletonPyromancerFoundPlayerBehavior : MonoBehaviour
 	/// </summary>
 	public virtual void Awake()
 	{
-		enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
-		skeletonIdleBehavior = (SkeletonIdleBehavior)GetComponent(typeof(SkeletonIdleBehavior));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
+		skeletonIdleBehavior = GetComponent<SkeletonIdleBehavior>();
 		flameGO = transform.Find("HadesFlame").gameObject;
 		// Slot 0 is the firewall base, which is detached and re-parented as a whole; slots 1 to 5
 		// are the individual wall segments under it.
@@ -93,10 +91,9 @@ public class SkeletonPyromancerFoundPlayerBehavior : MonoBehaviour
 	/// </summary>
 	public virtual void Update()
 	{
-		SkeletonPyromancerFoundPlayerBehavior skeletonPyromancerFoundPlayerBehavior = this;
 		if (!enemyBasicAI.wakeUp)
 		{
-			skeletonPyromancerFoundPlayerBehavior.StartCoroutine(skeletonPyromancerFoundPlayerBehavior.WakeUp());
+			StartCoroutine(WakeUp());
 		}
 		else
 		{
@@ -106,29 +103,29 @@ public class SkeletonPyromancerFoundPlayerBehavior : MonoBehaviour
 				// the end time returned by Attack.
 				if (combatMoveTime < Time.time)
 				{
-					Vector3 vector = default(Vector3);
+					Vector3 toTarget = default(Vector3);
 					// A fresh search only runs once the raise cooldown has passed and no body is
 					// already targeted, so one chosen body is followed until it is raised or
 					// disappears.
 					if (ressurectTime < Time.time && targetDeadBody == null)
 					{
-						targetDeadBody = skeletonPyromancerFoundPlayerBehavior.FindRessurectable();
+						targetDeadBody = FindRessurectable();
 					}
 					if (targetDeadBody != null)
 					{
-						vector = targetDeadBody.transform.position - transform.position;
+						toTarget = targetDeadBody.transform.position - transform.position;
 						// Inside this branch combatMoveTime is already below Time.time, so the
 						// rotation factor is always 1 here.
 						transform.rotation = Utils.LookAt(transform, targetDeadBody.transform.position, new Vector3(1f, 0f, 1f), ((combatMoveTime >= Time.time) ? 0.5f : 1f) * Time.deltaTime * enemyBasicAI.rotationSpeed);
 					}
 					else
 					{
-						vector = enemyBasicAI.player.transform.position - transform.position;
+						toTarget = enemyBasicAI.player.transform.position - transform.position;
 						transform.rotation = Utils.LookAt(transform, enemyBasicAI.player.transform.position, new Vector3(1f, 0f, 1f), ((combatMoveTime >= Time.time) ? 0.5f : 1f) * Time.deltaTime * enemyBasicAI.rotationSpeed);
 					}
 					if (targetDeadBody != null)
 					{
-						if (vector.magnitude <= ressurectRange)
+						if (toTarget.magnitude <= ressurectRange)
 						{
 							combatMoveTime = enemyBasicAI.Attack(3);
 							cooldownTime = combatMoveTime + attackInterval;
@@ -137,7 +134,7 @@ public class SkeletonPyromancerFoundPlayerBehavior : MonoBehaviour
 							// ressurectInterval 5, so attacks resume at 12 and the next search
 							// runs after 17.
 							ressurectTime = cooldownTime + ressurectInterval;
-							skeletonPyromancerFoundPlayerBehavior.StartCoroutine(skeletonPyromancerFoundPlayerBehavior.Ressurect());
+							StartCoroutine(Ressurect());
 						}
 						else
 						{
@@ -158,25 +155,25 @@ public class SkeletonPyromancerFoundPlayerBehavior : MonoBehaviour
 							enemyBasicAI.meshAnimation.PlayQueued(skeletonIdleBehavior.idleClip.name, QueueMode.CompleteOthers);
 						}
 					}
-					else if (enemyBasicAI.distanceToPlayer <= flameRange && Vector3.Angle(transform.forward, vector) <= 30f)
+					else if (enemyBasicAI.distanceToPlayer <= flameRange && Vector3.Angle(transform.forward, toTarget) <= 30f)
 					{
 						combatMoveTime = enemyBasicAI.Attack(0);
 						cooldownTime = combatMoveTime + attackInterval;
-						skeletonPyromancerFoundPlayerBehavior.StartCoroutine(skeletonPyromancerFoundPlayerBehavior.FrontalAttack());
+						StartCoroutine(FrontalAttack());
 					}
-					else if (enemyBasicAI.distanceToPlayer <= firewallRange && Vector3.Angle(transform.forward, vector) <= 15f)
+					else if (enemyBasicAI.distanceToPlayer <= firewallRange && Vector3.Angle(transform.forward, toTarget) <= 15f)
 					{
 						combatMoveTime = enemyBasicAI.Attack(1);
 						cooldownTime = combatMoveTime + attackInterval;
-						skeletonPyromancerFoundPlayerBehavior.StartCoroutine(skeletonPyromancerFoundPlayerBehavior.HorizontalAttack());
+						StartCoroutine(HorizontalAttack());
 					}
-					else if (!RuntimeServices.EqualityOperator(fireballsGO, null) && fireballsGO.Length > 0 && enemyBasicAI.distanceToPlayer <= fireballRange)
+					else if (fireballsGO != null && fireballsGO.Length > 0 && enemyBasicAI.distanceToPlayer <= fireballRange)
 					{
-						if (Vector3.Angle(transform.forward, vector) <= 5f)
+						if (Vector3.Angle(transform.forward, toTarget) <= 5f)
 						{
 							combatMoveTime = enemyBasicAI.Attack(2);
 							cooldownTime = combatMoveTime + attackInterval;
-							skeletonPyromancerFoundPlayerBehavior.StartCoroutine(skeletonPyromancerFoundPlayerBehavior.FireballThrow());
+							StartCoroutine(FireballThrow());
 						}
 						else
 						{
@@ -203,16 +200,16 @@ public class SkeletonPyromancerFoundPlayerBehavior : MonoBehaviour
 	/// </summary>
 	private IEnumerator FireballThrow()
 	{
-		Transform rightItemTransform = transform.Find("Armature/Item_L");
+		Transform leftItemTransform = transform.Find("Armature/Item_L");
 		fireballsGO[fireballIdx].SetActive(false);
-		fireballsGO[fireballIdx].transform.parent = rightItemTransform;
+		fireballsGO[fireballIdx].transform.parent = leftItemTransform;
 		fireballsGO[fireballIdx].transform.localPosition = Vector3.zero;
 		// The ball stays hidden in the hand for 0.35 s before launch, then leaves the hierarchy so
 		// it no longer follows the caster.
 		yield return new WaitForSeconds(0.35f);
 		fireballsGO[fireballIdx].transform.parent = null;
 		fireballsGO[fireballIdx].transform.rotation = transform.rotation;
-		((DamageArea)fireballsGO[fireballIdx].GetComponent(typeof(DamageArea))).attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
+		fireballsGO[fireballIdx].GetComponent<DamageArea>().attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
 		fireballsGO[fireballIdx].SetActive(true);
 		// Wraps the pool index; with 3 balls the order is 0, 1, 2, 0.
 		fireballIdx = ((fireballIdx + 1 < fireballsGO.Length) ? (fireballIdx + 1) : 0);
@@ -236,21 +233,21 @@ public class SkeletonPyromancerFoundPlayerBehavior : MonoBehaviour
 	{
 		firewallsGO[0].transform.parent = null;
 		yield return new WaitForSeconds(0.2f);
-		((DamageArea)firewallsGO[1].GetComponent(typeof(DamageArea))).attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
+		firewallsGO[1].GetComponent<DamageArea>().attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
 		firewallsGO[1].SetActive(true);
 		firewallsGO[1].particleSystem.Play();
 		yield return new WaitForSeconds(0.125f);
-		((DamageArea)firewallsGO[2].GetComponent(typeof(DamageArea))).attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
+		firewallsGO[2].GetComponent<DamageArea>().attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
 		firewallsGO[2].SetActive(true);
 		firewallsGO[2].particleSystem.Play();
-		((DamageArea)firewallsGO[3].GetComponent(typeof(DamageArea))).attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
+		firewallsGO[3].GetComponent<DamageArea>().attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
 		firewallsGO[3].SetActive(true);
 		firewallsGO[3].particleSystem.Play();
 		yield return new WaitForSeconds(0.125f);
-		((DamageArea)firewallsGO[4].GetComponent(typeof(DamageArea))).attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
+		firewallsGO[4].GetComponent<DamageArea>().attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
 		firewallsGO[4].SetActive(true);
 		firewallsGO[4].particleSystem.Play();
-		((DamageArea)firewallsGO[5].GetComponent(typeof(DamageArea))).attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
+		firewallsGO[5].GetComponent<DamageArea>().attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
 		firewallsGO[5].SetActive(true);
 		firewallsGO[5].particleSystem.Play();
 		// Ordering: the base is put back at the caster and particles are cleared before the
@@ -278,46 +275,46 @@ public class SkeletonPyromancerFoundPlayerBehavior : MonoBehaviour
 	private GameObject FindRessurectable()
 	{
 		GameObject[] deadBodies = GameObject.FindGameObjectsWithTag("DeadBody");
-		GameObject gameObject = null;
+		GameObject nearest = null;
 		// Bit mask of the layers that block line of sight.
 		int layerMask = 257;
-		float num = enemyBasicAI.visionRange;
+		float nearestDistance = enemyBasicAI.visionRange;
 		for (int i = 0; i < deadBodies.Length; i++)
 		{
-			GameObject gameObject2 = deadBodies[i];
-			if (!(gameObject2.GetComponent(typeof(EnableRessurection)) != null))
+			GameObject deadBody = deadBodies[i];
+			if (deadBody.GetComponent<EnableRessurection>() == null)
 			{
 				continue;
 			}
-			float num2 = Vector3.Distance(gameObject2.collider.bounds.center, collider.bounds.center);
-			if (num2 >= num || Physics.Linecast(collider.bounds.center, gameObject2.collider.bounds.center, layerMask))
+			float distance = Vector3.Distance(deadBody.collider.bounds.center, collider.bounds.center);
+			if (distance >= nearestDistance || Physics.Linecast(collider.bounds.center, deadBody.collider.bounds.center, layerMask))
 			{
 				continue;
 			}
-			num = num2;
-			gameObject = gameObject2;
+			nearestDistance = distance;
+			nearest = deadBody;
 		}
-		return gameObject;
+		return nearest;
 	}
 
 	private IEnumerator Ressurect()
 	{
 		yield return new WaitForSeconds(0.2f);
 		// The body may be gone after the 0.2 s wait, in which case nothing is raised.
-		if (!(targetDeadBody == null))
+		if (targetDeadBody != null)
 		{
-			GameObject livePrefab = ((EnableRessurection)targetDeadBody.GetComponent(typeof(EnableRessurection))).livePrefab;
+			GameObject livePrefab = targetDeadBody.GetComponent<EnableRessurection>().livePrefab;
 			GameObject ressurected = (GameObject)UnityEngine.Object.Instantiate(livePrefab, targetDeadBody.transform.position, targetDeadBody.transform.rotation);
 			ressurectGO.transform.parent = null;
 			ressurectGO.transform.position = targetDeadBody.transform.position;
 			ressurectGO.transform.rotation = Quaternion.Euler(-90f, 0f, 0f);
 			ressurectGO.SetActive(true);
 			UnityEngine.Object.Destroy(targetDeadBody);
-			EnemyBasicAI em = (EnemyBasicAI)ressurected.GetComponent(typeof(EnemyBasicAI));
+			EnemyBasicAI raisedAI = ressurected.GetComponent<EnemyBasicAI>();
 			// The raised copy starts at half the health it spawns with; the flag makes its own
 			// Awake run the revived setup.
-			em.health = em.health / 2f;
-			em.ressurected = true;
+			raisedAI.health = raisedAI.health / 2f;
+			raisedAI.ressurected = true;
 			targetDeadBody = null;
 			// The effect is detached so it stays at the body, then returned once its duration
 			// ends.
@@ -367,17 +364,11 @@ public class SkeletonPyromancerFoundPlayerBehavior : MonoBehaviour
 	/// </summary>
 	public virtual void OnDestroy()
 	{
-		GameObject element;
-		for (int num = 0; num < fireballsGO.Length; num++)
+		for (int i = 0; i < fireballsGO.Length; i++)
 		{
-			element = fireballsGO[num];
-			UnityEngine.Object.Destroy(element);
+			UnityEngine.Object.Destroy(fireballsGO[i]);
 		}
 		UnityEngine.Object.Destroy(firewallsGO[0]);
 		UnityEngine.Object.Destroy(ressurectGO);
-	}
-
-	public virtual void Main()
-	{
 	}
 }
