@@ -37,14 +37,13 @@ public class SkeletonWarriorFoundPlayerBehavior : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		SkeletonWarriorFoundPlayerBehavior skeletonWarriorFoundPlayerBehavior = this;
-		enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
-		skeletonIdleBehavior = (SkeletonIdleBehavior)GetComponent(typeof(SkeletonIdleBehavior));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
+		skeletonIdleBehavior = GetComponent<SkeletonIdleBehavior>();
 		// A copy raised by a pyromancer arrives with ressurected set and skips the lying-down
 		// pose.
 		if (enemyBasicAI.ressurected)
 		{
-			skeletonWarriorFoundPlayerBehavior.Ressurect();
+			Ressurect();
 		}
 	}
 
@@ -55,10 +54,9 @@ public class SkeletonWarriorFoundPlayerBehavior : MonoBehaviour
 
 	public virtual void Update()
 	{
-		SkeletonWarriorFoundPlayerBehavior skeletonWarriorFoundPlayerBehavior = this;
 		if (!enemyBasicAI.wakeUp)
 		{
-			skeletonWarriorFoundPlayerBehavior.StartCoroutine(skeletonWarriorFoundPlayerBehavior.WakeUp());
+			StartCoroutine(WakeUp());
 		}
 		else
 		{
@@ -72,8 +70,8 @@ public class SkeletonWarriorFoundPlayerBehavior : MonoBehaviour
 					runningTime = runInterval + Time.time;
 				}
 				transform.rotation = Utils.LookAt(transform, enemyBasicAI.player.transform.position, new Vector3(1f, 0f, 1f), ((combatMoveTime >= Time.time) ? 0.5f : 1f) * Time.deltaTime * enemyBasicAI.rotationSpeed);
-				Vector3 vector = enemyBasicAI.player.transform.position - transform.position;
-				vector.y = 0f;
+				Vector3 toPlayer = enemyBasicAI.player.transform.position - transform.position;
+				toPlayer.y = 0f;
 				if (combatMoveTime <= Time.time)
 				{
 					if (cooldownTime > Time.time)
@@ -91,7 +89,7 @@ public class SkeletonWarriorFoundPlayerBehavior : MonoBehaviour
 						runningTime = 0f;
 						walkingTime = runInterval + Time.time;
 					}
-					else if (runningTime > Time.time && Vector3.Angle(transform.forward, vector) <= 15f)
+					else if (runningTime > Time.time && Vector3.Angle(transform.forward, toPlayer) <= 15f)
 					{
 						enemyBasicAI.Run();
 					}
@@ -139,18 +137,14 @@ public class SkeletonWarriorFoundPlayerBehavior : MonoBehaviour
 	private void Ressurect()
 	{
 		tag = "Enemy";
-		GameObject st1 = transform.Find("Armature/EyeFX_L/HadesFireFX").gameObject;
-		st1.SetActive(true);
-		GameObject st2 = transform.Find("Armature/EyeFX_R/HadesFireFX").gameObject;
-		st2.SetActive(true);
+		GameObject fireFX1 = transform.Find("Armature/EyeFX_L/HadesFireFX").gameObject;
+		fireFX1.SetActive(true);
+		GameObject fireFX2 = transform.Find("Armature/EyeFX_R/HadesFireFX").gameObject;
+		fireFX2.SetActive(true);
 		enemyBasicAI.meshAnimation.Play(skeletonIdleBehavior.idleClip.name, PlayMode.StopAll);
 		skeletonIdleBehavior.standUpCollider.SetActive(true);
 		skeletonIdleBehavior.idleDownCollider.SetActive(false);
 		wakingUp = false;
 		enemyBasicAI.wakeUp = false;
-	}
-
-	public virtual void Main()
-	{
 	}
 }
