@@ -67,10 +67,10 @@ public class SmallRatAI : MonoBehaviour {
 	public virtual void Awake () {
 
 		//Find player instance and mesh animation.
-		player			= (PlayerController) GameObject.FindWithTag("Player").GetComponent(typeof(PlayerController));
+		player			= GameObject.FindWithTag("Player").GetComponent<PlayerController>();
 		// Walk and Idle animations are looked up by name, so this object needs an Animation
 		// component with both clips.
-		meshAnimation	= (Animation) GetComponent(typeof(Animation));
+		meshAnimation	= GetComponent<Animation>();
 	}
 
 	/// <summary>
@@ -97,10 +97,10 @@ public class SmallRatAI : MonoBehaviour {
 				var playerApproach = transform.position - player.transform.position;
 
 				//Check the angle between the positions of this creature and the player.
-				float angle = Vector3.Dot(transform.forward, playerApproach.normalized);
+				float headingAway = Vector3.Dot(transform.forward, playerApproach.normalized);
 
 				//If a wall is in front or this rat is not heading away from the player, turn towards the farther side.
-				if(forwardDistance < 0.75f || angle < 0.5f){
+				if(forwardDistance < 0.75f || headingAway < 0.5f){
 
 					//Calculate which side is farther -right or left-.
 					rightDistance = CheckDistance(transform.right, 1);
@@ -327,13 +327,13 @@ public class SmallRatAI : MonoBehaviour {
 
 		// Rays start from the collider centre rather than the pivot, so they are cast at body
 		// height.
-		var p1 = collider.bounds.center;
+		var origin = collider.bounds.center;
 
 		//Draw the ray (debug only).
-		Debug.DrawRay(p1, direction * max, Color.red, 1);
+		Debug.DrawRay(origin, direction * max, Color.red, 1);
 
 		//Perform raycast.
-		if(Physics.Raycast(p1, direction, out hit, max, layerMask)){
+		if(Physics.Raycast(origin, direction, out hit, max, layerMask)){
 
 			//Pass the wall's normal values.
 			normal = hit.normal;
@@ -357,20 +357,20 @@ public class SmallRatAI : MonoBehaviour {
 	//************************
 
 	//Plays a random clip.
-	void PlayRandomClip(AudioClip[] array, float inteval){
+	void PlayRandomClip(AudioClip[] clips, float interval){
 
 		// Step, idle and scream clips all share one sfxTime, so any clip silences the others. Null
 		// or empty arrays are skipped without touching the timer.
-		if(array != null && array.Length > 0 && !(sfxTime > Time.time)){
+		if(clips != null && clips.Length > 0 && !(sfxTime > Time.time)){
 
 			//Choose a random clip.
-			int rnd = Random.Range(0, array.Length);
+			int clipIndex = Random.Range(0, clips.Length);
 
 			//Play the selected clip.
-			audioSource.PlayOneShot(array[rnd], GlobalProperties.soundFxVolume);
+			audioSource.PlayOneShot(clips[clipIndex], GlobalProperties.soundFxVolume);
 
 			//Set the time in where the next sound-play can start.
-			sfxTime = Time.time + inteval + array[rnd].length;
+			sfxTime = Time.time + interval + clips[clipIndex].length;
 		}
 	}
 }
