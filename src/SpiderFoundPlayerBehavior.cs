@@ -67,7 +67,7 @@ public class SpiderFoundPlayerBehavior : MonoBehaviour {
 	public virtual void Awake () {
 
 		//Find refference in gameobject.
-		enemyBasicAI = (EnemyBasicAI) GetComponent(typeof(EnemyBasicAI));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
 
 		// Each Random.value roll picks either side with about equal odds.
 		dodgeRight = Random.value > 0.5f;
@@ -262,13 +262,13 @@ public class SpiderFoundPlayerBehavior : MonoBehaviour {
 		web.SetActive(true);
 
 		//Parse attack strength to the web before throwing it.
-		DamageArea webDamage = (DamageArea) web.GetComponent(typeof(DamageArea));
+		DamageArea webDamage = web.GetComponent<DamageArea>();
 		// This reads the combat move that was current when the throw started.
 		webDamage.attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
 
 		//Enable ballistic behaviour to web trhown.
-		((ApplyBallistics) web.GetComponent(typeof(ApplyBallistics))).enabled = true;
-		((ApplyBallistics) web.GetComponent(typeof(ApplyBallistics))).flying = true;
+		web.GetComponent<ApplyBallistics>().enabled = true;
+		web.GetComponent<ApplyBallistics>().flying = true;
 
 		//Enable detection so it can hit the player.
 		web.rigidbody.detectCollisions = true;
