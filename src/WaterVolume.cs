@@ -73,7 +73,7 @@ public class WaterVolume : UnityEngine.MonoBehaviour
                 forceFactor = this.CalculateForceFactor(other.bounds.center.y + other.bounds.size.y / 4);
                 if (!(forceFactor <= 0))
                 {
-                    var controller = (PlayerController) other.GetComponent(typeof(PlayerController));
+                    var controller = other.GetComponent<PlayerController>();
                     controller.SetInWaterVerticalForce(forceFactor, bounceDamp);
                 }
             }
@@ -84,7 +84,7 @@ public class WaterVolume : UnityEngine.MonoBehaviour
             this.SetUnderwater(this.GetComponent<UnityEngine.Collider>().bounds.max.y - other.bounds.max.y > underWaterHeight);
 
             // A Player-tagged collider must also carry a CharacterController.
-            var charController = (UnityEngine.CharacterController) other.GetComponent(typeof(UnityEngine.CharacterController));
+            var charController = other.GetComponent<UnityEngine.CharacterController>();
             xzVelocity = new UnityEngine.Vector3(charController.velocity.x, 0, charController.velocity.z);
 
             // One timer serves the player and rigidbodies alike. Horizontal speeds under 0.1 show
