@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -17,7 +16,7 @@ public class dp : MonoBehaviour
 
     public bool continuous;
 
-    private bool start;
+    private bool rotating;
 
     private float angleDiffOri;
 
@@ -72,20 +71,20 @@ public class dp : MonoBehaviour
     }
 
     public virtual void OnDisable() {
-        if (this.start && !this.continuous) {
+        if (this.rotating && !this.continuous) {
             this.target.transform.localRotation = Quaternion.Euler(this.angle);
-            this.start = false;
+            this.rotating = false;
         }
     }
 
     public virtual void Rotate() {
         this.angleDiffOri = Quaternion.Angle(
             this.target.transform.localRotation, Quaternion.Euler(this.angle));
-        this.start = true;
+        this.rotating = true;
     }
 
     public virtual void Update() {
-        if (!this.start) {
+        if (!this.rotating) {
             return;
         }
         if (this.continuous) {
@@ -101,10 +100,7 @@ public class dp : MonoBehaviour
                     Time.unscaledDeltaTime * this.speed);
         } else {
             this.target.transform.localRotation = Quaternion.Euler(this.angle);
-            this.start = false;
+            this.rotating = false;
         }
-    }
-
-    public virtual void Main() {
     }
 }
