@@ -29,7 +29,7 @@ public class MinotaurusFoundPlayerStage2Behavior : MonoBehaviour {
 	private float rageTime = -1;
 
 	public virtual void Awake() {
-		enemyBasicAI = (EnemyBasicAI) GetComponent(typeof(EnemyBasicAI));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
 	}
 
 	public virtual void Update() {
