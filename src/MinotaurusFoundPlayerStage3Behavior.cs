@@ -28,7 +28,7 @@ public class MinotaurusFoundPlayerStage3Behavior : MonoBehaviour {
 	}
 
 	public virtual void Awake() {
-		enemyBasicAI = (EnemyBasicAI) GetComponent(typeof(EnemyBasicAI));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
 	}
 
 	public virtual void Update() {
