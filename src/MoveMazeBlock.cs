@@ -41,7 +41,7 @@ public class MoveMazeBlock : MonoBehaviour
 	{
 		if (other.CompareTag("Player"))
 		{
-			NavAgent navAgent = (NavAgent)other.GetComponent(typeof(NavAgent));
+			NavAgent navAgent = other.GetComponent<NavAgent>();
 			// Entering switches the player's NavAgent to this block's scenario, so NavTarget
 			// lookups follow the new maze layout.
 			navAgent.currentScenario = setScenario;
