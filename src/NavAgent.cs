@@ -90,10 +90,10 @@ public class NavAgent : MonoBehaviour
 						{
 							for (int j = 0; j < curNavTargetComponent.connectedPoints.Length; j++)
 							{
-								GameObject gameObject = curNavTargetComponent.connectedPoints[j];
-								if (gameObject != lastNavTarget)
+								GameObject connectedPoint = curNavTargetComponent.connectedPoints[j];
+								if (connectedPoint != lastNavTarget)
 								{
-									nextNavTarget = gameObject;
+									nextNavTarget = connectedPoint;
 									lastNavTarget = curNavTarget;
 									curNavTarget = null;
 									break;
@@ -154,11 +154,11 @@ public class NavAgent : MonoBehaviour
 			Component[] components = navTarget.GetComponents(typeof(NavTarget));
 			for (int i = 0; i < components.Length; i++)
 			{
-				NavTarget navTarget2 = (NavTarget)components[i];
+				NavTarget scenarioTarget = (NavTarget)components[i];
 				// Compares with currentScenario, not the scenario argument.
-				if (navTarget2.scenario == currentScenario)
+				if (scenarioTarget.scenario == currentScenario)
 				{
-					navTarget2.disposed = true;
+					scenarioTarget.disposed = true;
 					break;
 				}
 			}
