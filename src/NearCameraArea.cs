@@ -13,7 +13,7 @@ public class NearCameraArea : MonoBehaviour
 	private float insideCheck = -1f;
 	public virtual void Start()
 	{
-		gameController = ((GameObject.FindWithTag("GameController").GetComponent(typeof(GameController))) as GameController);
+		gameController = GameObject.FindWithTag("GameController").GetComponent<GameController>();
 	}
 	// Note that a NearCamera cannot trigger a CameraArea, and vice versa
 	public virtual void OnTriggerEnter(Collider other)
