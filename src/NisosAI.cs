@@ -20,10 +20,10 @@ public class NisosAI : MonoBehaviour {
     private PlayRandomAnimations playRandomAnimations;
     
     public virtual void Awake() {
-        player = (PlayerController)GameObject.FindWithTag("Player").GetComponent(typeof(PlayerController));
-        meshAnimation = (Animation)GetComponent(typeof(Animation));
-        objectiveConfirmCollision = (ConfirmCollision)objectiveCollision.GetComponent(typeof(ConfirmCollision));
-        playRandomAnimations = (PlayRandomAnimations)GetComponent(typeof(PlayRandomAnimations));
+        player = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
+        meshAnimation = GetComponent<Animation>();
+        objectiveConfirmCollision = objectiveCollision.GetComponent<ConfirmCollision>();
+        playRandomAnimations = GetComponent<PlayRandomAnimations>();
         // Random animations stay off until the player is found and the hug animation has finished.
         playRandomAnimations.enabled = false;
     }
@@ -59,6 +59,4 @@ public class NisosAI : MonoBehaviour {
             meshAnimation.CrossFade("Idle1");
         }
     }
-    
-    public virtual void Main() {}
 }
