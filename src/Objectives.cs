@@ -30,11 +30,11 @@ public class Objectives : MonoBehaviour
     private int curTextId = -1;
     
     public virtual void Awake() {
-        var co = GameObject.Find("CurrentObjective");
-        if(co != null)
-            curObjText = (GUIText)co.GetComponent(typeof(GUIText));
+        var objectiveTextObject = GameObject.Find("CurrentObjective");
+        if(objectiveTextObject != null)
+            curObjText = objectiveTextObject.GetComponent<GUIText>();
         
-        playerController = (PlayerController)GameObject.FindWithTag("Player").GetComponent(typeof(PlayerController));
+        playerController = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
     }
     
     public virtual void Update() {
@@ -58,16 +58,16 @@ public class Objectives : MonoBehaviour
                     GameObject eventInput = curObj.eventInputs[i];
                     // Only the first recognised component on each input is checked, in this order
                     // of priority.
-                    if(eventInput.GetComponent(typeof(ConfirmCollision)) != null)
-                        isComplete = ((ConfirmCollision)eventInput.GetComponent(typeof(ConfirmCollision))).confirm;
-                    else if(eventInput.GetComponent(typeof(ConfirmAttack)) != null)
-                        isComplete = ((ConfirmAttack)eventInput.GetComponent(typeof(ConfirmAttack))).confirm;
-                    else if(eventInput.GetComponent(typeof(ConfirmBlock)) != null)
-                        isComplete = ((ConfirmBlock)eventInput.GetComponent(typeof(ConfirmBlock))).confirm;
-                    else if(eventInput.GetComponent(typeof(NextFrame)) != null)
-                        isComplete = ((NextFrame)eventInput.GetComponent(typeof(NextFrame))).finished;
-                    else if(eventInput.GetComponent(typeof(FadeInOutScene)) != null)
-                        isComplete = ((FadeInOutScene)eventInput.GetComponent(typeof(FadeInOutScene))).finished;
+                    if(eventInput.GetComponent<ConfirmCollision>() != null)
+                        isComplete = eventInput.GetComponent<ConfirmCollision>().confirm;
+                    else if(eventInput.GetComponent<ConfirmAttack>() != null)
+                        isComplete = eventInput.GetComponent<ConfirmAttack>().confirm;
+                    else if(eventInput.GetComponent<ConfirmBlock>() != null)
+                        isComplete = eventInput.GetComponent<ConfirmBlock>().confirm;
+                    else if(eventInput.GetComponent<NextFrame>() != null)
+                        isComplete = eventInput.GetComponent<NextFrame>().finished;
+                    else if(eventInput.GetComponent<FadeInOutScene>() != null)
+                        isComplete = eventInput.GetComponent<FadeInOutScene>().finished;
                     else
                         isComplete = false;
                     
@@ -135,6 +135,4 @@ public class Objectives : MonoBehaviour
         if(objectiveTextShowEndTime >= Time.time)
             curObjText.transform.localPosition = Vector3.Lerp(curObjText.transform.localPosition, objectiveTextEndPosition, (Time.time - objectiveTextShowBeginTime) / (objectiveTextShowEndTime - Time.time));
     }
-    
-    public virtual void Main() {}
 }
