@@ -13,7 +13,7 @@ public class PlayRandomAnimations : MonoBehaviour
 	private float changeAnimationTime = -1;
 	public virtual void Awake()
 	{
-		meshAnimation = (UnityEngine.Animation)GetComponent(typeof(UnityEngine.Animation));
+		meshAnimation = GetComponent<UnityEngine.Animation>();
 	}
 	public virtual void FixedUpdate()
 	{
