@@ -16,7 +16,7 @@ public class PoisonousMushroomFoundPlayerBehavior : MonoBehaviour {
 	}
 
 	public virtual void Awake() {
-		enemyBasicAI = (EnemyBasicAI) GetComponent(typeof(EnemyBasicAI));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
 		// Marked attacking from the start so its poison move is always active.
 		enemyBasicAI.attacking = true;
 	}
