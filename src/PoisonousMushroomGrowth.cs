@@ -13,8 +13,8 @@ public class PoisonousMushroomGrowth: MonoBehaviour
 
 	public void Awake()
 	{
-		this.enemyBasicAI = (EnemyBasicAI) this.GetComponent(typeof(EnemyBasicAI));
-        this.capsuleCollider = (CapsuleCollider)GetComponent(typeof(CapsuleCollider));
+		this.enemyBasicAI = this.GetComponent<EnemyBasicAI>();
+        this.capsuleCollider = GetComponent<CapsuleCollider>();
 	}
 
 	public void Update()
