@@ -68,12 +68,12 @@ public class Puzzle4Locker : MonoBehaviour
 
 	void CheckKeyAxisInput ()
 	{
-		var hAxis = Input.GetAxis(translateInputAxis);
+		var axisInput = Input.GetAxis(translateInputAxis);
 		
 		if (delayKbdAcc > delayKbd)
 		{
-			if (Mathf.Abs(hAxis) >= sensibilityKbd)
-				SetWaypoint((int) Mathf.Sign(-hAxis));
+			if (Mathf.Abs(axisInput) >= sensibilityKbd)
+				SetWaypoint((int) Mathf.Sign(-axisInput));
 			delayKbdAcc = 0;
 		}
 		else
