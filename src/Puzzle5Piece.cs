@@ -82,7 +82,7 @@ public class Puzzle5Piece : MonoBehaviour
 	
 	void CheckTouchInput ()
 	{
-		var touchParams = lastTouchPosition - curTouchPosition;
+		var touchDelta = lastTouchPosition - curTouchPosition;
 		
 		// delayTouchAcc grows only in OnDrag, so touch moves trigger after enough drag time, not
 		// idle time.
@@ -90,12 +90,12 @@ public class Puzzle5Piece : MonoBehaviour
 		{
 			// Viewport y grows upward while board rows grow the other way, hence the opposite sign
 			// on y compared with x.
-			if (Mathf.Abs(touchParams.x) >= sensibilityTouch && controller.MovePieceX(this, (int) Mathf.Sign (- touchParams.x)))
+			if (Mathf.Abs(touchDelta.x) >= sensibilityTouch && controller.MovePieceX(this, (int) Mathf.Sign (- touchDelta.x)))
 			{
 				beginTime = Time.time;
 				endTime = beginTime + timeInterval;
 			}
-			else if (Mathf.Abs(touchParams.y) >= sensibilityTouch && controller.MovePieceY(this, (int) Mathf.Sign (touchParams.y)))
+			else if (Mathf.Abs(touchDelta.y) >= sensibilityTouch && controller.MovePieceY(this, (int) Mathf.Sign (touchDelta.y)))
 			{
 				beginTime = Time.time;
 				endTime = beginTime + timeInterval;
