@@ -51,7 +51,7 @@ public class Puzzle5PiecesController : MonoBehaviour
 				if (boardLines[i].registers[j].position.childCount > 0)
 				{
 					Transform child = boardLines[i].registers[j].position.GetChild(0);
-					var piece = (Puzzle5Piece) child.gameObject.GetComponent(typeof(Puzzle5Piece));
+					var piece = child.gameObject.GetComponent<Puzzle5Piece>();
 					if (piece != null)
 						piece.SetPuzzle5MatrixPos(new Vector2(j, i));
 				}
@@ -65,11 +65,11 @@ public class Puzzle5PiecesController : MonoBehaviour
 	{
 		for (var i = 0; i < piece.puzzle5MatrixPos.Length; i++)
 		{
-			var v = piece.puzzle5MatrixPos[i];
+			var cell = piece.puzzle5MatrixPos[i];
 			// Every covered cell is checked, so a wide piece fails if any cell would leave the row
 			// or overlap another piece.
-			if (!Utils.IsBetween(v.x + x, 0, boardLines[(int) v.y].registers.Length-1) ||
-			    AnyOtherPieceInThisPosition(piece, new Vector2(v.x + x, v.y)))
+			if (!Utils.IsBetween(cell.x + x, 0, boardLines[(int) cell.y].registers.Length-1) ||
+			    AnyOtherPieceInThisPosition(piece, new Vector2(cell.x + x, cell.y)))
 				return false;
 		}
 		
@@ -82,9 +82,9 @@ public class Puzzle5PiecesController : MonoBehaviour
 		}
 
 		// Cell 0 is the top-left, so the piece is reparented to its new top-left register.
-		var pieceVector = piece.puzzle5MatrixPos[0];
-		piece.transform.parent = boardLines[(int) pieceVector.y].registers[(int) (pieceVector.x+x)].position;
-		piece.SetPuzzle5MatrixPos(new Vector2(pieceVector.x + x, pieceVector.y));
+		var topLeftCell = piece.puzzle5MatrixPos[0];
+		piece.transform.parent = boardLines[(int) topLeftCell.y].registers[(int) (topLeftCell.x+x)].position;
+		piece.SetPuzzle5MatrixPos(new Vector2(topLeftCell.x + x, topLeftCell.y));
 		return true;
 	}
 	
@@ -92,11 +92,11 @@ public class Puzzle5PiecesController : MonoBehaviour
 	{
 		for (var i = 0; i < piece.puzzle5MatrixPos.Length; i++)
 		{
-			var v = piece.puzzle5MatrixPos[i];
+			var cell = piece.puzzle5MatrixPos[i];
 			// The row bound is the line count, so every line is assumed to have enough registers
 			// for x.
-			if (!Utils.IsBetween(v.y + y, 0, boardLines.Length-1) ||
-			    AnyOtherPieceInThisPosition(piece, new Vector2(v.x, v.y + y)))
+			if (!Utils.IsBetween(cell.y + y, 0, boardLines.Length-1) ||
+			    AnyOtherPieceInThisPosition(piece, new Vector2(cell.x, cell.y + y)))
 				return false;
 		}
 		
@@ -106,9 +106,9 @@ public class Puzzle5PiecesController : MonoBehaviour
 			navTargetBlocker.localPosition = Vector3.zero;
 		}
 		
-		var pieceVector = piece.puzzle5MatrixPos[0];
-		piece.transform.parent = boardLines[(int) (pieceVector.y+y)].registers[(int) (pieceVector.x)].position;
-		piece.SetPuzzle5MatrixPos(new Vector2(pieceVector.x , pieceVector.y + y));
+		var topLeftCell = piece.puzzle5MatrixPos[0];
+		piece.transform.parent = boardLines[(int) (topLeftCell.y+y)].registers[(int) (topLeftCell.x)].position;
+		piece.SetPuzzle5MatrixPos(new Vector2(topLeftCell.x , topLeftCell.y + y));
 		return true;
 	}
 	
@@ -116,8 +116,8 @@ public class Puzzle5PiecesController : MonoBehaviour
 	{
 		for (var i = 0; i < allPieces.Length; i++)
 		{
-			var p = allPieces[i];
-			if (p != piece && p.HasMatrixPos(pos))
+			var other = allPieces[i];
+			if (other != piece && other.HasMatrixPos(pos))
 				return true;
 		}
 		
