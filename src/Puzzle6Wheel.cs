@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -147,8 +146,5 @@ public class Puzzle6Wheel : MonoBehaviour
 
     public virtual void OnDrag(Vector2 touchPosition) {
         this.curTouchPosition = touchPosition;
-    }
-
-    public virtual void Main() {
     }
 }
