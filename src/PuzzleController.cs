@@ -1,7 +1,5 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class PuzzleController : MonoBehaviour
@@ -33,13 +31,13 @@ public class PuzzleController : MonoBehaviour
 
     public virtual void Awake() {
         GameObject controller = GameObject.Find("GameController");
-        this.gameController = (GameController) controller.GetComponent(typeof(GameController));
+        this.gameController = controller.GetComponent<GameController>();
         GameObject joystick = GameObject.Find("VirtualJoystick");
-        this.virtualJoystick = (VirtualJoystick) joystick.GetComponent(typeof(VirtualJoystick));
+        this.virtualJoystick = joystick.GetComponent<VirtualJoystick>();
     }
 
     public virtual void Update() {
-        if (!(this.checkSolutions == null) && 0 < this.checkSolutions.Length
+        if (this.checkSolutions != null && 0 < this.checkSolutions.Length
             && this.CheckSolutions()) {
             this.solved = true;
         }
@@ -114,8 +112,5 @@ public class PuzzleController : MonoBehaviour
 
     public virtual bool IsStarted() {
         return this.started;
-    }
-
-    public virtual void Main() {
     }
 }
