@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -105,13 +104,12 @@ public class PuzzleMoveThruWaypoints : MonoBehaviour
         newPosition.z = this.curWayPoint.transform.position.z;
         float currentDistance = Vector3.Distance(
             newPosition, this.curWayPoint.transform.position);
-        Transform[] array = this.wayPoints;
-        for (int i = 0; i < array.Length; i++) {
-            Transform waypoint = array[i];
+        for (int i = 0; i < this.wayPoints.Length; i++) {
+            Transform waypoint = this.wayPoints[i];
             if (waypoint != this.transform.parent) {
-                float crossProduct = Vector3.Dot(
+                float forwardAlignment = Vector3.Dot(
                     this.transform.parent.forward, waypoint.forward);
-                if (crossProduct < 0.9975f) {
+                if (forwardAlignment < 0.9975f) {
                     continue;
                 }
                 if (this.locker != null && this.locker.IsKeyPosLocked(waypoint)) {
@@ -135,8 +133,5 @@ public class PuzzleMoveThruWaypoints : MonoBehaviour
                 break;
             }
         }
-    }
-
-    public virtual void Main() {
     }
 }
