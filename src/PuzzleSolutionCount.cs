@@ -1,7 +1,5 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class PuzzleSolutionCount : MonoBehaviour
@@ -30,12 +28,8 @@ public class PuzzleSolutionCount : MonoBehaviour
 
     public virtual void FixedUpdate() {
         if (this.lastSolutionsDone != this.puzzleController.solutionsDone) {
-            this.textGUI.text = RuntimeServices.op_Addition(
-                RuntimeServices.op_Addition(
-                    RuntimeServices.op_Addition(
-                        RuntimeServices.op_Addition(this.textI18n, ": "),
-                        (object) this.puzzleController.solutionsDone), " / "),
-                (object) this.puzzleController.checkSolutions.Length);
+            this.textGUI.text = this.textI18n + ": " + this.puzzleController.solutionsDone
+                + " / " + this.puzzleController.checkSolutions.Length;
             this.lastSolutionsDone = this.puzzleController.solutionsDone;
         }
     }
@@ -58,8 +52,5 @@ public class PuzzleSolutionCount : MonoBehaviour
             // The label is rebuilt in the next FixedUpdate with this text.
             this.lastSolutionsDone = -1;
         }
-    }
-
-    public virtual void Main() {
     }
 }
