@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class RandomEnable : MonoBehaviour
@@ -31,8 +30,5 @@ public class RandomEnable : MonoBehaviour
             this.gameObjects[this.curIndex].SetActive(true);
         }
         this.turnTime = Time.fixedTime + UnityEngine.Random.Range(this.minDelay, this.maxDelay);
-    }
-
-    public virtual void Main() {
     }
 }
