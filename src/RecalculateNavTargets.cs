@@ -1,7 +1,5 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class RecalculateNavTargets : MonoBehaviour
@@ -13,7 +11,7 @@ public class RecalculateNavTargets : MonoBehaviour
         for (int i = 0; i < navTargets.Length; i++) {
             GameObject navTarget = navTargets[i];
             if (navTarget.activeInHierarchy) {
-                NavTarget script = (NavTarget) navTarget.GetComponent(typeof(NavTarget));
+                NavTarget navTargetComponent = navTarget.GetComponent<NavTarget>();
                 UnityScript.Lang.Array connectedPoints = new UnityScript.Lang.Array();
                 for (int j = 0; j < navTargets.Length; j++) {
                     if (i != j) {
@@ -32,17 +30,14 @@ public class RecalculateNavTargets : MonoBehaviour
                         }
                     }
                 }
-                script.connectedPoints = (GameObject[]) connectedPoints.ToBuiltin(
+                navTargetComponent.connectedPoints = (GameObject[]) connectedPoints.ToBuiltin(
                     typeof(GameObject));
-                script.disposed = false;
-                script.passThrough = !script.endPoint;
-                if (script.passThrough) {
-                    script.passThrough = script.connectedPoints.Length == 2;
+                navTargetComponent.disposed = false;
+                navTargetComponent.passThrough = !navTargetComponent.endPoint;
+                if (navTargetComponent.passThrough) {
+                    navTargetComponent.passThrough = navTargetComponent.connectedPoints.Length == 2;
                 }
             }
         }
-    }
-
-    public virtual void Main() {
     }
 }
