@@ -11,12 +11,9 @@ public class ReplaceByPrefab : MonoBehaviour
     }
 
     public virtual void Awake() {
-        GameObject go = (GameObject) UnityObject.Instantiate(
+        GameObject replacement = (GameObject) UnityObject.Instantiate(
             this.prefab, this.transform.position, this.transform.rotation);
-        go.transform.parent = this.transform.parent;
+        replacement.transform.parent = this.transform.parent;
         UnityObject.Destroy(this.gameObject);
-    }
-
-    public virtual void Main() {
     }
 }
