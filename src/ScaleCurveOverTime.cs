@@ -32,7 +32,4 @@ public class ScaleCurveOverTime : MonoBehaviour
         this.beginTime = Time.time;
         this.endTime = this.beginTime + this.interval;
     }
-
-    public virtual void Main() {
-    }
 }
