@@ -59,9 +59,9 @@ public class PoisonousMushroomFoundPlayerBehavior : MonoBehaviour {
 	public virtual void LateUpdate() {
 		// Poison scales linearly with closeness, e.g. radius 4 at distance 1 gives 0.75 of full
 		// strength; outside it is zero.
-		float dist = poisonousArea.radius - enemyBasicAI.distanceToPlayer;
-		if (dist > 0)
-			enemyBasicAI.GetCurrentCombatMove().strength = poisonStrenght * dist / poisonousArea.radius;
+		float closeness = poisonousArea.radius - enemyBasicAI.distanceToPlayer;
+		if (closeness > 0)
+			enemyBasicAI.GetCurrentCombatMove().strength = poisonStrenght * closeness / poisonousArea.radius;
 		else
 			enemyBasicAI.GetCurrentCombatMove().strength = 0;
 	}
