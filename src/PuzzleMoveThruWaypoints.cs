@@ -115,9 +115,9 @@ public class PuzzleMoveThruWaypoints : MonoBehaviour
                 if (this.locker != null && this.locker.IsKeyPosLocked(waypoint)) {
                     continue;
                 }
-                float distInSameDirection = Mathf.Sign(
+                float stepDirection = Mathf.Sign(
                     currentDistance - Vector3.Distance(newPosition, waypoint.transform.position));
-                if (distInSameDirection != direction) {
+                if (stepDirection != direction) {
                     continue;
                 }
                 int layerMask = 1;
