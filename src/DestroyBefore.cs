@@ -1,9 +1,5 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Destroys every object in targets after interval seconds when the chosen event fires.
@@ -72,13 +68,9 @@ public class DestroyBefore : MonoBehaviour
             // still alive.
             for (int i = 0; i < targetList.Length; i++)
             {
-                GameObject target = (GameObject)targetList[i];
+                GameObject target = targetList[i];
                 UnityEngine.Object.Destroy(target, interval);
             }
         }
-    }
-
-    public virtual void Main()
-    {
     }
 }

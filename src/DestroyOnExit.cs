@@ -1,9 +1,5 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Destroys whatever tagged object leaves this trigger, not this object.
@@ -17,9 +13,5 @@ public class DestroyOnExit : MonoBehaviour
     {
         if (other.CompareTag(colliderTag))
             UnityEngine.Object.Destroy(other.gameObject);
-    }
-
-    public virtual void Main()
-    {
     }
 }

@@ -1,9 +1,5 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Destroys this object the first time a "Player" collider enters its trigger.
@@ -15,9 +11,5 @@ public class DestroyOnTouch : MonoBehaviour
     {
         if (other.CompareTag("Player"))
             UnityEngine.Object.Destroy(gameObject);
-    }
-
-    public virtual void Main()
-    {
     }
 }
