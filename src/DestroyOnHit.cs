@@ -1,9 +1,5 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Loses health when struck by a "PlayerWeapon" trigger, spawning hit particles and optionally a
@@ -25,7 +21,7 @@ public class DestroyOnHit : MonoBehaviour
     public virtual void Start()
     {
         // Needs a "Player" object with PlayerController at Start.
-        player = (PlayerController)(((GameObject.FindWithTag("Player")).GetComponent(typeof(PlayerController))));
+        player = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
     }
 
     public virtual void OnTriggerEnter(Collider other)
@@ -39,33 +35,26 @@ public class DestroyOnHit : MonoBehaviour
             // Zero or negative damage shows no particles.
             if (!(damage <= 0) && onHitParticles != null)
             {
-                Collider _collider = (Collider)gameObject.GetComponent(typeof(Collider));
-                GameObject go = (GameObject)(UnityEngine.Object.Instantiate(onHitParticles, _collider.ClosestPointOnBounds(other.bounds.center), other.transform.rotation));
-                go.particleSystem.Play();
+                Collider _collider = gameObject.GetComponent<Collider>();
+                GameObject particles = (GameObject)(UnityEngine.Object.Instantiate(onHitParticles, _collider.ClosestPointOnBounds(other.bounds.center), other.transform.rotation));
+                particles.particleSystem.Play();
                 // Particles are removed once their duration ends.
-                UnityEngine.Object.Destroy(go, go.particleSystem.duration);
+                UnityEngine.Object.Destroy(particles, particles.particleSystem.duration);
             }
 
-            System.Collections.IEnumerator enumerator = default(System.Collections.IEnumerator);
             // Health of exactly zero survives; it must go below zero, e.g. health 10 takes two
             // hits of 5 and dies on a third.
             if (!(health >= 0))
             {
                 if (ragdollPrefab != null)
                 {
-                    GameObject us = (GameObject)(UnityEngine.Object.Instantiate(ragdollPrefab, transform.position, transform.rotation));
+                    GameObject ragdoll = (GameObject)(UnityEngine.Object.Instantiate(ragdollPrefab, transform.position, transform.rotation));
                     // The ragdoll copies the current pose before this object's children are
                     // hidden.
-                    Utils.CopyTransformsRecurse(transform, us.transform);
-                    enumerator = UnityRuntimeServices.GetEnumerator(transform);
-                    while (enumerator.MoveNext())
+                    Utils.CopyTransformsRecurse(transform, ragdoll.transform);
+                    foreach (Transform child in transform)
                     {
-                        object item = enumerator.Current;
-                        if (!(item is Transform))
-                            item = RuntimeServices.Coerce(item, typeof(Transform));
-                        var me = ((Transform)item);
-                        me.gameObject.SetActive(false);
-                        UnityRuntimeServices.Update(enumerator, me);
+                        child.gameObject.SetActive(false);
                     }
                 }
 
@@ -76,9 +65,5 @@ public class DestroyOnHit : MonoBehaviour
                     UnityEngine.Object.Destroy(gameObject);
             }
         }
-    }
-
-    public virtual void Main()
-    {
     }
 }
