@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using System;
-using UnityScript.Lang;
 
 /// <summary>
 /// Sits as a child of the enemy and switches the enemy on and off as the player enters or leaves
