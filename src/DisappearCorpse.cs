@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 using System;
-using UnityScript.Lang;
 
 [Serializable]
 public class DisappearCorpse : MonoBehaviour
@@ -20,11 +19,11 @@ public class DisappearCorpse : MonoBehaviour
 	{
 		yield return new WaitForSeconds(delay);
 		Component[] rigidbodies = GetComponentsInChildren(typeof(Rigidbody));
-		for (int i = 0; i < Extensions.get_length(rigidbodies); i++)
+		for (int i = 0; i < rigidbodies.Length; i++)
 		{
-			((Rigidbody)(object)rigidbodies[i]).detectCollisions = false;
-			((Rigidbody)(object)rigidbodies[i]).isKinematic = false;
-			((Rigidbody)(object)rigidbodies[i]).useGravity = true;
+			((Rigidbody)rigidbodies[i]).detectCollisions = false;
+			((Rigidbody)rigidbodies[i]).isKinematic = false;
+			((Rigidbody)rigidbodies[i]).useGravity = true;
 		}
 	}
 }
