@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 using System;
-using UnityScript.Lang;
-using System.Collections.Generic;
 
 [Serializable]
 [RequireComponent(typeof(EnemyBasicAI))]
@@ -40,12 +38,12 @@ public class EchidnaFoundPlayerBehavior : MonoBehaviour
 	}
 	public virtual void Awake()
 	{
-		enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
 		bowString = transform.Find("Armature/BowPos/Bow/Armature/Bow_0/String");
 		itemR = transform.Find("Armature/Column/Thorax/UpArm_R/LoArm_R/Hand_R/Item_R");
 		itemL = transform.Find("Armature/Column/Thorax/UpArm_L/LoArm_L/Hand_L/Item_L");
 		bowPos = transform.Find("Armature/BowPos");
-		arrows = ((GameObject[])new GameObject[3]);
+		arrows = new GameObject[3];
 	}
 	public virtual void Update()
 	{
@@ -127,18 +125,18 @@ public class EchidnaFoundPlayerBehavior : MonoBehaviour
 		enemyBasicAI.PlayRandomClip(bowAudioClips);
 		yield return new WaitForSeconds(1.5f);
 		// Shoot
-		for (int i = 0; i < Extensions.get_length(arrows); i++)
+		for (int i = 0; i < arrows.Length; i++)
 		{
-			GameObject a = ((GameObject)arrows[i]);
-			((DamageArea)a.GetComponent(typeof(DamageArea))).attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
-			((ApplyBallistics)a.GetComponent(typeof(ApplyBallistics))).enabled = true;
-			((ApplyBallistics)a.GetComponent(typeof(ApplyBallistics))).flying = true;
-			a.rigidbody.detectCollisions = true;
-			a.rigidbody.isKinematic = false;
-			a.transform.parent = null;
+			GameObject arrow = arrows[i];
+			arrow.GetComponent<DamageArea>().attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
+			arrow.GetComponent<ApplyBallistics>().enabled = true;
+			arrow.GetComponent<ApplyBallistics>().flying = true;
+			arrow.rigidbody.detectCollisions = true;
+			arrow.rigidbody.isKinematic = false;
+			arrow.transform.parent = null;
 			// Each arrow aims at the top of the player's bounds, spread sideways by i-1. With
 			// three arrows this gives offsets of -1, 0 and +1 along the player's right.
-			a.rigidbody.velocity = Utils.BallisticVel(a.transform.position, enemyBasicAI.player.collider.bounds.max + (enemyBasicAI.player.transform.right * (i-1)), 10, 7.5f);
+			arrow.rigidbody.velocity = Utils.BallisticVel(arrow.transform.position, enemyBasicAI.player.collider.bounds.max + (enemyBasicAI.player.transform.right * (i-1)), 10, 7.5f);
 		}
 		// String to idle
 		bowString.parent = parent;
@@ -164,24 +162,24 @@ public class EchidnaFoundPlayerBehavior : MonoBehaviour
 	/// </summary>
 	private void CreateArrows()
     {
-		for (int a = 0; a < Extensions.get_length(arrows); a++)
+		for (int i = 0; i < arrows.Length; i++)
 		{
 			if (newArrows)
 			{
-                arrows[a] = (GameObject)Instantiate(arrowPrefab, itemL.transform.position + itemL.transform.up * 0.4f, itemL.transform.rotation * Quaternion.Euler(-100 + (a * 10), 0, 0));
+                arrows[i] = (GameObject)Instantiate(arrowPrefab, itemL.transform.position + itemL.transform.up * 0.4f, itemL.transform.rotation * Quaternion.Euler(-100 + (i * 10), 0, 0));
 			}
 			else
             {
 				// These are world values written to local fields. They are only correct once the
 				// arrow has been unparented after its release.
-				arrows[a].transform.localPosition = itemL.transform.position + itemL.transform.up * 0.4f;
-				arrows[a].transform.localRotation = itemL.transform.rotation * Quaternion.Euler(-100 + (a * 10), 0, 0);
+				arrows[i].transform.localPosition = itemL.transform.position + itemL.transform.up * 0.4f;
+				arrows[i].transform.localRotation = itemL.transform.rotation * Quaternion.Euler(-100 + (i * 10), 0, 0);
 			}
 			// Set hand parent
-			arrows[a].transform.parent = itemL;
+			arrows[i].transform.parent = itemL;
 			// disable gravity
-			arrows[a].rigidbody.isKinematic = true;
-			((ApplyBallistics)arrows[a].GetComponent(typeof(ApplyBallistics))).enabled = false;
+			arrows[i].rigidbody.isKinematic = true;
+			arrows[i].GetComponent<ApplyBallistics>().enabled = false;
 		}
 		newArrows = false;
 	}
