@@ -32,7 +32,7 @@ public class EmpusaFoundPlayerBehavior : MonoBehaviour
 	
 	public void Awake()
 	{
-		enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
 	}
 	
 	public void Start()
