@@ -127,7 +127,7 @@ public class EnableOrDisable : MonoBehaviour
 	void StartOnGameController ()
 	{
 		GameObject controller = GameObject.FindWithTag("GameController");
-		MonoBehaviour runner = controller != null ? (MonoBehaviour) controller.GetComponent(typeof(GameController)) : null;
+		MonoBehaviour runner = controller != null ? controller.GetComponent<GameController>() : null;
 		(runner != null ? runner : this).StartCoroutine(ParallelExecution());
 	}
 
