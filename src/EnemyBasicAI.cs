@@ -128,8 +128,8 @@ public class EnemyBasicAI : MonoBehaviour
 
 	public virtual void Awake () {
 		GameObject playerObj = GameObject.FindWithTag("Player");
-		if (playerObj != null) player = (PlayerController)playerObj.GetComponent(typeof(PlayerController));
-		meshAnimation = (Animation)GetComponent(typeof(Animation));
+		if (playerObj != null) player = playerObj.GetComponent<PlayerController>();
+		meshAnimation = GetComponent<Animation>();
 
 		if (playerFoundScript != null)
 			playerFoundScript.enabled = false;
@@ -159,7 +159,7 @@ public class EnemyBasicAI : MonoBehaviour
 	public virtual void Update () {
 		if (player == null) {
 			GameObject playerObj = GameObject.FindWithTag("Player");
-			if (playerObj != null) player = (PlayerController)playerObj.GetComponent(typeof(PlayerController));
+			if (playerObj != null) player = playerObj.GetComponent<PlayerController>();
 		}
 
 		// A dead player switches every behaviour script off, taking precedence over the enemy's
@@ -629,7 +629,7 @@ public class EnemyBasicAI : MonoBehaviour
 			Hit(collider.ClosestPointOnBounds(other.bounds.center), other.transform.rotation, player.GetAttackStrenght());
 		}
 		else if (other.gameObject.CompareTag("WaterVolume")) {
-			WaterVolume waterVolume = (WaterVolume)other.gameObject.GetComponent(typeof(WaterVolume));
+			WaterVolume waterVolume = other.gameObject.GetComponent<WaterVolume>();
 			// Water height as a fraction of the collider height: 0 at the collider bottom, 1 at
 			// its top; e.g. level 1.5 above a bottom at 0 with height 2 gives 0.75.
 			waterHeight = (waterVolume.GetWaterLevel() - collider.bounds.min.y) / collider.bounds.size.y;
@@ -638,7 +638,7 @@ public class EnemyBasicAI : MonoBehaviour
 
 	public virtual void OnTriggerStay (Collider other) {
 		if (other.gameObject.CompareTag("WaterVolume")) {
-			WaterVolume waterVolume = (WaterVolume)other.gameObject.GetComponent(typeof(WaterVolume));
+			WaterVolume waterVolume = other.gameObject.GetComponent<WaterVolume>();
 			waterHeight = (waterVolume.GetWaterLevel() - collider.bounds.min.y) / collider.bounds.size.y;
 		}
 	}
