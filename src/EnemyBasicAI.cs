@@ -438,8 +438,8 @@ public class EnemyBasicAI : MonoBehaviour
 		float attackEndTime;
 
 		//Active gameObjects
-		foreach (GameObject gObj in combatMoves[combatMoveIndex].enableGameObjects)
-			gObj.SetActive(true);
+		foreach (GameObject attackObject in combatMoves[combatMoveIndex].enableGameObjects)
+			attackObject.SetActive(true);
 		
 		//Attack
 		AnimationClip attackAnim = combatMoves[combatMoveIndex].animationClip;
@@ -463,8 +463,8 @@ public class EnemyBasicAI : MonoBehaviour
 	{
 		yield return new WaitForSeconds(wait);
 		
-		foreach (GameObject gObj in combatMoves[combatMoveIndex].enableGameObjects)
-			gObj.SetActive(false);
+		foreach (GameObject attackObject in combatMoves[combatMoveIndex].enableGameObjects)
+			attackObject.SetActive(false);
 	}
 
 	Vector3 CheckGroundNormal (Vector3 direction)
@@ -532,16 +532,16 @@ public class EnemyBasicAI : MonoBehaviour
 			// The first waypoint is the starting candidate even if a line to it is blocked; others
 			// only replace it when visible and closer.
 			float shortestDistance = Vector3.Distance(wayPoints[0].position, transform.position);
-			int tempWayPointIndex = 0;
+			int nearestWayPointIndex = 0;
 			for (int j = 0; j < wayPoints.Length; ++j) {
 				float dist = Vector3.Distance(wayPoints[j].position, transform.position);
 				if( !Physics.Linecast(transform.position, wayPoints[j].position, layerMask) && dist < shortestDistance)
 				{
 					shortestDistance = dist;
-					tempWayPointIndex = j;
+					nearestWayPointIndex = j;
 				}
 			}
-			wayPointIndex = tempWayPointIndex;
+			wayPointIndex = nearestWayPointIndex;
 		}
 	}
 
