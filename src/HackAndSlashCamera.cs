@@ -40,11 +40,10 @@ public class HackAndSlashCamera : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		HackAndSlashCamera _self = this;
-		_self.CheckForTarget();
+		this.CheckForTarget();
 		if (this.target != null)
 		{
-			this.realDistance = Vector3.Distance(this.target.position, ((Component)this).transform.position);
+			this.realDistance = Vector3.Distance(this.target.position, this.transform.position);
 		}
 		else
 		{
@@ -71,12 +70,11 @@ public class HackAndSlashCamera : MonoBehaviour
 
 	public virtual void Update()
 	{
-		HackAndSlashCamera _self = this;
-		_self.CheckForTarget();
+		this.CheckForTarget();
 		// Look-up input is read on desktop, or on mobile only when a joystick is in use.
 		if (GlobalProperties.useJoystick || (!GlobalProperties.mobile))
 		{
-			_self.CheckLookYInput();
+			this.CheckLookYInput();
 		}
 	}
 
@@ -85,13 +83,13 @@ public class HackAndSlashCamera : MonoBehaviour
 		this.UpdateCamera();
 		if (this.target != null)
 		{
-			this.realDistance = Vector3.Distance(this.target.position, ((Component)this).transform.position);
+			this.realDistance = Vector3.Distance(this.target.position, this.transform.position);
 		}
 		// After two seconds without look input, lookY drifts back toward zero at a rate of one per
 		// second of frame time.
 		if (this.lookYTime <= Time.time)
 		{
-			this.lookY = Mathf.Lerp((float)this.lookY, (float)0, Time.deltaTime);
+			this.lookY = Mathf.Lerp(this.lookY, 0, Time.deltaTime);
 		}
 	}
 
@@ -133,7 +131,7 @@ public class HackAndSlashCamera : MonoBehaviour
 
 	private void CheckForTarget()
 	{
-		if (this.target == null || (!((Component)target).gameObject.activeInHierarchy))
+		if (this.target == null || (!target.gameObject.activeInHierarchy))
 		{
 			GameObject _go = GameObject.FindGameObjectWithTag(this.cameraTagName);
 			if (_go != null)
@@ -153,9 +151,9 @@ public class HackAndSlashCamera : MonoBehaviour
 		// and turns toward lookAtTransform, bypassing the follow and collision logic below.
 		if (this.lookAtTimeOut > Time.time && this.target != null)
 		{
-			Vector3 _direction = this.lookAtTransform.position - ((Component)this).transform.position;
-			((Component)this).transform.position = Vector3.Lerp(((Component)this).transform.position, target.position + new Vector3(0, 0.5f, 0), Time.deltaTime * this.lookAtSpeed);
-			((Component)this).transform.rotation = Quaternion.Lerp(((Component)this).transform.rotation, Quaternion.LookRotation(_direction), Time.deltaTime * this.lookAtSpeed);
+			Vector3 _direction = this.lookAtTransform.position - this.transform.position;
+			this.transform.position = Vector3.Lerp(this.transform.position, target.position + new Vector3(0, 0.5f, 0), Time.deltaTime * this.lookAtSpeed);
+			this.transform.rotation = Quaternion.Lerp(this.transform.rotation, Quaternion.LookRotation(_direction), Time.deltaTime * this.lookAtSpeed);
 		} else {
 			if (this.target == null)
 			{
@@ -164,9 +162,9 @@ public class HackAndSlashCamera : MonoBehaviour
 			float _wantedRotationAngle = target.eulerAngles.y;
 			float _wantedHeight;
 			_wantedHeight = default(float);
-			float _currentRotationAngle = ((Component)this).transform.eulerAngles.y;
-			float _currentHeight = ((Component)this).transform.position.y;
-			Vector3 _direction = target.position - ((Component)this).transform.position;
+			float _currentRotationAngle = this.transform.eulerAngles.y;
+			float _currentHeight = this.transform.position.y;
+			Vector3 _direction = target.position - this.transform.position;
 			_direction.y = 0;
 			float _wantedDistance = _direction.magnitude;
 			float _distancePercent = 1F;
@@ -176,32 +174,32 @@ public class HackAndSlashCamera : MonoBehaviour
 
 			// Linecasts start near the target and stop just behind the camera; the start length is
 			// at least 0.1 so the casts never shrink to nothing.
-			float _from = Mathf.Clamp(_wantedDistance - ((Component)this).camera.nearClipPlane, 0.1f, _wantedDistance);
-			Vector3 _nextVector = ((Component)this).transform.forward * _from;
-			Vector3 _offsetPrevVector = 2f * ((Component)this).transform.forward * ((Component)this).camera.nearClipPlane;
+			float _from = Mathf.Clamp(_wantedDistance - this.camera.nearClipPlane, 0.1f, _wantedDistance);
+			Vector3 _nextVector = this.transform.forward * _from;
+			Vector3 _offsetPrevVector = 2f * this.transform.forward * this.camera.nearClipPlane;
 
 			RaycastHit _raycastHit;
 			_raycastHit = default(RaycastHit);
-			Vector3 _topLeftVector = ((Component)this).camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, 1f + this.collisionMargin, ((Component)this).camera.nearClipPlane)) + _nextVector;
-			Vector3 _topLeftPrevVector = ((Component)this).camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, 1f + this.collisionMargin, ((Component)this).camera.nearClipPlane)) - _offsetPrevVector;
+			Vector3 _topLeftVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
+			Vector3 _topLeftPrevVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
 			bool _didHit = Physics.Linecast(_topLeftVector, _topLeftPrevVector, out _raycastHit, _layerMask);
 
 			RaycastHit _raycastHit0;
 			_raycastHit0 = default(RaycastHit);
-			Vector3 _bottomLeftVector = ((Component)this).camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, -this.collisionMargin, ((Component)this).camera.nearClipPlane)) + _nextVector;
-			Vector3 _bottomLeftPrevVector = ((Component)this).camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, -this.collisionMargin, ((Component)this).camera.nearClipPlane)) - _offsetPrevVector;
+			Vector3 _bottomLeftVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
+			Vector3 _bottomLeftPrevVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
 			bool _didHit0 = Physics.Linecast(_bottomLeftVector, _bottomLeftPrevVector, out _raycastHit0, _layerMask);
 
 			RaycastHit _raycastHit1;
 			_raycastHit1 = default(RaycastHit);
-			Vector3 _topRightVector = ((Component)this).camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, 1f + this.collisionMargin, ((Component)this).camera.nearClipPlane)) + _nextVector;
-			Vector3 _topRightPrevVector = ((Component)this).camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, 1f + this.collisionMargin, ((Component)this).camera.nearClipPlane)) - _offsetPrevVector;
+			Vector3 _topRightVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
+			Vector3 _topRightPrevVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
 			bool _didHit1 = Physics.Linecast(_topRightVector, _topRightPrevVector, out _raycastHit1, _layerMask);
 
 			RaycastHit _raycastHit2;
 			_raycastHit2 = default(RaycastHit);
-			Vector3 _bottomRightVector = ((Component)this).camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, -this.collisionMargin, ((Component)this).camera.nearClipPlane)) + _nextVector;
-			Vector3 _bottomRightPrevVector = ((Component)this).camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, -this.collisionMargin, ((Component)this).camera.nearClipPlane)) - _offsetPrevVector;
+			Vector3 _bottomRightVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
+			Vector3 _bottomRightPrevVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
 			bool _didHit2 = Physics.Linecast(_bottomRightVector, _bottomRightPrevVector, out _raycastHit2, _layerMask);
 
 			Debug.DrawLine(_topLeftVector, _topLeftPrevVector, !_didHit ? Color.green : Color.red);
@@ -237,14 +235,10 @@ public class HackAndSlashCamera : MonoBehaviour
 			// damped yaw and distance.
 			_wantedHeight = target.position.y + (this.height + this.lookY) * _distancePercent;
 			_currentHeight = Mathf.Lerp(_currentHeight, _wantedHeight, this.heightDamping * Time.deltaTime);
-			((Component)this).transform.position = target.position;
-			((Component)this).transform.position -= _currentRotation * Vector3.forward * _wantedDistance;
-			((Component)this).transform.position = new Vector3(((Component)this).transform.position.x, _currentHeight, ((Component)this).transform.position.z);
-			((Component)this).transform.LookAt(target);
+			this.transform.position = target.position;
+			this.transform.position -= _currentRotation * Vector3.forward * _wantedDistance;
+			this.transform.position = new Vector3(this.transform.position.x, _currentHeight, this.transform.position.z);
+			this.transform.LookAt(target);
 		}
-	}
-
-	public virtual void Main()
-	{
 	}
 }
