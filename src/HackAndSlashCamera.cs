@@ -97,19 +97,19 @@ public class HackAndSlashCamera : MonoBehaviour
 	{
 		// Sensitivity plus 0.1 is clamped to at most 1, and the dead zone grows as it shrinks: at
 		// 0.4 the factor is 0.5 and the dead zone is 0.1.
-		float _r = Mathf.Clamp01(GlobalProperties.inputSensitivity + 0.1F);
-		if (Mathf.Abs(Input.GetAxis("LookY")) <= (0.05F / _r))
+		float _sensitivity = Mathf.Clamp01(GlobalProperties.inputSensitivity + 0.1F);
+		if (Mathf.Abs(Input.GetAxis("LookY")) <= (0.05F / _sensitivity))
 		{
 			return;
 		}
-		float _h = Mathf.Clamp((Input.GetAxis("LookY") * _r) * 0.75F, -1F, 1F) * Time.deltaTime * 2.5F;
+		float _lookDelta = Mathf.Clamp((Input.GetAxis("LookY") * _sensitivity) * 0.75F, -1F, 1F) * Time.deltaTime * 2.5F;
 		if (GlobalProperties.invertYLook)
 		{
-			_h = -_h;
+			_lookDelta = -_lookDelta;
 		}
 		// lookYMinLimits and lookYMaxLimits both default to 0, so vertical look does nothing until
 		// they are set.
-		this.lookY = Mathf.Clamp(this.lookY + _h, this.lookYMinLimits, this.lookYMaxLimits);
+		this.lookY = Mathf.Clamp(this.lookY + _lookDelta, this.lookYMinLimits, this.lookYMaxLimits);
 		this.lookYTime = Time.time + 2F;
 	}
 
@@ -133,10 +133,10 @@ public class HackAndSlashCamera : MonoBehaviour
 	{
 		if (this.target == null || (!target.gameObject.activeInHierarchy))
 		{
-			GameObject _go = GameObject.FindGameObjectWithTag(this.cameraTagName);
-			if (_go != null)
+			GameObject _cameraTarget = GameObject.FindGameObjectWithTag(this.cameraTagName);
+			if (_cameraTarget != null)
 			{
-				this.target = _go.transform;
+				this.target = _cameraTarget.transform;
 			}
 		}
 	}
@@ -178,39 +178,39 @@ public class HackAndSlashCamera : MonoBehaviour
 			Vector3 _nextVector = this.transform.forward * _from;
 			Vector3 _offsetPrevVector = 2f * this.transform.forward * this.camera.nearClipPlane;
 
-			RaycastHit _raycastHit;
-			_raycastHit = default(RaycastHit);
-			Vector3 _topLeftVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
-			Vector3 _topLeftPrevVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
-			bool _didHit = Physics.Linecast(_topLeftVector, _topLeftPrevVector, out _raycastHit, _layerMask);
+			RaycastHit _topRightHit;
+			_topRightHit = default(RaycastHit);
+			Vector3 _topRightVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
+			Vector3 _topRightPrevVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
+			bool _didHitTopRight = Physics.Linecast(_topRightVector, _topRightPrevVector, out _topRightHit, _layerMask);
 
-			RaycastHit _raycastHit0;
-			_raycastHit0 = default(RaycastHit);
-			Vector3 _bottomLeftVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
-			Vector3 _bottomLeftPrevVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
-			bool _didHit0 = Physics.Linecast(_bottomLeftVector, _bottomLeftPrevVector, out _raycastHit0, _layerMask);
+			RaycastHit _bottomRightHit;
+			_bottomRightHit = default(RaycastHit);
+			Vector3 _bottomRightVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
+			Vector3 _bottomRightPrevVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
+			bool _didHitBottomRight = Physics.Linecast(_bottomRightVector, _bottomRightPrevVector, out _bottomRightHit, _layerMask);
 
-			RaycastHit _raycastHit1;
-			_raycastHit1 = default(RaycastHit);
-			Vector3 _topRightVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
-			Vector3 _topRightPrevVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
-			bool _didHit1 = Physics.Linecast(_topRightVector, _topRightPrevVector, out _raycastHit1, _layerMask);
+			RaycastHit _topLeftHit;
+			_topLeftHit = default(RaycastHit);
+			Vector3 _topLeftVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
+			Vector3 _topLeftPrevVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
+			bool _didHitTopLeft = Physics.Linecast(_topLeftVector, _topLeftPrevVector, out _topLeftHit, _layerMask);
 
-			RaycastHit _raycastHit2;
-			_raycastHit2 = default(RaycastHit);
-			Vector3 _bottomRightVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
-			Vector3 _bottomRightPrevVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
-			bool _didHit2 = Physics.Linecast(_bottomRightVector, _bottomRightPrevVector, out _raycastHit2, _layerMask);
+			RaycastHit _bottomLeftHit;
+			_bottomLeftHit = default(RaycastHit);
+			Vector3 _bottomLeftVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
+			Vector3 _bottomLeftPrevVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
+			bool _didHitBottomLeft = Physics.Linecast(_bottomLeftVector, _bottomLeftPrevVector, out _bottomLeftHit, _layerMask);
 
-			Debug.DrawLine(_topLeftVector, _topLeftPrevVector, !_didHit ? Color.green : Color.red);
-			Debug.DrawLine(_bottomLeftVector, _bottomLeftPrevVector, !_didHit0 ? Color.green : Color.red);
-			Debug.DrawLine(_topRightVector, _topRightPrevVector, !_didHit1 ? Color.green : Color.red);
-			Debug.DrawLine(_bottomRightVector, _bottomRightPrevVector, !_didHit2 ? Color.green : Color.red);
+			Debug.DrawLine(_topRightVector, _topRightPrevVector, !_didHitTopRight ? Color.green : Color.red);
+			Debug.DrawLine(_bottomRightVector, _bottomRightPrevVector, !_didHitBottomRight ? Color.green : Color.red);
+			Debug.DrawLine(_topLeftVector, _topLeftPrevVector, !_didHitTopLeft ? Color.green : Color.red);
+			Debug.DrawLine(_bottomLeftVector, _bottomLeftPrevVector, !_didHitBottomLeft ? Color.green : Color.red);
 
 			// The nearest hit among the four corners decides how close the camera must come.
-			if (_didHit || _didHit0 || _didHit1 || _didHit2)
+			if (_didHitTopRight || _didHitBottomRight || _didHitTopLeft || _didHitBottomLeft)
 			{
-				float _cameraDistance = Mathf.Min(new float[] { (!_didHit ? float.PositiveInfinity : _raycastHit.distance), (!_didHit0 ? float.PositiveInfinity : _raycastHit0.distance), (!_didHit1 ? float.PositiveInfinity : _raycastHit1.distance), (!_didHit2 ? float.PositiveInfinity : _raycastHit2.distance) });
+				float _cameraDistance = Mathf.Min(new float[] { (!_didHitTopRight ? float.PositiveInfinity : _topRightHit.distance), (!_didHitBottomRight ? float.PositiveInfinity : _bottomRightHit.distance), (!_didHitTopLeft ? float.PositiveInfinity : _topLeftHit.distance), (!_didHitBottomLeft ? float.PositiveInfinity : _bottomLeftHit.distance) });
 
 				_cameraDistance = Mathf.Clamp(_cameraDistance, 0.05f, this.maxDistance);
 				// Height offset is scaled by the same ratio, so a camera pulled halfway in also
