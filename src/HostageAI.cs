@@ -22,7 +22,7 @@ public class HostageAI : MonoBehaviour {
 	private float sfxTime = -1;
 	
 	public virtual void  Awake (){
-		meshAnimation = (Animation) GetComponent(typeof(Animation));
+		meshAnimation = GetComponent<Animation>();
 		// The next idle change is scheduled 2 to 15 seconds ahead, e.g. Random.value 0.5 gives 8.5
 		// seconds.
 		changeAnimationTime = Time.fixedTime + 2 + 13*Random.value;
@@ -48,7 +48,7 @@ public class HostageAI : MonoBehaviour {
 	
 	public virtual void  OnTriggerEnter ( Collider other  ){
 		if(other.CompareTag("Player") && !rescued){
-			PlayerController player = (PlayerController)other.gameObject.GetComponent(typeof(PlayerController));
+			PlayerController player = other.gameObject.GetComponent<PlayerController>();
 			// Only counted while not yet rescued, so a second trigger entry never counts twice.
 			player.hostagesRescued++;
 			playerPosition = other.transform.position;
