@@ -18,76 +18,65 @@ public class LockPlayer : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		LockPlayer _self = this;
 		// Needs an object tagged Player with a PlayerController when this wakes; colliderTag only
 		// filters triggers, not this lookup.
-		player = (PlayerController)GameObject.FindWithTag("Player").GetComponent(typeof(PlayerController));
+		player = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
 		if (this.@event == ActivationEvent.Awake)
 		{
-			_self.LockExecute();
+			this.LockExecute();
 		}
 	}
 
 	public virtual void Start()
 	{
-		LockPlayer _self = this;
 		if (this.@event == ActivationEvent.Start)
 		{
-			_self.LockExecute();
+			this.LockExecute();
 		}
 	}
 
 	public virtual void OnClick()
 	{
-		LockPlayer _self = this;
 		if (this.@event == ActivationEvent.OnClick)
 		{
-			_self.LockExecute();
+			this.LockExecute();
 		}
 	}
 
 	public virtual void OnTriggerEnter(Collider other)
 	{
-		LockPlayer _self = this;
 		if (this.@event == ActivationEvent.OnTriggerEnter && other.CompareTag(this.colliderTag))
 		{
-			_self.LockExecute();
+			this.LockExecute();
 		}
 	}
 
 	public virtual void OnTriggerExit(Collider other)
 	{
-		LockPlayer _self = this;
 		if (this.@event == ActivationEvent.OnTriggerExit && other.CompareTag(this.colliderTag))
 		{
-			_self.LockExecute();
+			this.LockExecute();
 		}
 	}
 
 	public virtual void OnEnable()
 	{
-		LockPlayer _self = this;
 		if (this.@event == ActivationEvent.OnEnable)
 		{
-			_self.LockExecute();
+			this.LockExecute();
 		}
 	}
 
 	public virtual void OnDisable()
 	{
-		LockPlayer _self = this;
 		if (this.@event == ActivationEvent.OnDisable)
 		{
-			_self.LockExecute();
+			this.LockExecute();
 		}
 	}
 
 	private void LockExecute()
 	{
 		player.isControllable = this.unlock;
-	}
-
-	public virtual void Main()
-	{
 	}
 }
