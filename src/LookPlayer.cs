@@ -17,11 +17,11 @@ public class LookPlayer : MonoBehaviour {
 	private float animationTime;
 
 	public virtual void  Awake (){
-		GameObject player2 = GameObject.FindWithTag ("Player");
-		if (player2 != null)
-			player = (PlayerController)player2.GetComponent (typeof(PlayerController));
+		GameObject playerObject = GameObject.FindWithTag ("Player");
+		if (playerObject != null)
+			player = playerObject.GetComponent<PlayerController>();
 		
-		meshAnimation = (Animation) GetComponent (typeof(Animation));
+		meshAnimation = GetComponent<Animation>();
 	}
 	
 	public virtual void  Start (){
@@ -30,9 +30,9 @@ public class LookPlayer : MonoBehaviour {
 		curForward = transform.position + transform.forward;
 		//Search player automatically
 		if (player == null) {
-			GameObject player2 = GameObject.FindWithTag ("Player");
-			if (player2 != null)
-				player = (PlayerController)player2.GetComponent (typeof(PlayerController));
+			GameObject playerObject = GameObject.FindWithTag ("Player");
+			if (playerObject != null)
+				player = playerObject.GetComponent<PlayerController>();
 		}
 	}
 
