@@ -30,7 +30,7 @@ public class MazePavilionAutomatonFight : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		elevatorScript = (AutomatonElevator)GetComponent(typeof(AutomatonElevator));
+		elevatorScript = GetComponent<AutomatonElevator>();
 		playerBlock.SetActive(false);
 	}
 
@@ -63,26 +63,26 @@ public class MazePavilionAutomatonFight : MonoBehaviour
 
 	private void Begin()
 	{
-		int num = 0;
-		while (num < disabledObjects.Length)
+		int objectIndex = 0;
+		while (objectIndex < disabledObjects.Length)
 		{
-			disabledObjects[num].SetActive(false);
-			num++;
+			disabledObjects[objectIndex].SetActive(false);
+			objectIndex++;
 		}
-		int num2 = 0;
-		while (num2 < enabledExtSpikeGrids.Length)
+		int enabledGridIndex = 0;
+		while (enabledGridIndex < enabledExtSpikeGrids.Length)
 		{
-			enabledExtSpikeGrids[num2].gameObject.SetActive(true);
-			((MazePavilionTrapWall)enabledExtSpikeGrids[num2].GetComponent(typeof(MazePavilionTrapWall))).locked = true;
-			((MazePavilionTrapWall)enabledExtSpikeGrids[num2].GetComponent(typeof(MazePavilionTrapWall))).OnStay();
-			num2++;
+			enabledExtSpikeGrids[enabledGridIndex].gameObject.SetActive(true);
+			enabledExtSpikeGrids[enabledGridIndex].GetComponent<MazePavilionTrapWall>().locked = true;
+			enabledExtSpikeGrids[enabledGridIndex].GetComponent<MazePavilionTrapWall>().OnStay();
+			enabledGridIndex++;
 		}
-		int num3 = 0;
-		while (num3 < disabledExtSpikeGrids.Length)
+		int disabledGridIndex = 0;
+		while (disabledGridIndex < disabledExtSpikeGrids.Length)
 		{
-			((MazePavilionTrapWall)disabledExtSpikeGrids[num3].GetComponent(typeof(MazePavilionTrapWall))).locked = false;
-			((MazePavilionTrapWall)disabledExtSpikeGrids[num3].GetComponent(typeof(MazePavilionTrapWall))).OnExit();
-			num3++;
+			disabledExtSpikeGrids[disabledGridIndex].GetComponent<MazePavilionTrapWall>().locked = false;
+			disabledExtSpikeGrids[disabledGridIndex].GetComponent<MazePavilionTrapWall>().OnExit();
+			disabledGridIndex++;
 		}
 		StartCoroutine(Phase1());
 	}
@@ -122,8 +122,8 @@ public class MazePavilionAutomatonFight : MonoBehaviour
 		}
 		for (int i = 0; i < enabledExtSpikeGrids.Length; i++)
 		{
-			((MazePavilionTrapWall)enabledExtSpikeGrids[i].GetComponent(typeof(MazePavilionTrapWall))).locked = false;
-			((MazePavilionTrapWall)enabledExtSpikeGrids[i].GetComponent(typeof(MazePavilionTrapWall))).OnExit();
+			enabledExtSpikeGrids[i].GetComponent<MazePavilionTrapWall>().locked = false;
+			enabledExtSpikeGrids[i].GetComponent<MazePavilionTrapWall>().OnExit();
 		}
 		phaseSetup = false;
 	}
