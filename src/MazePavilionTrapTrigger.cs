@@ -25,7 +25,7 @@ public class MazePavilionTrapTrigger : MonoBehaviour
 		{
 			for (int i = 0; i < animateObjects.Length; i++)
 			{
-				((MazePavilionTrapWall)animateObjects[i].gameObject.GetComponent(typeof(MazePavilionTrapWall))).OnExit();
+				animateObjects[i].gameObject.GetComponent<MazePavilionTrapWall>().OnExit();
 			}
 		}
 	}
@@ -37,7 +37,7 @@ public class MazePavilionTrapTrigger : MonoBehaviour
 			for (int i = 0; i < animateObjects.Length; i++)
 			{
 				animateObjects[i].gameObject.SetActive(true);
-				((MazePavilionTrapWall)animateObjects[i].gameObject.GetComponent(typeof(MazePavilionTrapWall))).OnStay();
+				animateObjects[i].gameObject.GetComponent<MazePavilionTrapWall>().OnStay();
 			}
 		}
 	}
@@ -52,7 +52,7 @@ public class MazePavilionTrapTrigger : MonoBehaviour
 		{
 			if (animateObjects[i].gameObject != null)
 			{
-				((MazePavilionTrapWall)animateObjects[i].gameObject.GetComponent(typeof(MazePavilionTrapWall))).OnExit();
+				animateObjects[i].gameObject.GetComponent<MazePavilionTrapWall>().OnExit();
 			}
 		}
 	}

@@ -24,7 +24,7 @@ public class MazePavilionTrapWall : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		meshAnimation = (Animation)GetComponent(typeof(Animation));
+		meshAnimation = GetComponent<Animation>();
 	}
 
 	public virtual void OnStay()
