@@ -27,7 +27,7 @@ public class MinotaurusFoundPlayerStage1Behavior : MonoBehaviour {
 	}
 
 	public virtual void Awake() {
-		enemyBasicAI = (EnemyBasicAI) GetComponent(typeof(EnemyBasicAI));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
 	}
 
 	public virtual void Update() {
@@ -47,7 +47,7 @@ public class MinotaurusFoundPlayerStage1Behavior : MonoBehaviour {
 				// otherwise it stops in place until the move time ends.
 				if (running && enemyBasicAI.CheckDistance(collider.bounds.center, transform.forward, 1.25f) > 1) {
 					rigidbody.MovePosition(transform.position + transform.forward * enemyBasicAI.runSpeed * Time.deltaTime);
-					(enemyBasicAI).runAudioClipsTime = (enemyBasicAI).PlayRandomClip((enemyBasicAI).runAudioClips, (enemyBasicAI).runAudioClipsTime, (enemyBasicAI).runAudioClipsInterval);
+					enemyBasicAI.runAudioClipsTime = enemyBasicAI.PlayRandomClip(enemyBasicAI.runAudioClips, enemyBasicAI.runAudioClipsTime, enemyBasicAI.runAudioClipsInterval);
 				}
 				else {
 					runVibration.enabled = false;
