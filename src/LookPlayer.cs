@@ -12,7 +12,7 @@ public class LookPlayer : MonoBehaviour {
 	public float turnClipDelay;
 
 	private PlayerController player;
-	private Vector3 curForward;
+	private Vector3 restingLookPoint;
 	private Animation meshAnimation;
 	private float animationTime;
 
@@ -27,7 +27,7 @@ public class LookPlayer : MonoBehaviour {
 	public virtual void  Start (){
 		// Captured once at start, a world point as Utils.LookAt takes, so the head returns to this
 		// resting point when the player is out of range.
-		curForward = transform.position + transform.forward;
+		restingLookPoint = transform.position + transform.forward;
 		//Search player automatically
 		if (player == null) {
 			GameObject playerObject = GameObject.FindWithTag ("Player");
@@ -44,7 +44,7 @@ public class LookPlayer : MonoBehaviour {
 			// for turnClipDelay seconds after the player leaves.
 			animationTime = turnClipDelay + Time.time;
 		} else {
-			transform.localRotation = Utils.LookAt (transform, curForward, (lockY) ? new Vector3 (1, 0, 1) : Vector3.one, Time.deltaTime * rotationSpeed);
+			transform.localRotation = Utils.LookAt (transform, restingLookPoint, (lockY) ? new Vector3 (1, 0, 1) : Vector3.one, Time.deltaTime * rotationSpeed);
 		}
 		
 		if (animationTime > Time.time && meshAnimation != null) {
