@@ -138,8 +138,8 @@ public class ActionButton  {
 		this.touchId = -1;
 		// -1 marks the button as not being held. GetActionButtonHoldingTime returns -1 for it.
 		this.timeStartHolding = -1;
-		if( this.icon != null ) this.iconGUITexture = (GUITexture)this.icon.GetComponent( typeof(GUITexture) );
-		if( this.@base != null ) this.baseGUITexture = (GUITexture)this.@base.GetComponent( typeof(GUITexture) );
+		if( this.icon != null ) this.iconGUITexture = this.icon.GetComponent<GUITexture>();
+		if( this.@base != null ) this.baseGUITexture = this.@base.GetComponent<GUITexture>();
 		
 		// This must run before origin is computed, because the fallback origin uses screenLimit.
 		// It uses the screen size at Awake, so limits go stale if the resolution changes later.
