@@ -15,8 +15,8 @@ public class BlinkGUITexture : MonoBehaviour
 	void Start ()
 	{
 		startTime = Time.fixedTime;
-		texture = (GUITexture) GetComponent(typeof(GUITexture));
-		sprite = (SpriteRenderer) GetComponent(typeof(SpriteRenderer));
+		texture = GetComponent<GUITexture>();
+		sprite = GetComponent<SpriteRenderer>();
 	}
 	
 	void Update ()
