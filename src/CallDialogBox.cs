@@ -61,7 +61,7 @@ public class CallDialogBox : MonoBehaviour
 		// dialog destroys itself, the next event opens a new one.
 		if (dialogGO == null) {
 			dialogGO = (GameObject) Instantiate(dialogPrefab);
-			DialogBoxController control = (DialogBoxController) dialogGO.GetComponent(typeof(DialogBoxController));
+			DialogBoxController control = dialogGO.GetComponent<DialogBoxController>();
 			if (textId >= 0) text = I18nTextLoader.GetI18nText(textId);
 			control.DialogBox(text, callbackTransform, callbackConfirmMethod, callbackCancelMethod, infoOnly);
 		}
