@@ -8,7 +8,7 @@ public class CheckVFXEnabled : MonoBehaviour
 	
 	void Awake ()
 	{
-		fastBloom = (FastBloom) GetComponent(typeof(FastBloom));
+		fastBloom = GetComponent<FastBloom>();
 		fastBloom.enabled = GlobalProperties.bloomEnabled;
 	}
 	
