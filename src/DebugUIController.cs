@@ -23,10 +23,10 @@ public class DebugUIController : MonoBehaviour
 	void Awake () 
 	{
 		GameObject playerGO = GameObject.FindWithTag("Player");
-		if (playerGO != null) player = (PlayerController) playerGO.GetComponent(typeof(PlayerController));
+		if (playerGO != null) player = playerGO.GetComponent<PlayerController>();
 		
 		GameObject gameController = GameObject.FindWithTag("GameController");
-		if (gameController != null) sceneLoader = (SceneLoader) gameController.GetComponent(typeof(SceneLoader));
+		if (gameController != null) sceneLoader = gameController.GetComponent<SceneLoader>();
 	}
 	
 	/// <summary>
