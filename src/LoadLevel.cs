@@ -22,7 +22,7 @@ public class LoadLevel : MonoBehaviour
 	{
 		if (this.fadeOutGameObject != null)
 		{
-			this.fadeOutScript = (FadeInOutScene)fadeOutGameObject.GetComponent(typeof(FadeInOutScene));
+			this.fadeOutScript = fadeOutGameObject.GetComponent<FadeInOutScene>();
 		}
 		if (this.@event == ActivationEvent.Awake)
 		{
