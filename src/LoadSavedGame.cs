@@ -20,7 +20,7 @@ public class LoadSavedGame : MonoBehaviour
 	{
 		if (this.fadeOutGameObject != null)
 		{
-			this.fadeOutScript = (FadeInOutScene)fadeOutGameObject.GetComponent(typeof(FadeInOutScene));
+			this.fadeOutScript = fadeOutGameObject.GetComponent<FadeInOutScene>();
 		}
 		if (this.@event == ActivationEvent.Awake)
 		{
@@ -73,7 +73,7 @@ public class LoadSavedGame : MonoBehaviour
 
 	private void LoadSavedGame_()
 	{
-		((SceneLoader)((Component)this).GetComponent(typeof(SceneLoader))).LoadGame();
+		this.GetComponent<SceneLoader>().LoadGame();
 	}
 
 	private bool CallFadeOut()
