@@ -3,5 +3,4 @@ using UnityEngine;
 
 [Serializable]
 public class GetKeyConfig : MonoBehaviour {
-    public virtual void Main() {}
 }

@@ -22,8 +22,4 @@ public class InactivateIfHasNoSavedFile : MonoBehaviour
 			((Component)this).gameObject.SetActive(SaveLoadFile.Exists(Application.persistentDataPath, "savedGame.gd"));
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

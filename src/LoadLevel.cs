@@ -149,8 +149,4 @@ public class LoadLevel : MonoBehaviour
 		}
 		return _fadeOut;
 	}
-
-	public virtual void Main()
-	{
-	}
 }

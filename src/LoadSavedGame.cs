@@ -93,8 +93,4 @@ public class LoadSavedGame : MonoBehaviour
 		}
 		return _fadeOut;
 	}
-
-	public virtual void Main()
-	{
-	}
 }
