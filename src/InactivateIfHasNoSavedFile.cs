@@ -15,11 +15,11 @@ public class InactivateIfHasNoSavedFile : MonoBehaviour
 	{
 		if (this.reverse)
 		{
-			((Component)this).gameObject.SetActive(!SaveLoadFile.Exists(Application.persistentDataPath, "savedGame.gd"));
+			this.gameObject.SetActive(!SaveLoadFile.Exists(Application.persistentDataPath, "savedGame.gd"));
 		}
 		else
 		{
-			((Component)this).gameObject.SetActive(SaveLoadFile.Exists(Application.persistentDataPath, "savedGame.gd"));
+			this.gameObject.SetActive(SaveLoadFile.Exists(Application.persistentDataPath, "savedGame.gd"));
 		}
 	}
 }
