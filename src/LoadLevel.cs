@@ -85,10 +85,9 @@ public class LoadLevel : MonoBehaviour
 
 	public virtual void LateUpdate()
 	{
-		LoadLevel _self = this;
 		// Loading waits in LateUpdate until the fade reports finished, so the trigger only arms
 		// the load and the scene change happens frames later.
-		if (this.load && _self.CallFadeOut())
+		if (this.load && this.CallFadeOut())
 		{
 			// The flag is cleared before loading so the load runs once per trigger.
 			this.load = false;
@@ -134,19 +133,19 @@ public class LoadLevel : MonoBehaviour
 	/// </summary>
 	private bool CallFadeOut()
 	{
-		bool _fadeOut;
+		bool fadeOutFinished;
 		if (this.fadeOutGameObject != null)
 		{
 			if (!fadeOutGameObject.activeSelf)
 			{
 				fadeOutGameObject.SetActive(true);
 			}
-			_fadeOut = this.fadeOutScript.finished;
+			fadeOutFinished = this.fadeOutScript.finished;
 		}
 		else
 		{
-			_fadeOut = true;
+			fadeOutFinished = true;
 		}
-		return _fadeOut;
+		return fadeOutFinished;
 	}
 }
