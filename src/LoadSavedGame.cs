@@ -62,35 +62,34 @@ public class LoadSavedGame : MonoBehaviour
 
 	public virtual void LateUpdate()
 	{
-		LoadSavedGame _self = this;
-		if (this.load && _self.CallFadeOut())
+		if (this.load && this.CallFadeOut())
 		{
-			_self.LoadSavedGame_();
+			this.LoadTheSavedGame();
 			// Clearing load afterwards keeps LoadGame to one call per trigger.
 			this.load = false;
 		}
 	}
 
-	private void LoadSavedGame_()
+	private void LoadTheSavedGame()
 	{
 		this.GetComponent<SceneLoader>().LoadGame();
 	}
 
 	private bool CallFadeOut()
 	{
-		bool _fadeOut;
+		bool fadeOutFinished;
 		if (this.fadeOutGameObject != null)
 		{
 			if (!fadeOutGameObject.activeSelf)
 			{
 				fadeOutGameObject.SetActive(true);
 			}
-			_fadeOut = this.fadeOutScript.finished;
+			fadeOutFinished = this.fadeOutScript.finished;
 		}
 		else
 		{
-			_fadeOut = true;
+			fadeOutFinished = true;
 		}
-		return _fadeOut;
+		return fadeOutFinished;
 	}
 }
