@@ -66,21 +66,21 @@ public class MenuController : MonoBehaviour
 		// CancelRotation, so holding the stick steps one item at a time.
 		if (!(cancelRotationTimeOut >= Time.time) && !isRotating)
 		{
-			float num = default(float);
+			float direction = default(float);
 			float axisRaw = Input.GetAxisRaw("Horizontal");
 			if (axisRaw != 0f)
 			{
-				num = axisRaw;
+				direction = axisRaw;
 			}
 			else
 			{
 				// Keyboard/gamepad input wins; otherwise the joystick x is used negated.
-				num = (0f - virtualJoystick.GetActionButtonPosition(0).x);
+				direction = (0f - virtualJoystick.GetActionButtonPosition(0).x);
 			}
 			// Input must exceed 0.5 in magnitude to count as a step.
-			if (!(Mathf.Abs(num) <= 0.5f))
+			if (!(Mathf.Abs(direction) <= 0.5f))
 			{
-				if (!(num <= 0f))
+				if (!(direction <= 0f))
 				{
 					currentIndex = NextValidIndex(currentIndex);
 				}
@@ -135,10 +135,7 @@ public class MenuController : MonoBehaviour
 
 	private float GetMenuItemAngle(int index)
 	{
-		Vector3 forward = Vector3.forward;
-		Vector3 position = menuItens[index].transform.position;
-		Vector3 up = Vector3.up;
-		return Utils.AngleBetween(forward, position, up);
+		return Utils.AngleBetween(Vector3.forward, menuItens[index].transform.position, Vector3.up);
 	}
 
 	public virtual void CancelRotation()
