@@ -54,24 +54,24 @@ public class I18nTextLoader : MonoBehaviour {
 			
 			if(listeners != null && listeners.Count > 0) {
 				for(int i = 0; i < listeners.Count; i++) {
-					GameObject obj = listeners[i];
+					GameObject listener = listeners[i];
 					// Destroyed listeners are removed here; stepping i back keeps the next entry
 					// from being skipped.
-					if(obj == null) {
+					if(listener == null) {
 						listeners.RemoveAt(i);
 						i--;
 						continue;
 					}
-					if(obj.GetComponent<I18nUIText>() != null) {
-						I18nUIText comp1 = obj.GetComponent<I18nUIText>();
-						comp1.LangUpdated();
-					} else if(obj.GetComponent<I18nGuiText>() != null) {
-						I18nGuiText comp2 = obj.GetComponent<I18nGuiText>();
-						comp2.LangUpdated();
-					} else if(obj.GetComponent<I18nTextMesh>() != null) {
-						I18nTextMesh comp3 = obj.GetComponent<I18nTextMesh>();
-						comp3.LangUpdated();
-					} else obj.SendMessage("LangUpdated", null, SendMessageOptions.DontRequireReceiver);
+					if(listener.GetComponent<I18nUIText>() != null) {
+						I18nUIText i18nUIText = listener.GetComponent<I18nUIText>();
+						i18nUIText.LangUpdated();
+					} else if(listener.GetComponent<I18nGuiText>() != null) {
+						I18nGuiText i18nGuiText = listener.GetComponent<I18nGuiText>();
+						i18nGuiText.LangUpdated();
+					} else if(listener.GetComponent<I18nTextMesh>() != null) {
+						I18nTextMesh i18nTextMesh = listener.GetComponent<I18nTextMesh>();
+						i18nTextMesh.LangUpdated();
+					} else listener.SendMessage("LangUpdated", null, SendMessageOptions.DontRequireReceiver);
 					
 				}
 			}
