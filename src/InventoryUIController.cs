@@ -12,10 +12,10 @@ public class InventoryUIController : MonoBehaviour {
 	private PlayerController player;
 
 	public void Awake() {
-		GameObject obj = GameObject.FindWithTag("Player");
+		GameObject playerGO = GameObject.FindWithTag("Player");
 		
-		if(obj != null)
-			this.player = obj.GetComponent<PlayerController>();
+		if(playerGO != null)
+			this.player = playerGO.GetComponent<PlayerController>();
 	}
 
 	/// <summary>
