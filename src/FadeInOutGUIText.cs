@@ -23,9 +23,9 @@ public class FadeInOutGUIText : MonoBehaviour {
 			textColor.a = minAlpha;
 			GetComponent<GUIText>().color = textColor;
 		} else {
-			Color textColor2 = GetComponent<GUIText>().color;
-			textColor2.a = maxAlpha;
-			GetComponent<GUIText>().color = textColor2;
+			Color textColor = GetComponent<GUIText>().color;
+			textColor.a = maxAlpha;
+			GetComponent<GUIText>().color = textColor;
 		}	
 	}
 
@@ -46,10 +46,10 @@ public class FadeInOutGUIText : MonoBehaviour {
 				textColor.a = newAlpha;
 				GetComponent<GUIText>().color = textColor;
 			} else {
-				float newAlpha2 = Mathf.Lerp(maxAlpha, minAlpha, (Time.time - beginTime) / (endTime - beginTime));	
-				Color textColor2 = GetComponent<GUIText>().color;
-				textColor2.a = newAlpha2;
-				GetComponent<GUIText>().color = textColor2;
+				float newAlpha = Mathf.Lerp(maxAlpha, minAlpha, (Time.time - beginTime) / (endTime - beginTime));	
+				Color textColor = GetComponent<GUIText>().color;
+				textColor.a = newAlpha;
+				GetComponent<GUIText>().color = textColor;
 			}
 		} else if (repeat) {
 			fadeIn = !fadeIn;
