@@ -36,9 +36,9 @@ public class FadeInOutScene : MonoBehaviour {
 	/// Resets alpha to the start value so the next enable begins from it.
 	/// </summary>
 	public void OnDisable() {
-		Color textColor = guiTexture.color;
-		textColor.a = startValue;
-		guiTexture.color = textColor;
+		Color overlayColor = guiTexture.color;
+		overlayColor.a = startValue;
+		guiTexture.color = overlayColor;
 	}
 
 	public void Update () {
@@ -53,9 +53,9 @@ public class FadeInOutScene : MonoBehaviour {
 				// clamps t, so alpha holds at endValue until finished is set.
 				t = (Time.time - startTime) * speed;
 				float newAlpha = Mathf.Lerp(startValue, endValue, t);
-				Color textColor = guiTexture.color;
-				textColor.a = newAlpha;
-				guiTexture.color = textColor;
+				Color overlayColor = guiTexture.color;
+				overlayColor.a = newAlpha;
+				guiTexture.color = overlayColor;
 				
 				finished = (t > 1);
 			}
