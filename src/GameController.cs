@@ -72,15 +72,15 @@ public class GameController : MonoBehaviour {
 		return nearCameraArea;
 	}
 
-	public virtual void SetNearCameraArea(NearCameraArea a) {
-		nearCameraArea = a;
+	public virtual void SetNearCameraArea(NearCameraArea area) {
+		nearCameraArea = area;
 	}
 
 	public virtual PuzzleController GetPuzzleController() {
 		return puzzleController;
 	}
 
-	public virtual void SetPuzzleController(PuzzleController p) {
-		puzzleController = p;
+	public virtual void SetPuzzleController(PuzzleController puzzle) {
+		puzzleController = puzzle;
 	}
 }
