@@ -119,9 +119,9 @@ public class DebugUIController : MonoBehaviour
 		if (Application.loadedLevel != level) Application.LoadLevel(level);
 		else if (player != null && sceneLoader != null && weaponID >= 0) {
 			GameObject weapon = sceneLoader.GetPrefab(weaponID);
-			Vector3 firePoint = player.transform.position;
+			Vector3 playerPosition = player.transform.position;
 			// Spawns the weapon one unit above the player.
-			Instantiate(weapon, firePoint + Vector3.up, Quaternion.identity);
+			Instantiate(weapon, playerPosition + Vector3.up, Quaternion.identity);
 		}
 	}
 }
