@@ -561,9 +561,8 @@ public class ActionButton  {
 			if( this.@base != null ) {
 				this.@base.gameObject.SetActive( true );
 				if( this.baseGUITexture != null ) {
-					float a= 0;
 					Color c = this.baseGUITexture.color;
-					c.a = a;
+					c.a = 0;
 					this.baseGUITexture.color = c;
 				}
 			}
@@ -571,9 +570,8 @@ public class ActionButton  {
 			if( this.icon != null ) {
 				this.icon.gameObject.SetActive( true );
 				if( this.iconGUITexture != null ) {
-					float a= 0;
 					Color c = this.iconGUITexture.color;
-					c.a = a;
+					c.a = 0;
 					this.iconGUITexture.color = c;
 				}
 			}
@@ -590,9 +588,8 @@ public class ActionButton  {
 		if( this.@base != null ) {
 			this.@base.gameObject.SetActive( false );
 			if( this.baseGUITexture != null ) {
-				float a= 0;
 				Color c = this.baseGUITexture.color;
-				c.a = a;
+				c.a = 0;
 				this.baseGUITexture.color = c;
 			}
 		}
@@ -600,9 +597,8 @@ public class ActionButton  {
 		if( this.icon != null ) {
 			this.icon.gameObject.SetActive( false );
 			if( this.iconGUITexture != null ) {
-				float a= 0;
 				Color c = this.iconGUITexture.color;
-				c.a = a;
+				c.a = 0;
 				this.iconGUITexture.color = c;
 			}
 		}
