@@ -104,9 +104,9 @@ namespace StandIn
 
 		public static Component Add(GameObject go, Type type)
 		{
-			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+			foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				if (go.GetComponent(r.type) == null) Add(go, r.type == typeof(Collider) ? typeof(BoxCollider) : r.type);
+				if (go.GetComponent(required.type) == null) Add(go, required.type == typeof(Collider) ? typeof(BoxCollider) : required.type);
 			}
 			Component c = (Component)Activator.CreateInstance(type);
 			c.go = go;
@@ -126,13 +126,13 @@ namespace StandIn
 				if (f.FieldType == typeof(string)) value = "";
 				else if (f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1)
 				{
-					Type e = f.FieldType.GetElementType();
-					Array a = (Array)value ?? Array.CreateInstance(e, 0);
-					for (int i = 0; i < a.Length; i++)
+					Type elementType = f.FieldType.GetElementType();
+					Array array = (Array)value ?? Array.CreateInstance(elementType, 0);
+					for (int i = 0; i < array.Length; i++)
 					{
-						if (a.GetValue(i) == null && Plain(e) && depth < 7) a.SetValue(Deserialized(New(e), depth + 1), i);
+						if (array.GetValue(i) == null && Plain(elementType) && depth < 7) array.SetValue(Deserialized(New(elementType), depth + 1), i);
 					}
-					value = a;
+					value = array;
 				}
 				else if (Plain(f.FieldType) && depth < 7) value = Deserialized(New(f.FieldType), depth + 1);
 				else continue;
@@ -360,8 +360,8 @@ namespace StandIn
 				if (c is MonoBehaviour m && m.awoken && !m.started && m.enabled && !m.destroyed && m.go.activeInHierarchy)
 				{
 					m.started = true;
-					object r = Call(m, "Start", null, false);
-					if (r is IEnumerator e) Start(m, e);
+					object result = Call(m, "Start", null, false);
+					if (result is IEnumerator routine) Start(m, routine);
 				}
 			}
 		}
@@ -425,18 +425,18 @@ namespace StandIn
 		internal static object Call(Component target, string name, object value, bool hasValue)
 		{
 			MethodInfo[] found = Methods(target.GetType(), name);
-			MethodInfo one = null, none = null;
+			MethodInfo withValue = null, parameterless = null;
 			foreach (MethodInfo mi in found)
 			{
-				ParameterInfo[] ps = mi.GetParameters();
-				if (ps.Length == 0) none = none ?? mi;
-				else if (ps.Length == 1 && hasValue && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value))) one = one ?? mi;
+				ParameterInfo[] parameters = mi.GetParameters();
+				if (parameters.Length == 0) parameterless = parameterless ?? mi;
+				else if (parameters.Length == 1 && hasValue && (value == null ? !parameters[0].ParameterType.IsValueType : parameters[0].ParameterType.IsInstanceOfType(value))) withValue = withValue ?? mi;
 			}
-			MethodInfo chosen = one ?? none;
+			MethodInfo chosen = withValue ?? parameterless;
 			if (chosen == null) return null;
 			try
 			{
-				return chosen.Invoke(target, chosen == one ? new[] { value } : null);
+				return chosen.Invoke(target, chosen == withValue ? new[] { value } : null);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -500,7 +500,6 @@ namespace StandIn
 				{
 					if (!inFrame) throw;
 					errors.Add(e);
-					more = false;
 					co.stack.Clear();
 					break;
 				}
@@ -509,16 +508,16 @@ namespace StandIn
 					co.stack.Pop();
 					continue;
 				}
-				object y = top.Current;
-				if (y is IEnumerator nested)
+				object yielded = top.Current;
+				if (yielded is IEnumerator nested)
 				{
 					co.stack.Push(nested);
 					continue;
 				}
-				co.resumeAt = y is WaitForSeconds w ? Time.time + w.seconds : 0f;
+				co.resumeAt = yielded is WaitForSeconds wait ? Time.time + wait.seconds : 0f;
 				co.resumeFrame = Time.frameCount + 1;
-				co.fixedWait = y is WaitForFixedUpdate;
-				co.waitFor = y as Coroutine;
+				co.fixedWait = yielded is WaitForFixedUpdate;
+				co.waitFor = yielded as Coroutine;
 				if (co.waitFor != null && co.waitFor.done) co.waitFor = null;
 				return;
 			}
@@ -582,11 +581,11 @@ namespace StandIn
 
 		private static void EndOfFrame()
 		{
-			foreach (KeyValuePair<UnityEngine.Object, float> d in destroyQueue.ToArray())
+			foreach (KeyValuePair<UnityEngine.Object, float> entry in destroyQueue.ToArray())
 			{
-				if (d.Value > Time.time + 1e-5f) continue;
-				destroyQueue.Remove(d);
-				DestroyNow(d.Key);
+				if (entry.Value > Time.time + 1e-5f) continue;
+				destroyQueue.Remove(entry);
+				DestroyNow(entry.Key);
 			}
 			if (pendingAsync != null && pendingAsync.allowSceneActivation)
 			{
