@@ -35,8 +35,8 @@ namespace UnityEngine
 
 		public static bool operator ==(Object x, Object y)
 		{
-			bool xn = IsNull(x), yn = IsNull(y);
-			return xn || yn ? xn && yn : ReferenceEquals(x, y);
+			bool xIsNull = IsNull(x), yIsNull = IsNull(y);
+			return xIsNull || yIsNull ? xIsNull && yIsNull : ReferenceEquals(x, y);
 		}
 
 		public static bool operator !=(Object x, Object y) { return !(x == y); }
@@ -118,9 +118,9 @@ namespace UnityEngine
 		public void SetActive(bool value)
 		{
 			if (active == value) return;
-			bool was = activeInHierarchy;
+			bool wasActive = activeInHierarchy;
 			active = value;
-			if (was != activeInHierarchy) Host.ActivationChanged(this, !was);
+			if (wasActive != activeInHierarchy) Host.ActivationChanged(this, !wasActive);
 		}
 
 		public bool CompareTag(string tag) { return this.tag == tag; }
@@ -358,7 +358,7 @@ namespace UnityEngine
 			set { rotation = Quaternion.LookRotation(value); }
 		}
 
-		public Vector3 right { get { return rotation * new Vector3(1f, 0f, 0f); } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
@@ -369,7 +369,7 @@ namespace UnityEngine
 			Vector3 pos = position;
 			Quaternion rot = rotation;
 			Vector3 scale = lossyScale;
-			bool was = go.activeInHierarchy;
+			bool wasActive = go.activeInHierarchy;
 			par?.children.Remove(this);
 			par = parent;
 			par?.children.Add(this);
@@ -377,10 +377,10 @@ namespace UnityEngine
 			{
 				position = pos;
 				rotation = rot;
-				Vector3 ps = par == null ? Vector3.one : par.lossyScale;
-				ls = new Vector3(ps.x == 0f ? 0f : scale.x / ps.x, ps.y == 0f ? 0f : scale.y / ps.y, ps.z == 0f ? 0f : scale.z / ps.z);
+				Vector3 parentScale = par == null ? Vector3.one : par.lossyScale;
+				ls = new Vector3(parentScale.x == 0f ? 0f : scale.x / parentScale.x, parentScale.y == 0f ? 0f : scale.y / parentScale.y, parentScale.z == 0f ? 0f : scale.z / parentScale.z);
 			}
-			if (was != go.activeInHierarchy) Host.ActivationChanged(go, !was);
+			if (wasActive != go.activeInHierarchy) Host.ActivationChanged(go, !wasActive);
 		}
 
 		public int childCount { get { return children.Count; } }
