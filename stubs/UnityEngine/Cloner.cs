@@ -28,7 +28,7 @@ namespace UnityEngine
 				copy.transform.lr = rotation;
 			}
 			Host.Awaken(copy);
-			return original is Component oc ? (Object)map[oc] : copy;
+			return original is Component component ? (Object)map[component] : copy;
 		}
 
 		private static GameObject CopyObject(GameObject source, Transform parent, Dictionary<object, object> map)
@@ -47,12 +47,12 @@ namespace UnityEngine
 			foreach (Component c in source.components)
 			{
 				if (c is Transform || c.destroyed) continue;
-				Component cc = c is MonoBehaviour ? (Component)Activator.CreateInstance(c.GetType()) : (Component)c.MemberwiseCopy();
-				cc.go = copy;
-				cc.awoken = cc.started = cc.enableSent = false;
-				cc.destroyed = false;
-				copy.components.Add(cc);
-				map[c] = cc;
+				Component clone = c is MonoBehaviour ? (Component)Activator.CreateInstance(c.GetType()) : (Component)c.MemberwiseCopy();
+				clone.go = copy;
+				clone.awoken = clone.started = clone.enableSent = false;
+				clone.destroyed = false;
+				copy.components.Add(clone);
+				map[c] = clone;
 			}
 			foreach (Transform child in source.transform.children)
 			{
@@ -89,12 +89,11 @@ namespace UnityEngine
 			if (type.IsSerializable && !(value is IEnumerable) && !(value is Delegate))
 			{
 				object copy = type.IsValueType ? value : Activator.CreateInstance(type, true);
-				object boxed = copy;
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
 				{
-					if (!f.IsNotSerialized) f.SetValue(boxed, Copy(f.GetValue(value), map));
+					if (!f.IsNotSerialized) f.SetValue(copy, Copy(f.GetValue(value), map));
 				}
-				return boxed;
+				return copy;
 			}
 			return value;
 		}
