@@ -138,9 +138,9 @@ namespace UnityEngine
 
 		private void Hit(Collider c)
 		{
-			foreach (Component m in go.components.ToArray())
+			foreach (Component component in go.components.ToArray())
 			{
-				if (m is MonoBehaviour) Host.Call(m, "OnControllerColliderHit", new ControllerColliderHit { collider = c }, true);
+				if (component is MonoBehaviour) Host.Call(component, "OnControllerColliderHit", new ControllerColliderHit { collider = c }, true);
 			}
 		}
 	}
@@ -229,7 +229,7 @@ namespace UnityEngine
 
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask)
 		{
-			return Linecast(start, end, out RaycastHit hit, layerMask);
+			return Linecast(start, end, out _, layerMask);
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo)
