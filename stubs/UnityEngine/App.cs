@@ -234,10 +234,10 @@ namespace UnityEngine
 				if (!File.Exists(FilePath)) return values;
 				foreach (string line in File.ReadAllLines(FilePath))
 				{
-					string[] p = line.Split('\t');
-					if (p.Length != 3) continue;
-					values[p[0]] = p[1] == "i" ? int.Parse(p[2], CultureInfo.InvariantCulture)
-						: p[1] == "f" ? (object)float.Parse(p[2], CultureInfo.InvariantCulture) : p[2];
+					string[] fields = line.Split('\t');
+					if (fields.Length != 3) continue;
+					values[fields[0]] = fields[1] == "i" ? int.Parse(fields[2], CultureInfo.InvariantCulture)
+						: fields[1] == "f" ? (object)float.Parse(fields[2], CultureInfo.InvariantCulture) : fields[2];
 				}
 				return values;
 			}
