@@ -122,11 +122,11 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in Host.objects.ToArray())
 			{
-				Animation a = go.destroyed ? null : go.GetComponent<Animation>();
-				if (a == null || a.queue.Count == 0 || a.states.Any(s => s.Running)) continue;
-				AnimationState next = a.queue[0];
-				a.queue.RemoveAt(0);
-				foreach (AnimationState s in a.states) s.playing = false;
+				Animation animation = go.destroyed ? null : go.GetComponent<Animation>();
+				if (animation == null || animation.queue.Count == 0 || animation.states.Any(s => s.Running)) continue;
+				AnimationState next = animation.queue[0];
+				animation.queue.RemoveAt(0);
+				foreach (AnimationState s in animation.states) s.playing = false;
 				next.playing = true;
 				next.startTime = Time.time;
 			}
@@ -199,9 +199,9 @@ namespace UnityEngine
 
 		public int GetParticles(Particle[] particles)
 		{
-			int n = Math.Min(particles.Length, this.particles.Length);
-			Array.Copy(this.particles, particles, n);
-			return n;
+			int count = Math.Min(particles.Length, this.particles.Length);
+			Array.Copy(this.particles, particles, count);
+			return count;
 		}
 
 		public void SetParticles(Particle[] particles, int size)
@@ -267,10 +267,10 @@ namespace UnityEngine
 
 		public Vector3 ViewportToWorldPoint(Vector3 position)
 		{
-			float h = position.z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			float w = h * pixelWidth / pixelHeight;
+			float halfHeight = position.z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float halfWidth = halfHeight * pixelWidth / pixelHeight;
 			Transform t = transform;
-			return t.position + t.forward * position.z + t.right * ((position.x - 0.5f) * 2f * w) + t.up * ((position.y - 0.5f) * 2f * h);
+			return t.position + t.forward * position.z + t.right * ((position.x - 0.5f) * 2f * halfWidth) + t.up * ((position.y - 0.5f) * 2f * halfHeight);
 		}
 
 		public Vector3 ScreenToViewportPoint(Vector3 position)
