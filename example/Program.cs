@@ -105,11 +105,11 @@ public static class Program
 		follow.distance = 3f;
 		follow.height = 2f;
 
-		GameObject go = Host.Create("Skeleton", null, "Enemy");
-		go.transform.position = new Vector3(0f, 0f, 12f);
-		go.layer = 9;
-		Host.SetCollider(Host.Box(go, new Vector3(1f, 2f, 1f)), Vector3.up, false);
-		EnemyBasicAI enemy = Host.Add<EnemyBasicAI>(go);
+		GameObject skeleton = Host.Create("Skeleton", null, "Enemy");
+		skeleton.transform.position = new Vector3(0f, 0f, 12f);
+		skeleton.layer = 9;
+		Host.SetCollider(Host.Box(skeleton, new Vector3(1f, 2f, 1f)), Vector3.up, false);
+		EnemyBasicAI enemy = Host.Add<EnemyBasicAI>(skeleton);
 		AnimationClip attack = Host.Clip("Attack", 1f), death = Host.Clip("Death", 1f);
 		enemy.walkClip = Host.Clip("Walk", 1f);
 		enemy.runClip = Host.Clip("Run", 1f);
@@ -121,9 +121,9 @@ public static class Program
 		enemy.runSpeed = 2f;
 		enemy.rotationSpeed = 5f;
 		enemy.combatMoves = new[] { new CombatMove { animationClip = attack, strength = 1f } };
-		enemy.idleScript = Host.Add<DefaultIdleBehavior>(go);
-		enemy.playerFoundScript = Host.Add<DefaultFoundPlayerBehavior>(go);
-		DefaultDeadBehavior dead = Host.Add<DefaultDeadBehavior>(go);
+		enemy.idleScript = Host.Add<DefaultIdleBehavior>(skeleton);
+		enemy.playerFoundScript = Host.Add<DefaultFoundPlayerBehavior>(skeleton);
+		DefaultDeadBehavior dead = Host.Add<DefaultDeadBehavior>(skeleton);
 		dead.deathClip = death;
 		enemy.deathScript = dead;
 
