@@ -98,8 +98,8 @@ namespace StandIn
 			return go;
 		}
 
-		/// <summary>Adds a component, and first those its RequireComponent attributes ask for. Awake runs at the next frame,
-		/// after the host has set its fields, as when a scene loads.</summary>
+		/// <summary>Adds a component, and first those its RequireComponent attributes ask for. Awake runs after the host has
+		/// set its fields, as when a scene loads: once the level that a builder makes has loaded, or else at the next frame.</summary>
 		public static T Add<T>(GameObject go) where T : Component { return (T)Add(go, typeof(T)); }
 
 		public static Component Add(GameObject go, Type type)
