@@ -25,7 +25,7 @@ public class AddRemoveItem : MonoBehaviour {
 		if(other.CompareTag("Player")){
 
 			//Cache player reference.
-			player = (PlayerController) other.GetComponent(typeof(PlayerController));
+			player = other.GetComponent<PlayerController>();
 
 			//When item is added / removed successfully, enable some cutscene.
 			if(action == ItemAction.Add && player.AddItem(item)){

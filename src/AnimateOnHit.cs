@@ -42,10 +42,10 @@ public class AnimateOnHit : MonoBehaviour {
 	public virtual void Awake () {
 		
 		//Find player instance.
-		player = (PlayerController) GameObject.FindWithTag("Player").GetComponent(typeof(PlayerController));
+		player = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
 
 		//Find animation component.
-		meshAnimation = (Animation) GetComponent(typeof(Animation));
+		meshAnimation = GetComponent<Animation>();
 	}
 
 	public virtual void OnTriggerEnter (Collider other) {
@@ -62,7 +62,7 @@ public class AnimateOnHit : MonoBehaviour {
 			if(onHitParticles != null){
 
 				//The collider of this gameobject.
-				Collider advCollider = (Collider) gameObject.GetComponent(typeof(Collider));
+				Collider advCollider = gameObject.GetComponent<Collider>();
 
 				//Get closest point on bound to attack's center.
 				var advPoint = advCollider.ClosestPointOnBounds(other.bounds.center);

@@ -21,7 +21,7 @@ public class ArachneFoundPlayerBehavior : MonoBehaviour
     // Start is called once before Update() ------------------------------------
 	void Awake()
     {
-        enemyBasicAI = (EnemyBasicAI) GetComponent(typeof (EnemyBasicAI));
+        enemyBasicAI = GetComponent<EnemyBasicAI>();
     }
 
     // Update is called once per frame -----------------------------------------

@@ -10,7 +10,7 @@ public class ArachneIdleBehavior : MonoBehaviour
     // Start is called once before Update() ------------------------------------
 	void Awake()
     {
-        enemyBasicAI = (EnemyBasicAI) GetComponent(typeof (EnemyBasicAI));
+        enemyBasicAI = GetComponent<EnemyBasicAI>();
     }
 
     // FixedUpdate is called every fixed framerate frame -----------------------

@@ -19,7 +19,7 @@ public class ArachneIntro : MonoBehaviour {
 	public virtual void Start () {
 
 		//Play intro animation.
-		Animation meshAnimation = (Animation) GetComponent(typeof(Animation));
+		Animation meshAnimation = GetComponent<Animation>();
 		// Walk is queued to start when StandUp ends, so movement during StandUp has no walk
 		// animation.
 		meshAnimation.Play("StandUp");

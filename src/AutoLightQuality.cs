@@ -31,7 +31,7 @@ public class AutoLightQuality : MonoBehaviour {
 			light.renderMode = LightRenderMode.Auto;
 
 		// The starting radius is saved so the enlarged trigger can be put back.
-		radius = ((SphereCollider) GetComponent(typeof(SphereCollider))).radius;
+		radius = GetComponent<SphereCollider>().radius;
 	}
 
 	// Trigger messages reach this component even once Start has turned it off; then it stays out.
@@ -42,7 +42,7 @@ public class AutoLightQuality : MonoBehaviour {
 			// The radius grows by 10% while inside, which stops the light flickering when the
 			// player stands on the edge. Example: 10 becomes 11 until exit.
 			light.renderMode = LightRenderMode.ForcePixel;
-			((SphereCollider) GetComponent(typeof(SphereCollider))).radius = radius * 1.1f;
+			GetComponent<SphereCollider>().radius = radius * 1.1f;
 		}
 	}
 
@@ -51,7 +51,7 @@ public class AutoLightQuality : MonoBehaviour {
 		if(enabled && other.CompareTag("Player")){
 
 			light.renderMode = LightRenderMode.Auto;
-			((SphereCollider) GetComponent(typeof(SphereCollider))).radius = radius;
+			GetComponent<SphereCollider>().radius = radius;
 		}
 	}
 }

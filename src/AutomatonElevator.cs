@@ -44,17 +44,17 @@ public class AutomatonElevator : MonoBehaviour
 		automatons[index].GetComponent<Rigidbody>().isKinematic = true;
 		automatons[index].GetComponent<Rigidbody>().useGravity = false;
 		automatons[index].transform.parent = transform.transform;
-		((EnemyBasicAI)automatons[index].GetComponent(typeof(EnemyBasicAI))).enabled = false;
+		automatons[index].GetComponent<EnemyBasicAI>().enabled = false;
 		if (withSpear)
 		{
 			automatons[index].GetComponent<Animation>().Play("IdleSpear", PlayMode.StopAll);
-			((AutomatonIdleBehavior)automatons[index].GetComponent(typeof(AutomatonIdleBehavior))).AddSpear();
+			automatons[index].GetComponent<AutomatonIdleBehavior>().AddSpear();
 		}
 		else
 		{
 			automatons[index].GetComponent<Animation>().Play("Idle", PlayMode.StopAll);
 		}
-		((AutomatonIdleBehavior)automatons[index].GetComponent(typeof(AutomatonIdleBehavior))).withSpear = withSpear;
+		automatons[index].GetComponent<AutomatonIdleBehavior>().withSpear = withSpear;
 		automatons[index].SetActive(true);
 	}
 
@@ -64,7 +64,7 @@ public class AutomatonElevator : MonoBehaviour
 		automatons[index].GetComponent<Rigidbody>().isKinematic = false;
 		automatons[index].GetComponent<Rigidbody>().useGravity = true;
 		automatons[index].transform.parent = null;
-		((EnemyBasicAI)automatons[index].GetComponent(typeof(EnemyBasicAI))).enabled = true;
+		automatons[index].GetComponent<EnemyBasicAI>().enabled = true;
 	}
 
 	public virtual float AnimMoveUp()

@@ -22,8 +22,8 @@ public class AutomatonFoundPlayerBehavior : MonoBehaviour
     // Start is called once before Update() ------------------------------------
     void Awake()
     {
-        enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
-        automatonIdleBehavior = (AutomatonIdleBehavior)GetComponent(typeof(AutomatonIdleBehavior));
+        enemyBasicAI = GetComponent<EnemyBasicAI>();
+        automatonIdleBehavior = GetComponent<AutomatonIdleBehavior>();
     }
 
     // Called when object is enabled -------------------------------------------
@@ -105,13 +105,13 @@ public class AutomatonFoundPlayerBehavior : MonoBehaviour
         findSpearTime = Time.time + findSpearInterval;
         // The spear is released half a second into the throw move.
         yield return new WaitForSeconds(0.5f);
-        ((DamageArea)automatonIdleBehavior.spear.GetComponent(typeof(DamageArea))).attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
+        automatonIdleBehavior.spear.GetComponent<DamageArea>().attackStrength = enemyBasicAI.GetCurrentCombatMove().strength;
         automatonIdleBehavior.spear.rigidbody.isKinematic = false;
         // Unparent the spear before giving it velocity, so the hand stops moving it.
         automatonIdleBehavior.spear.transform.parent = null;
         automatonIdleBehavior.spear.rigidbody.velocity = Utils.BallisticVel(automatonIdleBehavior.spear.transform.position, enemyBasicAI.player.collider.bounds.center, 15, 20);
-        ((ApplyBallistics)automatonIdleBehavior.spear.GetComponent(typeof(ApplyBallistics))).enabled = true;
-        ((ApplyBallistics)automatonIdleBehavior.spear.GetComponent(typeof(ApplyBallistics))).flying = true;
+        automatonIdleBehavior.spear.GetComponent<ApplyBallistics>().enabled = true;
+        automatonIdleBehavior.spear.GetComponent<ApplyBallistics>().flying = true;
         automatonIdleBehavior.spear.rigidbody.detectCollisions = true;
         yield return new WaitForSeconds(combatMoveTime - Time.time);
         automatonIdleBehavior.withSpear = false;

@@ -17,7 +17,7 @@ public class AutomatonIdleBehavior : MonoBehaviour
     // Start is called once before Update() ------------------------------------
     void Awake()
     {
-        enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
+        enemyBasicAI = GetComponent<EnemyBasicAI>();
     }
 
     // Start is called before the first frame update begins --------------------
@@ -71,7 +71,7 @@ public class AutomatonIdleBehavior : MonoBehaviour
         // of physics.
         spear.transform.parent = hand.transform;
         spear.rigidbody.isKinematic = true;
-        ((ApplyBallistics)spear.GetComponent(typeof(ApplyBallistics))).enabled = false;
-        ((DamageArea)spear.GetComponent(typeof(DamageArea))).attackStrength = 0;
+        spear.GetComponent<ApplyBallistics>().enabled = false;
+        spear.GetComponent<DamageArea>().attackStrength = 0;
     }
 }

@@ -26,7 +26,7 @@ public class BullAutomatonFoundPlayerBehavior : MonoBehaviour
     // Start is called once before Update() ------------------------------------
     void Awake()
     {
-        enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
+        enemyBasicAI = GetComponent<EnemyBasicAI>();
     }
 
     // Update is called once per frame -----------------------------------------

@@ -33,8 +33,8 @@ public class BullAutomatonOnArenaBehavior : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
-		bullBasicAI = (BullAutomatonFoundPlayerBehavior)GetComponent(typeof(BullAutomatonFoundPlayerBehavior));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
+		bullBasicAI = GetComponent<BullAutomatonFoundPlayerBehavior>();
 		bullBasicAI.enabled = false;
 	}
 

@@ -38,8 +38,8 @@ public class BullSkeletonFoundPlayerBehavior : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
-		skeletonIdleBehavior = (SkeletonIdleBehavior)GetComponent(typeof(SkeletonIdleBehavior));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
+		skeletonIdleBehavior = GetComponent<SkeletonIdleBehavior>();
 		commanded = new ArrayList();
 	}
 

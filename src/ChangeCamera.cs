@@ -64,7 +64,7 @@ public class ChangeCamera : MonoBehaviour
         localCamera.gameObject.SetActive(true);
         if (lockPlayer)
         {
-            playerController = (PlayerController)player.GetComponent(typeof(PlayerController));
+            playerController = player.GetComponent<PlayerController>();
             playerController.isControllable = false;
         }
 

@@ -31,7 +31,7 @@ public class ChangeNavAgentScenario : MonoBehaviour
         GameObject player = GameObject.FindGameObjectWithTag("Player");
         // Needs a "Player" object holding a NavAgent at Awake, since every handler writes through
         // navAgent.
-        navAgent = (NavAgent)player.GetComponent(typeof(NavAgent));
+        navAgent = player.GetComponent<NavAgent>();
         if (!activated && @event == ActivationEvent.Awake)
         {
             navAgent.currentScenario = setScenario;

@@ -89,7 +89,7 @@ public class CombatArenaController : MonoBehaviour
     public virtual void Awake()
     {
         currentEnemies = new UnityScript.Lang.Array();
-        playerController = (PlayerController)((GameObject.FindGameObjectWithTag("Player")).GetComponent(typeof(PlayerController)));
+        playerController = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
     }
 
     public virtual void Start()
@@ -207,7 +207,7 @@ public class CombatArenaController : MonoBehaviour
                     disabler.gameObject.SetActive(false);
                 }
 
-                var enemyAI = (EnemyBasicAI)_enemy.GetComponent(typeof(EnemyBasicAI));
+                var enemyAI = _enemy.GetComponent<EnemyBasicAI>();
                 // Every spawned enemy needs an EnemyBasicAI and gets the arena waypoints.
                 enemyAI.SetWayPoints(wayPoints, true);
                 currentEnemies.Add(_enemy);

@@ -9,7 +9,7 @@ public class ConfirmAttack : MonoBehaviour {
 	
 	public virtual void Awake()
 	{
-		player = ((PlayerController)GameObject.FindWithTag("Player").GetComponent(typeof(PlayerController)));
+		player = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
 	}
 	
 	public virtual void OnTriggerEnter(Collider other)

@@ -49,8 +49,8 @@ public class CyclopeFoundPlayerBehavior : MonoBehaviour
 	public MonoBehaviour walkVibration;
 
 	public virtual void  Awake (){
-		enemyBasicAI = (EnemyBasicAI) GetComponent (typeof(EnemyBasicAI));
-		cyclopeIdleBehavior = (CyclopeIdleBehavior) GetComponent (typeof(CyclopeIdleBehavior));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
+		cyclopeIdleBehavior = GetComponent<CyclopeIdleBehavior>();
 		eyeTransform = transform.Find ("Armature/Column/Thorax/Neck/Head/Eye");
 
 		// Adding the eye as a mixing transform lets LateUpdate aim the eye without clip playback

@@ -19,7 +19,7 @@ public class CyclopeIdleBehavior : MonoBehaviour
 	public float idleAudioClipsTime;
 
 	public virtual void  Awake (){
-		enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
 	}
 
 	public virtual void  Start (){

@@ -37,7 +37,7 @@ public class DaemonFoundPlayerBehavior : MonoBehaviour
 	private bool blinkEnabled = false;
 
 	public virtual void  Awake (){
-		enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
 		// Health at Awake is treated as the regeneration cap.
 		maxHealth = enemyBasicAI.health;
 		blinkParentPos = blinkInFx.transform.parent;

@@ -8,7 +8,7 @@ public class DaemonIdleBehavior : MonoBehaviour
 	private EnemyBasicAI enemyBasicAI;
 
 	public virtual void  Awake (){
-		enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
 	}
 
 	/// <summary>

@@ -32,7 +32,7 @@ public class DefaultDeadBehavior : MonoBehaviour
 	}
 	public virtual void Awake()
 	{
-		enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
 		if (enableMe != null)
 		{
 			// Kept off until death; Start turns it back on.
@@ -65,10 +65,10 @@ public class DefaultDeadBehavior : MonoBehaviour
 			{
 				// The living body's colliders go off before the ragdoll spawns in the same spot,
 				// so the two cannot push against each other.
-				Component[] colliders = GetComponents(typeof(Collider));
+				Collider[] colliders = GetComponents<Collider>();
 				for (int i = 0; i < Extensions.get_length(colliders); i++)
 				{
-					Collider c = ((Collider)colliders[i]);
+					Collider c = colliders[i];
 					c.enabled = false;
 				}
 				ragdoll = ((GameObject)Instantiate(ragdollPrefab, transform.position, transform.rotation));
@@ -89,7 +89,7 @@ public class DefaultDeadBehavior : MonoBehaviour
 					{
 						Rigidbody rb = ((Rigidbody)componentsInRagDoll[i]);
 						// Disable collider detection on objects without weapon component.
-						if (((Weapon)rb.gameObject.GetComponent(typeof(Weapon))) == null)
+						if (rb.gameObject.GetComponent<Weapon>() == null)
 						{
 							rb.detectCollisions = false;
 						}

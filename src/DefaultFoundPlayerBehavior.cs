@@ -14,7 +14,7 @@ public class DefaultFoundPlayerBehavior : MonoBehaviour
 	private float combatMoveTime;
 	public virtual void Awake()
 	{
-		enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
 	}
 	public virtual void Update()
 	{

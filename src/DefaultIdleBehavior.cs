@@ -21,7 +21,7 @@ public class DefaultIdleBehavior : MonoBehaviour
 	}
 	public virtual void Awake()
 	{
-		enemyBasicAI = (EnemyBasicAI)GetComponent(typeof(EnemyBasicAI));
+		enemyBasicAI = GetComponent<EnemyBasicAI>();
 		lastRotY = this.transform.localRotation.eulerAngles.y;
 	}
 	public virtual void Update()
