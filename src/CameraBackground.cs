@@ -1,9 +1,5 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Copies clearFlags and color onto targetCamera each time the chosen activation event fires;
@@ -66,9 +62,5 @@ public class CameraBackground : MonoBehaviour
     {
         if (@event == ActivationEvent.OnEnable)
             ChangeBackground();
-    }
-
-    public virtual void Main()
-    {
     }
 }

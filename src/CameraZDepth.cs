@@ -1,9 +1,5 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Moves targetCamera.farClipPlane toward farClipPlane over about fadeTime seconds after the chosen
@@ -79,9 +75,5 @@ public class CameraZDepth : MonoBehaviour
         // adjusting once endTime passes.
         if (!(endTime < Time.time))
             targetCamera.farClipPlane = Mathf.Lerp(targetCamera.farClipPlane, farClipPlane, fadeTime > 0 ? ((Time.time - beginTime)) / fadeTime : 1f);
-    }
-
-    public virtual void Main()
-    {
     }
 }

@@ -1,9 +1,5 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Swaps the main camera for localCamera for waitTimeSeconds when the player enters, optionally
@@ -79,9 +75,5 @@ public class ChangeCamera : MonoBehaviour
         yield return new WaitForSeconds(1);
         if (autoDestroy)
             UnityEngine.Object.Destroy(gameObject);
-    }
-
-    public virtual void Main()
-    {
     }
 }

@@ -1,9 +1,5 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Sets the player's NavAgent.currentScenario to setScenario when the chosen event fires.
@@ -94,9 +90,5 @@ public class ChangeNavAgentScenario : MonoBehaviour
             navAgent.currentScenario = setScenario;
             activated = !repeat;
         }
-    }
-
-    public virtual void Main()
-    {
     }
 }

@@ -1,9 +1,5 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Raises the stored "maxWaveIndex" to waveNumber when the chosen event fires; never lowers it.
@@ -67,9 +63,5 @@ public class CombatArenaUnlockWave : MonoBehaviour
         // Keeps the highest value reached, so passing a lower unlock later has no effect.
         if (PlayerPrefs.GetInt("maxWaveIndex") < waveNumber)
             PlayerPrefs.SetInt("maxWaveIndex", waveNumber);
-    }
-
-    public virtual void Main()
-    {
     }
 }

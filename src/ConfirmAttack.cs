@@ -20,6 +20,4 @@ public class ConfirmAttack : MonoBehaviour {
 			confirm = true;
 		}
 	}
-	
-	public virtual void Main() {}
 }

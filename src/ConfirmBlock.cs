@@ -20,6 +20,4 @@ public class ConfirmBlock : MonoBehaviour {
 			confirm = true;
 		}
 	}
-	
-	public virtual void Main() {}
 }

@@ -35,6 +35,4 @@ public class ConfirmCollision : MonoBehaviour {
 		if(repeat)
 			confirm = false;		
 	}
-	
-	public virtual void Main() {}
 }

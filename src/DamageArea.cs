@@ -1,9 +1,5 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class DamageArea : MonoBehaviour
@@ -17,8 +13,4 @@ public class DamageArea : MonoBehaviour
     public float attackStrength;
 
     public bool blockable = true;
-
-    public virtual void Main()
-    {
-    }
 }
