@@ -1,9 +1,5 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Keeps the list of visible enemies in range and the player's current target index into it.
@@ -66,7 +62,7 @@ public class CombatController : MonoBehaviour
             checkCountDown = lastChecking + checkInterval;
             // The rescan may reorder the list, so the selected target's index follows it.
             if (targetEnemyIndex >= 0)
-                targetEnemyIndex = RuntimeServices.EqualityOperator(visibleEnemies, null) ? -1 : System.Array.IndexOf(visibleEnemies, targetEnemy);
+                targetEnemyIndex = visibleEnemies == null ? -1 : System.Array.IndexOf(visibleEnemies, targetEnemy);
         }
     }
 
@@ -77,15 +73,15 @@ public class CombatController : MonoBehaviour
     private GameObject[] FindVisibleEnemies()
     {
         GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
-        UnityScript.Lang.Array r = new UnityScript.Lang.Array();
-        float distance = maxDistance;
+        UnityScript.Lang.Array found = new UnityScript.Lang.Array();
+        float nearestDistance = maxDistance;
         float currentDistance = default(float);
         // Layers 0, 8 and 15 block sight; an enemy behind them is skipped.
-        System.Int32 layerMask = 1 << 15 | 1 << 8 | 1 << 0;
+        int layerMask = 1 << 15 | 1 << 8 | 1 << 0;
         nearestTargetIndex = -1;
         for (int i = 0; i < enemies.Length; i++)
         {
-            GameObject enemy = (GameObject)enemies[i];
+            GameObject enemy = enemies[i];
             if (enemy.collider != null)
             {
                 currentDistance = Vector3.Distance(enemy.collider.bounds.center, collider.bounds.center);
@@ -93,33 +89,33 @@ public class CombatController : MonoBehaviour
                 {
                     // Each new closest enemy goes to the front, so index 0 is the nearest found so
                     // far; farther ones append behind.
-                    if (!(currentDistance >= distance))
+                    if (!(currentDistance >= nearestDistance))
                     {
-                        r.Unshift(enemy);
-                        distance = currentDistance;
+                        found.Unshift(enemy);
+                        nearestDistance = currentDistance;
                         // nearestTargetIndex becomes 0 only when that nearest one is within
                         // autoTargetDistance, 2.5 by default.
                         if (!(currentDistance > autoTargetDistance))
                             nearestTargetIndex = 0;
                     }
                     else
-                        r.Add(enemy);
+                        found.Add(enemy);
                 }
             }
         }
 
-        return r.length <= 0 ? null : (GameObject[])(r.ToBuiltin(typeof(GameObject)));
+        return found.length <= 0 ? null : (GameObject[])(found.ToBuiltin(typeof(GameObject)));
     }
 
     private bool IsTargetVisible()
     {
-        if (!RuntimeServices.EqualityOperator(visibleEnemies, null))
+        if (visibleEnemies != null)
         {
             GameObject[] enemies = visibleEnemies;
             for (int i = 0; i < enemies.Length; i++)
             {
-                GameObject e = (GameObject)enemies[i];
-                if (e == targetEnemy)
+                GameObject enemy = enemies[i];
+                if (enemy == targetEnemy)
                     return true;
             }
         }
@@ -132,7 +128,7 @@ public class CombatController : MonoBehaviour
     /// </summary>
     public virtual bool IsAnyTargetInRange()
     {
-        return !RuntimeServices.EqualityOperator(visibleEnemies, null) && ((GameObject[])visibleEnemies).Length > 0;
+        return visibleEnemies != null && visibleEnemies.Length > 0;
     }
 
     /// <summary>
@@ -145,7 +141,7 @@ public class CombatController : MonoBehaviour
             visibleEnemies = FindVisibleEnemies();
             lastChecking = Time.fixedTime;
             checkCountDown = lastChecking + checkInterval;
-            if (!RuntimeServices.EqualityOperator(visibleEnemies, null) && nearestTargetIndex >= 0)
+            if (visibleEnemies != null && nearestTargetIndex >= 0)
                 SetTarget(nearestTargetIndex);
         }
     }
@@ -156,7 +152,7 @@ public class CombatController : MonoBehaviour
     /// </summary>
     public virtual void NextTarget()
     {
-        if (!RuntimeServices.EqualityOperator(visibleEnemies, null))
+        if (visibleEnemies != null)
             SetTarget(!(targetEnemyIndex < 0 || targetEnemyIndex + 1 == visibleEnemies.Length) ? targetEnemyIndex + 1 : nearestTargetIndex);
     }
 
@@ -165,7 +161,7 @@ public class CombatController : MonoBehaviour
     /// </summary>
     public virtual void CycleTarget()
     {
-        if (!RuntimeServices.EqualityOperator(visibleEnemies, null) && targetEnemyIndex + 1 != visibleEnemies.Length)
+        if (visibleEnemies != null && targetEnemyIndex + 1 != visibleEnemies.Length)
             SetTarget(targetEnemyIndex + 1);
         else
             Unselect();
@@ -198,9 +194,5 @@ public class CombatController : MonoBehaviour
     public virtual float GetLastChecking()
     {
         return lastChecking;
-    }
-
-    public virtual void Main()
-    {
     }
 }
