@@ -1,10 +1,6 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityScript.Lang;
 
 /// <summary>
 /// One wave: name, text id for its caption, enemy prefabs and item prefabs to spawn.
@@ -94,7 +90,7 @@ public class CombatArenaController : MonoBehaviour
 
     public virtual void Start()
     {
-        totalWaves.text = (string.Empty) + (waves.Length);
+        totalWaves.text = string.Empty + waves.Length;
         // Highest unlocked wave, written by CombatArenaUnlockWave; missing key reads as 0.
         maxWaveIndex = PlayerPrefs.GetInt("maxWaveIndex");
         StartCoroutine(NextWave());
@@ -123,7 +119,7 @@ public class CombatArenaController : MonoBehaviour
                     endScreen.SetActive(true);
                     continuePlayingText.SetActive(true);
                     stopWaves = true;
-                    lastWave.text = (string.Empty) + (waveIndex + 1);
+                    lastWave.text = string.Empty + (waveIndex + 1);
                 }
                 else
                     StartCoroutine(NextWave());
@@ -135,7 +131,7 @@ public class CombatArenaController : MonoBehaviour
     {
         waveIndex++;
         // Caption reads translated prefix, one-based wave number, then the wave's translated name.
-        waveNameText.text = (string.Empty) + (I18nTextLoader.GetI18nText(waveTextId)) + (" ") + (waveIndex + 1) + (": ") + (I18nTextLoader.GetI18nText(waves[waveIndex].textId));
+        waveNameText.text = I18nTextLoader.GetI18nText(waveTextId) + " " + (waveIndex + 1) + ": " + I18nTextLoader.GetI18nText(waves[waveIndex].textId);
         // Sampled once per wave; enemies, items and the gate all use the opposite side from the
         // player.
         bool isPlayerOnNorth = northTrigger.confirm;
@@ -159,13 +155,8 @@ public class CombatArenaController : MonoBehaviour
     /// </summary>
     private bool IsAllEnemiesDead()
     {
-        System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(currentEnemies);
-        while (enumerator.MoveNext())
+        foreach (GameObject enemy in currentEnemies)
         {
-            object item = enumerator.Current;
-            if (!(item is GameObject))
-                item = RuntimeServices.Coerce(item, typeof(GameObject));
-            GameObject enemy = (GameObject)item;
             if (enemy != null)
                 return false;
         }
@@ -183,18 +174,18 @@ public class CombatArenaController : MonoBehaviour
             GameObject[] waveEnemies = waves[waveIndex].enemies;
             for (int i = 0; i < waveEnemies.Length; i++)
             {
-                GameObject enemy = (GameObject)waveEnemies[i];
-                GameObject _enemy = null;
+                GameObject enemyPrefab = waveEnemies[i];
+                GameObject enemy = null;
                 if (onNorth)
                 {
-                    _enemy = (GameObject)(UnityEngine.Object.Instantiate(enemy.gameObject, northPositions[index].position, northPositions[index].rotation));
+                    enemy = (GameObject)UnityEngine.Object.Instantiate(enemyPrefab.gameObject, northPositions[index].position, northPositions[index].rotation);
                     // Spawn points are reused round robin, e.g. three points and five enemies use
                     // 0,1,2,0,1.
                     index = index + 1 != northPositions.Length ? index + 1 : 0;
                 }
                 else
                 {
-                    _enemy = (GameObject)(UnityEngine.Object.Instantiate(enemy.gameObject, southPositions[index].position, southPositions[index].rotation));
+                    enemy = (GameObject)UnityEngine.Object.Instantiate(enemyPrefab.gameObject, southPositions[index].position, southPositions[index].rotation);
                     index = index + 1 != southPositions.Length ? index + 1 : 0;
                 }
 
@@ -207,10 +198,10 @@ public class CombatArenaController : MonoBehaviour
                     disabler.gameObject.SetActive(false);
                 }
 
-                var enemyAI = _enemy.GetComponent<EnemyBasicAI>();
+                var enemyAI = enemy.GetComponent<EnemyBasicAI>();
                 // Every spawned enemy needs an EnemyBasicAI and gets the arena waypoints.
                 enemyAI.SetWayPoints(wayPoints, true);
-                currentEnemies.Add(_enemy);
+                currentEnemies.Add(enemy);
             }
         }
     }
@@ -221,10 +212,9 @@ public class CombatArenaController : MonoBehaviour
             GameObject[] waveItems = waves[waveIndex].items;
             for (int i = 0; i < waveItems.Length; i++)
             {
-                GameObject item = (GameObject)waveItems[i];
-                GameObject _item = null;
+                GameObject itemPrefab = waveItems[i];
                 // All items spawn stacked at midPosition.
-                _item = (GameObject)(UnityEngine.Object.Instantiate(item.gameObject, midPosition.position, midPosition.rotation));
+                UnityEngine.Object.Instantiate(itemPrefab.gameObject, midPosition.position, midPosition.rotation);
             }
         }
     }
@@ -252,9 +242,5 @@ public class CombatArenaController : MonoBehaviour
             closeNorthGateScript.enabled = true;
         else
             closeSouthGateScript.enabled = true;
-    }
-
-    public virtual void Main()
-    {
     }
 }
