@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using UnityScript.Lang;
 using UnityEngine;
-using System.Collections.Generic;
 /// <summary>
 /// Alternates between a bull phase, where it walks or leaps to jumpPosition, and an automaton
 /// phase, where it rides the elevator until the current automaton is destroyed.
@@ -104,7 +102,7 @@ public class BullAutomatonOnArenaBehavior : MonoBehaviour
 					StartCoroutine(DelayedActivateTetriminosMock(10));
 					// Wraps to 0 after the last slot, so the automatons are raised in a repeating
 					// cycle.
-					automatonIndex = automatonIndex + 1 >= Extensions.get_length(elevatorScript.automatons) ? 0 : automatonIndex + 1;
+					automatonIndex = automatonIndex + 1 >= elevatorScript.automatons.Length ? 0 : automatonIndex + 1;
 					tag = "Enemy";
 				}
 			}

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 using System;
-using UnityScript.Lang;
-using System.Collections.Generic;
 
 /// <summary>
 /// Death behaviour: plays a death clip, or swaps the body for a ragdoll. Start runs once when this
@@ -66,7 +64,7 @@ public class DefaultDeadBehavior : MonoBehaviour
 				// The living body's colliders go off before the ragdoll spawns in the same spot,
 				// so the two cannot push against each other.
 				Collider[] colliders = GetComponents<Collider>();
-				for (int i = 0; i < Extensions.get_length(colliders); i++)
+				for (int i = 0; i < colliders.Length; i++)
 				{
 					Collider c = colliders[i];
 					c.enabled = false;
@@ -85,7 +83,7 @@ public class DefaultDeadBehavior : MonoBehaviour
 				if (ragdoll != null)
 				{
 					Component[] componentsInRagDoll = ragdoll.GetComponentsInChildren(typeof(Rigidbody));
-					for (int i = 0; i < Extensions.get_length(componentsInRagDoll); i++)
+					for (int i = 0; i < componentsInRagDoll.Length; i++)
 					{
 						Rigidbody rb = ((Rigidbody)componentsInRagDoll[i]);
 						// Disable collider detection on objects without weapon component.
@@ -103,7 +101,7 @@ public class DefaultDeadBehavior : MonoBehaviour
 					}
 					if (inactivateInRagdoll != null)
 					{
-						for (int i = 0; i < Extensions.get_length(inactivateInRagdoll); i++)
+						for (int i = 0; i < inactivateInRagdoll.Length; i++)
 						{
 							String g = inactivateInRagdoll[i];
 							Transform t = ragdoll.transform.Find(g);
@@ -125,7 +123,7 @@ public class DefaultDeadBehavior : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(deadAudioClips, null))
+		if (deadAudioClips != null)
 		{
 			deadAudioClipsTime = enemyBasicAI.PlayRandomClip(deadAudioClips, deadAudioClipsTime, deadAudioClipsInterval);
 		}

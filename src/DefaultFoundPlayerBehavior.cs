@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using System;
-using UnityScript.Lang;
 
 [Serializable]
 [RequireComponent(typeof(EnemyBasicAI))]
@@ -34,7 +33,7 @@ public class DefaultFoundPlayerBehavior : MonoBehaviour
 				// Attack returns the time the move ends. The cooldown adds attackInterval after
 				// that, so with the move ending at t=10 and an interval of 2, attacks resume at
 				// t=12.
-				combatMoveTime = enemyBasicAI.Attack(UnityEngine.Random.Range(0, Extensions.get_length(enemyBasicAI.combatMoves)));
+				combatMoveTime = enemyBasicAI.Attack(UnityEngine.Random.Range(0, enemyBasicAI.combatMoves.Length));
 				cooldownTime = combatMoveTime + attackInterval;
 			}
 			else if (enemyBasicAI.waterHeight >= 0.5f && enemyBasicAI.swimClip != null)

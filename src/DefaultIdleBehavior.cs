@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using System;
-using UnityScript.Lang;
 
 [Serializable]
 [RequireComponent(typeof(EnemyBasicAI))]
