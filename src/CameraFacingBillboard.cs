@@ -1,9 +1,5 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class CameraFacingBillboard : MonoBehaviour
@@ -15,12 +11,8 @@ public class CameraFacingBillboard : MonoBehaviour
     {
         // With no renderer the object always turns; with one it turns only while visible and a
         // main camera exists.
-        if ((((Component)this).renderer == null) || (((((Component)this).renderer.isVisible && (Camera.main != null))))) {
-            ((Component)this).transform.LookAt(((Component)Camera.main).transform.position, Vector3.up);
+        if (renderer == null || (renderer.isVisible && Camera.main != null)) {
+            transform.LookAt(Camera.main.transform.position, Vector3.up);
         }
-    }
-
-    public virtual void Main()
-    {
     }
 }
