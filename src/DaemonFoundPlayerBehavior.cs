@@ -105,9 +105,9 @@ public class DaemonFoundPlayerBehavior : MonoBehaviour
 
 		yield return new WaitForSeconds (0.1f);
 		// The tags are set in a shuffled order over the demon and both portals.
-		object[] mix = (object[])Utils.Shuffle (new GameObject[] { portal1, portal2, gameObject });
-		foreach (GameObject item in (object[])mix) {
-			item.tag = "Enemy";
+		object[] shuffled = Utils.Shuffle (new GameObject[] { portal1, portal2, gameObject });
+		foreach (GameObject target in shuffled) {
+			target.tag = "Enemy";
 		}
 
 		yield return new WaitForSeconds (blinkOutFx.particleSystem.duration - 0.1f);
