@@ -66,8 +66,8 @@ public class DefaultDeadBehavior : MonoBehaviour
 				Collider[] colliders = GetComponents<Collider>();
 				for (int i = 0; i < colliders.Length; i++)
 				{
-					Collider c = colliders[i];
-					c.enabled = false;
+					Collider bodyCollider = colliders[i];
+					bodyCollider.enabled = false;
 				}
 				ragdoll = ((GameObject)Instantiate(ragdollPrefab, transform.position, transform.rotation));
 				// Copies the current pose onto the ragdoll, so it starts from the frame the enemy
@@ -75,7 +75,7 @@ public class DefaultDeadBehavior : MonoBehaviour
 				Utils.CopyTransformsRecurse(transform, ragdoll.transform);
 				for (int i = 0; i < this.transform.childCount; i++)
 				{
-					((Transform)this.transform.GetChild(i)).gameObject.SetActive(false);
+					this.transform.GetChild(i).gameObject.SetActive(false);
 				}
 				// Lets the ragdoll fall and settle for three seconds before it is frozen.
 				yield return new WaitForSeconds(3);
@@ -103,11 +103,11 @@ public class DefaultDeadBehavior : MonoBehaviour
 					{
 						for (int i = 0; i < inactivateInRagdoll.Length; i++)
 						{
-							String g = inactivateInRagdoll[i];
-							Transform t = ragdoll.transform.Find(g);
-							if (t != null)
+							String childPath = inactivateInRagdoll[i];
+							Transform child = ragdoll.transform.Find(childPath);
+							if (child != null)
 							{
-								t.gameObject.SetActive(false);
+								child.gameObject.SetActive(false);
 							}
 						}
 					}
