@@ -43,12 +43,12 @@ public class DefaultIdleBehavior : MonoBehaviour
 				// The yaw change since last frame picks the turn clip. LateUpdate records the
 				// angle after all rotation this frame. The ±0.1 deadband avoids flicker between
 				// clips. The change is wrapped into -180..180, so a turn across 0/360 keeps its side.
-				float currentAngle = Mathf.DeltaAngle(lastRotY, this.transform.localRotation.eulerAngles.y);
-				if (currentAngle <= -0.1f && enemyBasicAI.turnLeftClip != null)
+				float yawChange = Mathf.DeltaAngle(lastRotY, this.transform.localRotation.eulerAngles.y);
+				if (yawChange <= -0.1f && enemyBasicAI.turnLeftClip != null)
 				{
 					enemyBasicAI.meshAnimation.CrossFade(enemyBasicAI.turnLeftClip.name);
 				}
-				else if (currentAngle >= 0.1f && enemyBasicAI.turnRightClip != null)
+				else if (yawChange >= 0.1f && enemyBasicAI.turnRightClip != null)
 				{
 					enemyBasicAI.meshAnimation.CrossFade(enemyBasicAI.turnRightClip.name);
 				}
