@@ -25,12 +25,12 @@ public class AutomatonElevator : MonoBehaviour
 	{
 		// posIndex 1 selects elevatorPos1; any other value, including 0 or 2, selects
 		// elevatorPos2.
-		Transform transform = ((posIndex != 1) ? elevatorPos2 : elevatorPos1);
+		Transform spawnPoint = ((posIndex != 1) ? elevatorPos2 : elevatorPos1);
 		// A slot that already holds an automaton is reused and reset rather than replaced, so
 		// calling this twice for one index never spawns a duplicate.
 		if (automatons[index] == null)
 		{
-			automatons[index] = (GameObject)UnityEngine.Object.Instantiate(automatonPrefab, transform.position, transform.rotation);
+			automatons[index] = (GameObject)UnityEngine.Object.Instantiate(automatonPrefab, spawnPoint.position, spawnPoint.rotation);
 		}
 		DisableOutsideRadius disableOutsideRadius = (DisableOutsideRadius)UnityEngine.Object.FindObjectOfType(typeof(DisableOutsideRadius));
 		if (disableOutsideRadius != null)
@@ -43,7 +43,7 @@ public class AutomatonElevator : MonoBehaviour
 		automatons[index].GetComponent<Rigidbody>().detectCollisions = false;
 		automatons[index].GetComponent<Rigidbody>().isKinematic = true;
 		automatons[index].GetComponent<Rigidbody>().useGravity = false;
-		automatons[index].transform.parent = transform.transform;
+		automatons[index].transform.parent = spawnPoint.transform;
 		automatons[index].GetComponent<EnemyBasicAI>().enabled = false;
 		if (withSpear)
 		{
@@ -86,8 +86,8 @@ public class AutomatonElevator : MonoBehaviour
 	public virtual float AnimDrop(int posIndex)
 	{
 		// Same posIndex rule as AddAutomaton: 1 maps to "Drop1", anything else to "Drop2".
-		string text = ((posIndex != 1) ? "Drop2" : "Drop1");
-		elevator.GetComponent<Animation>().Play(text, PlayMode.StopAll);
-		return elevator.GetComponent<Animation>()[text].length;
+		string clipName = ((posIndex != 1) ? "Drop2" : "Drop1");
+		elevator.GetComponent<Animation>().Play(clipName, PlayMode.StopAll);
+		return elevator.GetComponent<Animation>()[clipName].length;
 	}
 }
