@@ -62,14 +62,14 @@ public class AnimateOnHit : MonoBehaviour {
 			if(onHitParticles != null){
 
 				//The collider of this gameobject.
-				Collider advCollider = gameObject.GetComponent<Collider>();
+				Collider ownCollider = gameObject.GetComponent<Collider>();
 
 				//Get closest point on bound to attack's center.
-				var advPoint = advCollider.ClosestPointOnBounds(other.bounds.center);
+				var hitPoint = ownCollider.ClosestPointOnBounds(other.bounds.center);
 
 				// The particles are placed on this object's bounds, on the side facing the hit,
 				// and take the rotation of the hitting object.
-				GameObject particleInstance = (GameObject) Instantiate(onHitParticles, advPoint, other.transform.rotation);
+				GameObject particleInstance = (GameObject) Instantiate(onHitParticles, hitPoint, other.transform.rotation);
 				particleInstance.particleSystem.Play();
 
 				//Effectively play audio on impact when is allowed.
