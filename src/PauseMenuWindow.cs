@@ -28,12 +28,12 @@
         GameObject player = GameObject.FindWithTag("Player");
         if (player != null)
         {
-            this.player = player.GetComponent(typeof(PlayerController)) as PlayerController;
+            this.player = player.GetComponent<PlayerController>();
         }
         GameObject sceneloader = GameObject.FindWithTag("GameController");
         if (sceneloader != null)
         {
-            this.sceneLoader = sceneloader.GetComponent(typeof(SceneLoader)) as SceneLoader;
+            this.sceneLoader = sceneloader.GetComponent<SceneLoader>();
         }
         // Window is 480x400, centred on the raw screen size before GUIScaler applies its matrix in
         // OnGUI.
@@ -100,7 +100,7 @@
         else if (GUI.Button(new Rect(245, 230, 225, 55), I18nTextLoader.GetI18nText(24)))
         {
             Time.timeScale = 1;
-            (this.GetComponent(typeof(SceneLoader)) as SceneLoader).LoadGame();
+            this.GetComponent<SceneLoader>().LoadGame();
             Hide();
         }
         else if (GUI.Button(new Rect(10, 295, 225, 55), I18nTextLoader.GetI18nText(23)))
