@@ -14,7 +14,7 @@ public class PlayMusic : MonoBehaviour
 		// Found by name; without that object this component stays idle.
 		var musicControllerObj = GameObject.Find("MusicController");
 		if(musicControllerObj != null) {
-			musicController = (MusicController)musicControllerObj.GetComponent(typeof(MusicController));
+			musicController = musicControllerObj.GetComponent<MusicController>();
 			
 			if (@event == ActivationEvent.Awake && musicIndexes.Length > 0)
 	            musicController.Play(musicIndexes);

@@ -11,7 +11,7 @@ public class StopMusic : MonoBehaviour {
 	public virtual void Awake()
 	{
 		// Unlike PlayMusic, this needs an object named MusicController to exist, or Awake throws.
-		musicController = (MusicController)GameObject.Find("MusicController").GetComponent(typeof(MusicController));
+		musicController = GameObject.Find("MusicController").GetComponent<MusicController>();
 		if (@event == ActivationEvent.Awake)
             musicController.Stop();
 	}
