@@ -21,7 +21,7 @@ public class SceneLoader : MonoBehaviour
 	public virtual void Awake() {		
 		var playerGameObject = GameObject.FindWithTag("Player");
 		if(playerGameObject != null)
-			player = ((PlayerController)playerGameObject.GetComponent(typeof(PlayerController)));
+			player = playerGameObject.GetComponent<PlayerController>();
 		
         // Only the first enemy carrying any of the three stage behaviours is kept; the tag lookup
         // order decides which one when several exist.
@@ -106,15 +106,15 @@ public class SceneLoader : MonoBehaviour
 		serializableContainer.hasWeapon = player.hasWeapon;
 		// A weapon without a PrefabID cannot be rebuilt later, so it is stored as -1, the same as
 		// no weapon.
-		if(player.currentWeapon1 != null && (PrefabID)player.currentWeapon1.GetComponent(typeof(PrefabID)) != null)
+		if(player.currentWeapon1 != null && player.currentWeapon1.GetComponent<PrefabID>() != null)
 			serializableContainer.currentWeapon1ID = 
-				((PrefabID)player.currentWeapon1.GetComponent(typeof(PrefabID))).id;
+				player.currentWeapon1.GetComponent<PrefabID>().id;
 		else
 			serializableContainer.currentWeapon1ID = -1;
 
-		if(player.currentWeapon2 != null && (PrefabID)player.currentWeapon2.GetComponent(typeof(PrefabID)) != null)
+		if(player.currentWeapon2 != null && player.currentWeapon2.GetComponent<PrefabID>() != null)
 			serializableContainer.currentWeapon2ID = 
-				((PrefabID)player.currentWeapon2.GetComponent(typeof(PrefabID))).id;
+				player.currentWeapon2.GetComponent<PrefabID>().id;
 		else
 			serializableContainer.currentWeapon2ID = -1;
 		
@@ -139,7 +139,7 @@ public class SceneLoader : MonoBehaviour
         // transitions do not pile up; only the first match is applied.
         foreach (GameObject go in nextSceneContainers) {
             if(!serializableContainerLoaded) {
-                NextSceneContainer go_ = (NextSceneContainer)go.GetComponent(typeof(NextSceneContainer));							
+                NextSceneContainer go_ = go.GetComponent<NextSceneContainer>();							
                 if(go_.toLevelID == Application.loadedLevel) {
                     serializableContainer = go_.serializableContainer;
                     LoadSerializableContainer(serializableContainer);				    					
