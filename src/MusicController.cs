@@ -116,6 +116,4 @@ public class MusicController : MonoBehaviour {
 			curPlayListIdx = -1;
 		}
 	}
-	
-	public virtual void Main() {}
 }

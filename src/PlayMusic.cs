@@ -56,6 +56,4 @@ public class PlayMusic : MonoBehaviour
 		if (musicController != null && @event == ActivationEvent.OnDisable && musicIndexes.Length > 0)
             musicController.Play(musicIndexes);
 	}
-	
-	public virtual void Main() {}
 }

@@ -42,7 +42,4 @@ public class SaveLoadFile : MonoBehaviour
             RuntimeServices.op_Addition(RuntimeServices.op_Addition(path, "/"), fileName));
         return null != f && f.Exists;
     }
-
-    public virtual void Main() {
-    }
 }

@@ -205,7 +205,4 @@ public class SceneLoader : MonoBehaviour
         CreateNextSceneContainer(serializableContainer.levelID, serializableContainer);
 		Application.LoadLevel(serializableContainer.levelID);
 	}
-	
-	public virtual void Main() {
-	}
 }

@@ -52,6 +52,4 @@ public class StopMusic : MonoBehaviour {
 		if (@event == ActivationEvent.OnDisable)
             musicController.Stop();
 	}
-	
-	public virtual void Main() {}
 }
