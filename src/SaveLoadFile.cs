@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -11,35 +10,35 @@ public class SaveLoadFile : MonoBehaviour
 
     public static void Save(object obj, string path, string fileName, Type type) {
         Stream stream = File.Open(
-            RuntimeServices.op_Addition(RuntimeServices.op_Addition(path, "/"), fileName),
+            path + "/" + fileName,
             FileMode.Create);
-        System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binfo =
+        System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter =
             new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
         try {
-            binfo.Serialize(stream, obj);
+            formatter.Serialize(stream, obj);
         } finally {
             stream.Close();
         }
     }
 
     public static object Load(string path, string fileName, Type type) {
-        object obj = null;
+        object loaded = null;
         Stream stream = File.Open(
-            RuntimeServices.op_Addition(RuntimeServices.op_Addition(path, "/"), fileName),
+            path + "/" + fileName,
             FileMode.Open, FileAccess.Read);
-        System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binfo =
+        System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter =
             new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
         try {
-            obj = binfo.Deserialize(stream);
+            loaded = formatter.Deserialize(stream);
         } finally {
             stream.Close();
         }
-        return obj;
+        return loaded;
     }
 
     public static bool Exists(string path, string fileName) {
         FileInfo f = new FileInfo(
-            RuntimeServices.op_Addition(RuntimeServices.op_Addition(path, "/"), fileName));
+            path + "/" + fileName);
         return null != f && f.Exists;
     }
 }
