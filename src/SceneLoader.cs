@@ -139,9 +139,9 @@ public class SceneLoader : MonoBehaviour
         // transitions do not pile up; only the first match is applied.
         foreach (GameObject go in nextSceneContainers) {
             if(!serializableContainerLoaded) {
-                NextSceneContainer go_ = go.GetComponent<NextSceneContainer>();							
-                if(go_.toLevelID == Application.loadedLevel) {
-                    serializableContainer = go_.serializableContainer;
+                NextSceneContainer nextSceneContainer = go.GetComponent<NextSceneContainer>();							
+                if(nextSceneContainer.toLevelID == Application.loadedLevel) {
+                    serializableContainer = nextSceneContainer.serializableContainer;
                     LoadSerializableContainer(serializableContainer);				    					
 					serializableContainerLoaded = true;
                 }
@@ -197,8 +197,7 @@ public class SceneLoader : MonoBehaviour
 	
 	public virtual void LoadGame()
 	{
-        object obj = SaveLoadFile.Load(Application.persistentDataPath, "savedGame.gd", typeof(SerializableContainer));
-		SerializableContainer serializableContainer = (SerializableContainer)obj;
+		SerializableContainer serializableContainer = (SerializableContainer)SaveLoadFile.Load(Application.persistentDataPath, "savedGame.gd", typeof(SerializableContainer));
 		
         // The loaded container is handed on unchanged, so the next scene applies the saved stats
         // instead of the live player's.
