@@ -25,15 +25,15 @@
     
     public void Awake()
     {
-        GameObject player = GameObject.FindWithTag("Player");
-        if (player != null)
+        GameObject playerObject = GameObject.FindWithTag("Player");
+        if (playerObject != null)
         {
-            this.player = player.GetComponent<PlayerController>();
+            this.player = playerObject.GetComponent<PlayerController>();
         }
-        GameObject sceneloader = GameObject.FindWithTag("GameController");
-        if (sceneloader != null)
+        GameObject gameController = GameObject.FindWithTag("GameController");
+        if (gameController != null)
         {
-            this.sceneLoader = sceneloader.GetComponent<SceneLoader>();
+            this.sceneLoader = gameController.GetComponent<SceneLoader>();
         }
         // Window is 480x400, centred on the raw screen size before GUIScaler applies its matrix in
         // OnGUI.
