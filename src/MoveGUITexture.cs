@@ -52,13 +52,13 @@ public class MoveGUITexture : MonoBehaviour {
 				// With speed 2 the slide takes half a second; Lerp clamps t so the texture rests
 				// at endPosition.
 				t = (Time.fixedTime - startTime) * speed;
-				float secIntX = Mathf.Lerp(startPosition.x, endPosition.x, t);
+				float x = Mathf.Lerp(startPosition.x, endPosition.x, t);
 				Rect insetX = this.guiTexture.pixelInset;
-				insetX.x = secIntX;
+				insetX.x = x;
 				this.guiTexture.pixelInset = insetX;
-				float secIntY = Mathf.Lerp(startPosition.y, endPosition.y, t);
+				float y = Mathf.Lerp(startPosition.y, endPosition.y, t);
 				Rect insetY = this.guiTexture.pixelInset;
-				insetY.y = secIntY;
+				insetY.y = y;
 				this.guiTexture.pixelInset = insetY;
 				
 				finished = (t > 1);

@@ -103,8 +103,8 @@
     {
         if (this.delayTouchAcc > this.delayTouch)
         {
-            float value = this.lastTouchPosition.x - this.curTouchPosition.x;
-            if (this.clicked && (Mathf.Abs(value) >= this.sensibilityTouch))
+            float dragX = this.lastTouchPosition.x - this.curTouchPosition.x;
+            if (this.clicked && (Mathf.Abs(dragX) >= this.sensibilityTouch))
             {
                 this.NextFrameCall();
                 this.clicked = false;
@@ -140,9 +140,9 @@
         if (this.nextFrameNum > 0)
         {
             frame = this.frameList[this.nextFrameNum - 1];
-            foreach (GameObject ui in frame.frameImages)
+            foreach (GameObject image in frame.frameImages)
             {
-                ui.SetActive(false);
+                image.SetActive(false);
             }
         }
         // Past the last frame the previous frame's images are already hidden, so the screen is
@@ -162,9 +162,9 @@
         else
         {
             frame = this.frameList[this.nextFrameNum];
-            foreach (GameObject ui in frame.frameImages)
+            foreach (GameObject image in frame.frameImages)
             {
-                ui.SetActive(true);
+                image.SetActive(true);
             }
             string text = I18nTextLoader.GetI18nText(frame.textID);
             if (this.guiTextOutput != null)
