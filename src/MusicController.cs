@@ -38,9 +38,9 @@ public class MusicControllerItem
 		{
 			// Volume falls by speed per second; at speed 1 a full volume of 1 fades out in about a
 			// second.
-			float newVolume = Time.deltaTime * speed;
-            if(audioSource.volume - newVolume >= 0)
-                audioSource.volume -= newVolume;
+			float volumeStep = Time.deltaTime * speed;
+            if(audioSource.volume - volumeStep >= 0)
+                audioSource.volume -= volumeStep;
             else
             {
     			audioSource.volume = 0;
@@ -55,10 +55,10 @@ public class MusicControllerItem
 	{
 		if(playing && fade == 1)
 		{
-			float newVolume = Time.deltaTime * speed;
+			float volumeStep = Time.deltaTime * speed;
             // Fade in is capped at the global music volume, not at 1.
-            if(audioSource.volume + newVolume <= GlobalProperties.musicVolume)
-                audioSource.volume += newVolume;
+            if(audioSource.volume + volumeStep <= GlobalProperties.musicVolume)
+                audioSource.volume += volumeStep;
 			else
                 audioSource.volume = GlobalProperties.musicVolume;
 		}
