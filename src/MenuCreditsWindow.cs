@@ -29,13 +29,13 @@ public class MenuCreditsWindow : MonoBehaviour {
 			GUIScaler.Begin(true, true);
 			
 			// Window id 0 is also used by MenuOptionsWindow, so both must not be shown at once.
-			windowRect = GUI.Window(0, windowRect, DoMyWindow, I18nTextLoader.GetI18nText(4));
+			windowRect = GUI.Window(0, windowRect, DrawCreditsWindow, I18nTextLoader.GetI18nText(4));
 			
 			GUIScaler.End();
 		}
 	}
 
-	private void DoMyWindow (int windowID) {
+	private void DrawCreditsWindow (int windowID) {
 		GUI.Label(new Rect(10, 40, 400, 25), "Alex Jordan Sample");
 		GUI.Label(new Rect(10, 70, 400, 25), "Chris Taylor Sample");
 		GUI.Label(new Rect(10, 100, 400, 25), "Sam Example");
