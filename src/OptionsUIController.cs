@@ -274,9 +274,9 @@
 
     public void SetFieldOfView()
     {
-        float setFieldOfView = Mathf.Lerp(55, 120, fieldOfViewScrollbar.value);
-        PlayerPrefs.SetFloat("fieldOfView", setFieldOfView);
-        GlobalProperties.fieldOfView = setFieldOfView;
+        float fieldOfView = Mathf.Lerp(55, 120, fieldOfViewScrollbar.value);
+        PlayerPrefs.SetFloat("fieldOfView", fieldOfView);
+        GlobalProperties.fieldOfView = fieldOfView;
 
         PlayerPrefs.Save();
     }
@@ -290,11 +290,11 @@
 
     public void SetFrameRate()
     {
-        float setTargetFrameRate = Mathf.Lerp(30, 60, frameRateScrollbar.value);
-        PlayerPrefs.SetFloat("targetFrameRate", setTargetFrameRate);
+        float targetFrameRate = Mathf.Lerp(30, 60, frameRateScrollbar.value);
+        PlayerPrefs.SetFloat("targetFrameRate", targetFrameRate);
         // Truncates rather than rounds: a slider value 0.5 gives 45, but 0.51 gives 45.3 and
         // stores 45.
-        Application.targetFrameRate = (int)setTargetFrameRate;
+        Application.targetFrameRate = (int)targetFrameRate;
 
         PlayerPrefs.Save();
     }
