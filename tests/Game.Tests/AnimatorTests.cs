@@ -48,10 +48,10 @@ public class AnimatorTests : Scene
 	[Fact]
 	public void DpTurnsItsOwnTransformWhilePausedOrSpinsContinuously()
 	{
-		dp door = Host.Add<dp>(Make("Door"));
+		RotateObject door = Host.Add<RotateObject>(Make("Door"));
 		door.angle = new Vector3(0f, 90f, 0f);
 		door.speed = 5f;
-		dp wheel = Host.Add<dp>(Make("Wheel"));
+		RotateObject wheel = Host.Add<RotateObject>(Make("Wheel"));
 		wheel.angle = new Vector3(0f, 45f, 0f);
 		wheel.speed = 1f;
 		wheel.continuous = true;

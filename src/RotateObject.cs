@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public class dp : MonoBehaviour
+public class RotateObject : MonoBehaviour
 {
     public Transform target;
 
@@ -20,7 +20,7 @@ public class dp : MonoBehaviour
 
     private float angleDiffOri;
 
-    public dp() {
+    public RotateObject() {
         this.@event = ActivationEvent.OnClick;
         this.colliderTag = "Player";
     }
