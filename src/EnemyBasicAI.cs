@@ -600,19 +600,19 @@ public class EnemyBasicAI : MonoBehaviour
 		return attacking && combatMoveIndex >= 0 ? combatMoves[combatMoveIndex] : null;
 	}
 
-	public virtual float PlayRandomClip (AudioClip[] array) {
+	public virtual float PlayRandomClip (AudioClip[] clips) {
 		// Time 0 and interval 0 make this one-off play happen on every call.
-		return PlayRandomClip(array, 0, 0);
+		return PlayRandomClip(clips, 0, 0);
 	}
 
 	/// <summary>
 	/// Plays only when the stored time has passed, and returns the next allowed time; callers must
 	/// store the result or the interval is lost. An empty or null array leaves the time unchanged.
 	/// </summary>
-	public virtual float PlayRandomClip (AudioClip[] array, float time, float interval) {
-		if (array != null && array.Length > 0 && time <= Time.time) {
-			int index = Random.Range(0, array.Length);
-			audioSource.PlayOneShot(array[index], GlobalProperties.soundFxVolume);
+	public virtual float PlayRandomClip (AudioClip[] clips, float time, float interval) {
+		if (clips != null && clips.Length > 0 && time <= Time.time) {
+			int index = Random.Range(0, clips.Length);
+			audioSource.PlayOneShot(clips[index], GlobalProperties.soundFxVolume);
 			time = Time.time + interval;
 		}
 

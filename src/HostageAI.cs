@@ -66,10 +66,10 @@ public class HostageAI : MonoBehaviour {
 		}
 	}
 	
-	private void PlayRandomClip(AudioClip[] array){
-		if (array.Length > 0) {
-			int index = Random.Range(0, array.Length);
-			audioSource.PlayOneShot(array[index]);
+	private void PlayRandomClip(AudioClip[] clips){
+		if (clips.Length > 0) {
+			int index = Random.Range(0, clips.Length);
+			audioSource.PlayOneShot(clips[index]);
 		}
 	}
 }

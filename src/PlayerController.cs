@@ -2022,21 +2022,21 @@ public class PlayerController : MonoBehaviour {
 		drinkCatchable = null;
 	}
 	
-	private float PlayRandomClip(AudioClip[] array) {
+	private float PlayRandomClip(AudioClip[] clips) {
 		
-		return PlayRandomClip(array, 0, 0);
+		return PlayRandomClip(clips, 0, 0);
 		
 	}
 	
-	private float PlayRandomClip(AudioClip[] array, float time, float interval) {
+	private float PlayRandomClip(AudioClip[] clips, float time, float interval) {
 		
 		// A clip plays only once time has passed the returned next-allowed time. The return value
 		// must be stored back, or the interval is lost.
-		if(array != null && array.Length > 0 && time <= Time.time) {
+		if(clips != null && clips.Length > 0 && time <= Time.time) {
 			
-			int i = Random.Range(0, array.Length);
+			int i = Random.Range(0, clips.Length);
 			
-			audioSource.PlayOneShot(array[i], GlobalProperties.soundFxVolume);
+			audioSource.PlayOneShot(clips[i], GlobalProperties.soundFxVolume);
 			
 			time = Time.time + interval;
 			
