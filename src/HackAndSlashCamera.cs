@@ -179,25 +179,21 @@ public class HackAndSlashCamera : MonoBehaviour
 			Vector3 _offsetPrevVector = 2f * this.transform.forward * this.camera.nearClipPlane;
 
 			RaycastHit _topRightHit;
-			_topRightHit = default(RaycastHit);
 			Vector3 _topRightVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
 			Vector3 _topRightPrevVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
 			bool _didHitTopRight = Physics.Linecast(_topRightVector, _topRightPrevVector, out _topRightHit, _layerMask);
 
 			RaycastHit _bottomRightHit;
-			_bottomRightHit = default(RaycastHit);
 			Vector3 _bottomRightVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
 			Vector3 _bottomRightPrevVector = this.camera.ViewportToWorldPoint(new Vector3(1f + this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
 			bool _didHitBottomRight = Physics.Linecast(_bottomRightVector, _bottomRightPrevVector, out _bottomRightHit, _layerMask);
 
 			RaycastHit _topLeftHit;
-			_topLeftHit = default(RaycastHit);
 			Vector3 _topLeftVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
 			Vector3 _topLeftPrevVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, 1f + this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
 			bool _didHitTopLeft = Physics.Linecast(_topLeftVector, _topLeftPrevVector, out _topLeftHit, _layerMask);
 
 			RaycastHit _bottomLeftHit;
-			_bottomLeftHit = default(RaycastHit);
 			Vector3 _bottomLeftVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) + _nextVector;
 			Vector3 _bottomLeftPrevVector = this.camera.ViewportToWorldPoint(new Vector3(-this.collisionMargin, -this.collisionMargin, this.camera.nearClipPlane)) - _offsetPrevVector;
 			bool _didHitBottomLeft = Physics.Linecast(_bottomLeftVector, _bottomLeftPrevVector, out _bottomLeftHit, _layerMask);
