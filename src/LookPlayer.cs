@@ -17,9 +17,9 @@ public class LookPlayer : MonoBehaviour {
 	private float animationTime;
 
 	public virtual void  Awake (){
-		GameObject playerObject = GameObject.FindWithTag ("Player");
-		if (playerObject != null)
-			player = playerObject.GetComponent<PlayerController>();
+		GameObject playerGO = GameObject.FindWithTag ("Player");
+		if (playerGO != null)
+			player = playerGO.GetComponent<PlayerController>();
 		
 		meshAnimation = GetComponent<Animation>();
 	}
@@ -30,9 +30,9 @@ public class LookPlayer : MonoBehaviour {
 		restingLookPoint = transform.position + transform.forward;
 		//Search player automatically
 		if (player == null) {
-			GameObject playerObject = GameObject.FindWithTag ("Player");
-			if (playerObject != null)
-				player = playerObject.GetComponent<PlayerController>();
+			GameObject playerGO = GameObject.FindWithTag ("Player");
+			if (playerGO != null)
+				player = playerGO.GetComponent<PlayerController>();
 		}
 	}
 

@@ -25,10 +25,10 @@
     
     public void Awake()
     {
-        GameObject playerObject = GameObject.FindWithTag("Player");
-        if (playerObject != null)
+        GameObject playerGO = GameObject.FindWithTag("Player");
+        if (playerGO != null)
         {
-            this.player = playerObject.GetComponent<PlayerController>();
+            this.player = playerGO.GetComponent<PlayerController>();
         }
         GameObject gameController = GameObject.FindWithTag("GameController");
         if (gameController != null)
